@@ -1,0 +1,25 @@
+using CatiaAider.Modules.RePartNumberModule.ViewModels;
+using CatiaAider.Modules.RePartNumberModule.Views;
+using Prism.Ioc;
+using Prism.Modularity;
+
+namespace CatiaAider.Modules.RePartNumberModule;
+
+public class RePartNumberModuleProfile : IModule
+{
+    public void OnInitialized(IContainerProvider containerProvider)
+    {
+    }
+
+    public void RegisterTypes(IContainerRegistry containerRegistry)
+    {
+        // Register is transient in Prism, so each resolve of these views and view models builds a
+        // new instance.
+        containerRegistry.Register<OthreRePartNumberViewModel>();
+        containerRegistry.Register<OthreRePartNumberView>();
+
+        containerRegistry.Register<RePartNumberModuleViewModel>();
+        containerRegistry.Register<RePartNumberModuleView>();
+
+    }
+}

@@ -1,0 +1,40 @@
+using System.CodeDom.Compiler;
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Markup;
+using System.Windows.Media.Effects;
+using System.Windows.Ink;
+using System.Windows.Input;
+using System.Windows.Media.Animation;
+using System.Windows.Automation;
+using System.Windows.Shell;
+
+namespace CatiaAider.Modules.RePartNumberModule.Views;
+
+public partial class SaveTreeResultView : Window
+{
+    public SaveTreeResultView()
+    {
+        InitializeComponent();
+    }
+
+    private void Ensure_Click(object sender, RoutedEventArgs e)
+    {
+    }
+
+    private void OpenLog_Click(object sender, RoutedEventArgs e)
+    {
+    }
+
+    /// <summary>
+    /// WindowStyle is None, so this title bar and the close button stand in for the system chrome;
+    /// XAML names these handlers.
+    /// </summary>
+    private void TitleBar_MouseLeftButtonDown(object sender, MouseButtonEventArgs e)
+    {
+    }
+
+    private void BtnClose_Click(object sender, RoutedEventArgs e)
+    {
+    }
+}

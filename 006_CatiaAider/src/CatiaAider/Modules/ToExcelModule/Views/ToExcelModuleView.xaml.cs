@@ -1,0 +1,25 @@
+using CatiaAider.Modules.ToExcelModule.ViewModels;
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Media.Animation;
+using CatiaAider.Domain.Entities;
+using CatiaAider.Domain.Repositories;
+using CatiaAider.Domain.Constant;
+using CatiaAider.Domain.Enums;
+using CatiaAider.Shared.Service;
+using CatiaAider.Shared.NavigationCommon;
+
+namespace CatiaAider.Modules.ToExcelModule.Views
+{
+	/// <summary>
+	/// ToExcelModuleView.xaml 的交互逻辑
+	/// </summary>
+	public partial class ToExcelModuleView : UserControl
+	{
+		public ToExcelModuleView()
+		{
+			// The constructor only loads the XAML content and does no other setup.
+			InitializeComponent();
+		}
+	}
+}

@@ -1,0 +1,32 @@
+using CatiaAider.Modules.VolumFormateModule.Commands;
+using Prism.Commands;
+using System.Windows;
+using System.Windows.Controls;
+using CatiaAider.Modules.VolumFormateModule.Service;
+using CatiaAider.Tools;
+using Element = MECMOD.Element;
+using Application = System.Windows.Application;
+using DataGrid = System.Windows.Controls.DataGrid;
+using MessageBox = System.Windows.MessageBox;
+using CatiaAider.Modules.DimensionList.Models;
+using Hand.Windows;
+using MECMOD;
+using System.Data.SqlTypes;
+
+namespace CatiaAider.Modules.VolumFormateModule.Views
+{
+    /// <summary>
+    /// VolumFormateView.xaml 的交互逻辑
+    /// </summary>
+    public partial class VolumFormateView : UserControl
+    {
+        private bool _isSaveClicked = false;
+
+        public VolumFormateView()
+        {
+            // This must run first because it creates dateGrid from the XAML. Before this call the
+            // field is null.
+            InitializeComponent();
+        }
+    }
+}

@@ -1,0 +1,377 @@
+using CatiaAider.Modules.ModelingHelpModule.Models;
+using KnowledgewareTypeLib;
+using Microsoft.VisualBasic;
+using MiniExcelLibs;
+using Prism.Commands;
+using ProductStructureTypeLib;
+using System.Collections.Concurrent;
+using System.Collections.ObjectModel;
+using System.IO;
+using System.Linq;
+using System.Numerics;
+using System.Windows.Media.Imaging;
+using System.Windows.Xaml.Mvvm;
+using Vanara.PInvoke;
+using static Vanara.PInvoke.User32;
+using User32 = Vanara.PInvoke.User32;
+using STANDARD_COMPONENTS = System.Collections.Generic.Dictionary<string, string>;
+
+using Path = System.IO.Path;
+
+namespace CatiaAider.Modules.ModelingHelpModule.ViewModels
+{
+    /// <summary>
+    /// View model for importing user standard components from a spreadsheet into a product. It
+    /// holds insertion options, offsets, spacing steps, eight parameter name and value slots, and
+    /// the component list.
+    /// </summary>
+    public class ImportUserStandardComponentViewModel : MyBindableBase
+    {
+        #region Commands
+
+        /// <summary>
+        /// Returns the DelegateCommand`1.
+        /// </summary>
+        public DelegateCommand<object> InsertPlanBlockCommand { get; set; }
+
+        /// <summary>
+        /// Returns the DelegateCommand`1.
+        /// </summary>
+        public DelegateCommand<object> STDListSelectionChangedCommand { get; set; }
+
+        /// <summary>
+        /// Returns the DelegateCommand`1.
+        /// </summary>
+        public DelegateCommand<object> EnsureCommand { get; set; }
+
+        /// <summary>
+        /// Returns the DelegateCommand.
+        /// </summary>
+        public DelegateCommand SelectUserExcelFileCommand { get; set; }
+
+        /// <summary>
+        /// Returns the DelegateCommand.
+        /// </summary>
+        public DelegateCommand ReadExcelFileCommand { get; set; }
+
+        #endregion
+
+        #region Properties
+
+        /// <summary>
+        /// Returns the Boolean.
+        /// </summary>
+        public bool IsSelectInsertPoint { get; set; } = true;
+
+        /// <summary>
+        /// Returns the Product.
+        /// </summary>
+        public Product CurrentInsertedProduct { get; set; }
+        /// <summary>
+        /// File.Exists returns false rather than throwing for a null, empty or malformed path.
+        /// </summary>
+        bool IsPartFileExisting(UserStdComponent component) => File.Exists(component.PartFilePath);
+
+        /// <summary>
+        /// Returns the String.
+        /// </summary>
+        public string UserComponentsInformationExcelFilePath { get; set; }
+
+        /// <summary>
+        /// Returns the String.
+        /// </summary>
+        public string StringOfPartNumberToSkip_BreakLink { get; set; }
+
+        /// <summary>
+        /// Returns the Boolean.
+        /// </summary>
+        public bool IsUseSkipChars_BreakLink { get; set; } = true;
+
+        /// <summary>
+        /// Returns the Boolean.
+        /// </summary>
+        public bool IsBreakMatchedProductNodeOnly { get; set; } = true;
+        /// <summary>
+        /// Copies the dictionary keys, in enumeration order, into ParameterName1 through
+        /// ParameterName8. Any exception is swallowed, so a failure leaves some names updated and
+        /// others not.
+        /// </summary>
+        void UpdateParameterNames()
+        {
+            try
+            {
+                // Names are assigned only when the dictionary holds at least eight entries. With
+                // fewer, every ParameterName keeps its previous value, including names from an
+                // earlier component.
+                if (UserPartParametersDictionary.Count >= 8)
+                {
+                    int i = 1;
+                    foreach (var vp in UserPartParametersDictionary)
+                    {
+                        switch (i)
+                        {
+                            case 1:
+                                ParameterName1 = vp.Key;
+                                break;
+                            case 2:
+                                ParameterName2 = vp.Key;
+                                break;
+                            case 3:
+                                ParameterName3 = vp.Key;
+                                break;
+                            case 4:
+                                ParameterName4 = vp.Key;
+                                break;
+                            case 5:
+                                ParameterName5 = vp.Key;
+                                break;
+                            case 6:
+                                ParameterName6 = vp.Key;
+                                break;
+                            case 7:
+                                ParameterName7 = vp.Key;
+                                break;
+                            case 8:
+                                ParameterName8 = vp.Key;
+                                break;
+                            // Entries after the eighth have no name slot and are ignored.
+                            default:
+                                break;
+                        }
+                        i++;
+                    }
+                }
+            }
+            catch (System.Exception)
+            {
+            }
+        }
+
+        public string ParameterName1 { get; set; }
+        public string ParameterName2 { get; set; }
+        public string ParameterName3 { get; set; }
+        public string ParameterName4 { get; set; }
+        public string ParameterName5 { get; set; }
+        public string ParameterName6 { get; set; }
+        public string ParameterName7 { get; set; }
+        public string ParameterName8 { get; set; }
+
+        /// <summary>
+        /// Returns the Int32.
+        /// </summary>
+        public int MoveX { get; set; }
+
+        /// <summary>
+        /// Returns the Int32.
+        /// </summary>
+        public int MoveY { get; set; }
+
+        /// <summary>
+        /// Returns the Int32.
+        /// </summary>
+        public int MoveZ { get; set; }
+
+        /// <summary>
+        /// Returns the Double.
+        /// </summary>
+        public double ParameterValue1 { get; set; }
+
+        /// <summary>
+        /// Returns the Double.
+        /// </summary>
+        public double ParameterValue2 { get; set; }
+
+        /// <summary>
+        /// Returns the Double.
+        /// </summary>
+        public double ParameterValue3 { get; set; }
+
+        /// <summary>
+        /// Returns the Double.
+        /// </summary>
+        public double ParameterValue4 { get; set; }
+
+        /// <summary>
+        /// Returns the Double.
+        /// </summary>
+        public double ParameterValue5 { get; set; }
+
+        /// <summary>
+        /// Returns the Double.
+        /// </summary>
+        public double ParameterValue6 { get; set; }
+
+        /// <summary>
+        /// Returns the Double.
+        /// </summary>
+        public double ParameterValue7 { get; set; }
+
+        /// <summary>
+        /// Returns the Double.
+        /// </summary>
+        public double ParameterValue8 { get; set; }
+
+        /// <summary>
+        /// Returns the String.
+        /// </summary>
+        public string ParameterValueVisibility1 { get; set; }
+
+        /// <summary>
+        /// Returns the String.
+        /// </summary>
+        public string ParameterValueVisibility2 { get; set; }
+
+        /// <summary>
+        /// Returns the String.
+        /// </summary>
+        public string ParameterValueVisibility3 { get; set; }
+
+        /// <summary>
+        /// Returns the String.
+        /// </summary>
+        public string ParameterValueVisibility4 { get; set; }
+
+        /// <summary>
+        /// Returns the String.
+        /// </summary>
+        public string ParameterValueVisibility5 { get; set; }
+
+        /// <summary>
+        /// Returns the String.
+        /// </summary>
+        public string ParameterValueVisibility6 { get; set; }
+
+        /// <summary>
+        /// Returns the String.
+        /// </summary>
+        public string ParameterValueVisibility7 { get; set; }
+
+        /// <summary>
+        /// Returns the String.
+        /// </summary>
+        public string ParameterValueVisibility8 { get; set; }
+
+        #region New
+
+        /// <summary>
+        /// 增减间距
+        /// </summary>
+        public int DimStep { get; set; } = 0;
+        public ObservableCollection<int> DimSteps { get; set; }
+        public string ShimSpace { get; set; } = "空间预留";
+
+        public string Title { get; set; } = "导入标准件";
+
+        /// <summary>
+        /// Returns the BitmapImage.
+        /// </summary>
+        public BitmapImage PartImage { get; set; }
+        /// <summary>
+        /// Returns the ObservableCollection`1.
+        /// </summary>
+        public ObservableCollection<UserStdComponent> STDComponents { get; set; }
+
+        /// <summary>
+        /// Returns the Int32.
+        /// </summary>
+        public int PositionIndex { get; set; } = 1;
+
+
+        /// <summary>
+        /// 插入位置
+        /// </summary>
+        public bool IsNewFrom { get; set; } = true;
+
+        #endregion
+
+        #endregion
+        #region Methods
+
+        /// <summary>
+        /// Merges the product's numeric user parameters into UserPartParametersDictionary. Existing
+        /// keys are overwritten, and new keys are added only when their value is numeric. The name
+        /// labels are then refreshed.
+        /// </summary>
+        void ReadUserParameters(Product rootProduct)
+        {
+            void handleProduct(Product product, bool isTopLevel)
+            {
+                // 遍历产品的参数
+                foreach (Parameter param in product.UserRefProperties)
+                {
+                    // Parameters with a null or empty name are skipped because they cannot act as
+                    // dictionary keys.
+                    if (!string.IsNullOrEmpty(param.Name))
+                    {
+                        //产品参数
+                        if (UserPartParametersDictionary.Any(p => p.Key == param.Name))
+                        {
+                            // 如果参数存在于字典中，更新字典    
+
+                            var valueopt = product.UserRefProperties.Item(param.Name);
+                            // The value is looked up again by name. A missing entry is treated the
+                            // same as an unparsable one and stored as 0.
+                            if (valueopt != null)
+                            {
+                                double value;
+                                if (double.TryParse(valueopt.ValueAsString(), out value))
+                                {
+                                    UserPartParametersDictionary[param.Name] = value;
+                                }
+                                else
+                                {
+                                    // A key that is already known but now has a non-numeric value
+                                    // is reset to 0. This keeps a stale number from an earlier
+                                    // read from surviving.
+                                    UserPartParametersDictionary[param.Name] = 0;
+                                }
+                            }
+                            else
+                            {
+                                UserPartParametersDictionary[param.Name] = 0;
+                            }
+                        }
+                        else
+                        {
+                            // A parameter seen for the first time is added only if its text parses
+                            // as a double, using the current culture. A value of "abc" is never
+                            // added.
+                            double value;
+                            // 如果字典中没有，添加到字典
+                            if (double.TryParse(param.ValueAsString(), out value))
+                            {
+                                UserPartParametersDictionary[param.Name] = value;
+                            }
+
+                        }
+                    }
+                }
+
+            }
+
+            // Only the root product's own user properties are read. Child products are not
+            // visited.
+            handleProduct(rootProduct, true);
+
+            // Runs after the merge so the name labels reflect any keys added in this pass.
+            UpdateParameterNames();
+        }
+        /// <summary>
+        /// Always returns true, so any command built with this predicate stays enabled.
+        /// </summary>
+        static bool CanExecute(object parameter) => true;
+        /// <summary>
+        /// Each call flips both shared static flags instead of setting them. A second call restores
+        /// their earlier state, so calls must stay paired with the matching toggle elsewhere.
+        /// </summary>
+        public override void FinalAction()
+        {
+            ScreenClipping.ExitSystemShortcutLaunch
+              = !ScreenClipping.ExitSystemShortcutLaunch;
+            KeyboardMouseOperations.Isblockdetector
+              = !KeyboardMouseOperations.Isblockdetector;
+        }
+
+        #endregion
+    }
+}

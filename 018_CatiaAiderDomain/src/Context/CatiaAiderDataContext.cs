@@ -164,6 +164,27 @@ namespace CatiaAider.Domain.Context
         public string PropValue { get; set; }
     }
 
+    public class SetColorConfigModel : BaseModel
+    {
+        public string Name { get; set; }
+
+        public string ColorHex { get; set; }
+
+        public string ButtonContent { get; set; }
+    }
+
+    /// <summary>
+    /// Properties holds the dto's dictionary as JSON text.
+    /// </summary>
+    public class PropertyModel : BaseModel
+    {
+        public string Name { get; set; }
+
+        public string Series { get; set; }
+
+        public string Properties { get; set; }
+    }
+
     /// <summary>
     /// 提供细节元件3D面板UI输出数据
     /// </summary>

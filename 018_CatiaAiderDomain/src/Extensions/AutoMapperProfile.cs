@@ -6,7 +6,7 @@ using Newtonsoft.Json;
 
 namespace CatiaAider.Domain.Extensions
 {
- public class AutoMapperProfile : MapperConfigurationExpression
+ public class AutoMapperProfile : Profile
  {
   public AutoMapperProfile()
   {

@@ -487,6 +487,28 @@ namespace CatiaAider.Modules.TextSketchModule.Models
         /// </summary>
         private readonly IReadOnlyList<BaseGridLabelCandidate> _candidates;
 
+        /// <summary>
+        /// No failure: every label was placed. It holds the shared empty array, so only this
+        /// value equals it.
+        /// </summary>
+        public static BaseGridLabelFailure None { get; } = new(0, string.Empty, Array.Empty<BaseGridLabelCandidate>());
+
+        /// <summary>
+        /// The label and, per candidate tried, why it was refused.
+        /// </summary>
+        public string GetDescription()
+        {
+            var builder = new StringBuilder($"Label {_id} \"{_text}\" does not fit ({_candidates.Count} candidate(s))");
+            foreach (var candidate in _candidates)
+            {
+                builder.Append($"; {candidate.Layout.Side}/{candidate.Layout.Endpoint}:");
+                if (candidate.IsOutsideBoard) builder.Append(" outside the board");
+                if (candidate.CollidingLineIds.Count > 0) builder.Append(" crosses line(s) ").Append(string.Join(",", candidate.CollidingLineIds));
+                if (candidate.CollidingLabelIds.Count > 0) builder.Append(" overlaps label(s) ").Append(string.Join(",", candidate.CollidingLabelIds));
+            }
+            return builder.ToString();
+        }
+
         public BaseGridLabelFailure(int Id, string Text, IReadOnlyList<BaseGridLabelCandidate> Candidates)
         {
             _id = Id;

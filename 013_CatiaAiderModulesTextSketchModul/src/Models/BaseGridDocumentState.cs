@@ -1,5 +1,3 @@
-using CatiaAider.Modules.CatiaInteropModule.Services;
-
 namespace CatiaAider.Modules.TextSketchModule.Models
 {
     // CATIA p-space이 가진 세 평면의 교차 그리드에서 support 평면 선택으로 남은 축 평면 하나를 UV grid rectangle로 표현한다.
@@ -43,11 +41,11 @@ namespace CatiaAider.Modules.TextSketchModule.Models
         /// </summary>
         private double textHeight = 3.5 / 0.86776;
         private BaseGridLineSide uSide = BaseGridLineSide.Negative;
-        private BaseGridEndpoint uEndpoint = BaseGridEndpoint.Start;
+        private BaseGridEndpoint uEndpoint = BaseGridEndpoint.Minimum;
         private double uEndpointOffset;
         private double uLineOffset;
         private BaseGridLineSide vSide = BaseGridLineSide.Negative;
-        private BaseGridEndpoint vEndpoint = BaseGridEndpoint.Start;
+        private BaseGridEndpoint vEndpoint = BaseGridEndpoint.Minimum;
         private double vEndpointOffset;
         private double vLineOffset;
         private int spacing = 1;

@@ -24,5 +24,6 @@ public enum BaseGridErrorCode
     CatiaOperationFailed,
     TargetPartUpdateFailed,
     SketchCreationFailed,
-    PocketCreationFailed
+    PocketCreationFailed,
+    GeometrySegmentDegenerate
 }

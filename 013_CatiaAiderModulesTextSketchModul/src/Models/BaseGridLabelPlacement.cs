@@ -5,7 +5,9 @@ namespace CatiaAider.Modules.TextSketchModule.Models;
 public enum BaseGridCodePosition
 {
     Left,
-    Right
+    Right,
+    Auto,
+    AxisOnly
 }
 
 /// <summary>

@@ -43,9 +43,14 @@ public sealed record BaseGridFrame(
 	IReadOnlyList<BaseGridLine> Lines)
 {
 	/// <summary>
-	/// Recomputed on every read from the current U and V directions, with a new vector service each
-	/// time; nothing is cached on the record. The argument order, U then V, sets which side the
+	/// Recomputed on every read from the current U and V directions; nothing is cached on the
+	/// record. The argument order, U then V, sets which side the
 	/// normal points to, so swapping the axes reverses the reading side.
 	/// </summary>
-	public GridVector3 ReadingNormal => new GridVectorService().CrossProduct(UDirection, VDirection);
+	public GridVector3 ReadingNormal => GridVector3.Cross(UDirection, VDirection);
+
+	/// <summary>
+	/// The plan of this frame with the placed labels.
+	/// </summary>
+	public BaseGridPlan With(IReadOnlyList<BaseGridLabelLayout> labels) => new(this, labels);
 }

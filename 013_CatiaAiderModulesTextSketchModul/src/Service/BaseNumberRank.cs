@@ -29,6 +29,10 @@ public enum StampType
     /// Double clearance
     /// </summary>
     ClearanceDouble,
+    /// <summary>
+    /// Text on one line, with no frame.
+    /// </summary>
+    Linear,
 }
 
 /// <summary>

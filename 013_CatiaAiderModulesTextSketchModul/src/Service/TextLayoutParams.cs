@@ -14,6 +14,14 @@ namespace CatiaAider.Modules.TextSketchModule.Service
         public double TextSpace { get; set; }
         public double LineSpacing { get; set; }
         public TextLineAlignment LineAlignment { get; set; }
+        /// <summary>
+        /// Stretches the glyphs' height only; 1 keeps the font's proportions.
+        /// </summary>
+        public double FontScale { get; set; } = 1;
+        /// <summary>
+        /// Raises every line by one line step.
+        /// </summary>
+        public bool IsTop { get; set; }
         
         public double CircleRadius { get; set; }
         /// <summary>

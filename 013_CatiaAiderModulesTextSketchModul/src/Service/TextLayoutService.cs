@@ -17,29 +17,19 @@ namespace CatiaAider.Modules.TextSketchModule.Service
 		/// </summary>
 		public static void ApplyMirror(Queue<List<IGeomElement>> queue, bool horMirror, bool verMirror)
 		{
-			// Each non-point element holds four x,y pairs in Data, read as
-			// [x0,y0,x1,y1,x2,y2,x3,y3].
-			int step = 4;
 			foreach (var geoms in queue)
 			{
 				// Each glyph mirrors about its own box centre, taken before any element moves, so
 				// glyphs flip in place.
-				Point pCenter = GetRect(geoms).Center;
+				Point pCenter = Center(GetRect(geoms));
 				foreach (var geom in geoms)
 				{
-					if (geom.GeomType == Geom.Point)
+					var pts = geom.Points;
+					for (int i = 0; i < pts.Length; i++)
 					{
 						// Reflection about the centre is x' = 2c - x, so c = 10 and x = 13 give 7.
-						if (horMirror) geom.X = pCenter.X * 2 - geom.X;
-						if (verMirror) geom.Y = pCenter.Y * 2 - geom.Y;
-					}
-					else
-					{
-						for (int i = 0; i < step; i++)
-						{
-							if (horMirror) geom.Data[i * 2 + 0] = pCenter.X * 2 - geom.Data[i * 2 + 0];
-							if (verMirror) geom.Data[i * 2 + 1] = pCenter.Y * 2 - geom.Data[i * 2 + 1];
-						}
+						if (horMirror) pts[i].X = pCenter.X * 2 - pts[i].X;
+						if (verMirror) pts[i].Y = pCenter.Y * 2 - pts[i].Y;
 					}
 				}
 			}
@@ -50,9 +40,9 @@ namespace CatiaAider.Modules.TextSketchModule.Service
 		/// </summary>
 		public static void ApplyLayout(Queue<List<IGeomElement>> queue, TextLayoutParams p, List<int> charSlots = null, List<int> charLineIndexes = null)
 		{
-			// FontSize is per 1000 outline units, so FontSize 5 gives xScale 0.005; FontScale only
+			// TextSize is per 1000 outline units, so TextSize 5 gives xScale 0.005; FontScale only
 			// stretches height.
-			double xScale = p.FontSize / 1000d;
+			double xScale = p.TextSize / 1000d;
 			double yScale = xScale * p.FontScale;
 
 			// 缩放
@@ -67,6 +57,12 @@ namespace CatiaAider.Modules.TextSketchModule.Service
 				// This runs after scaling and spacing, so its full-line height is the scaled
 				// text's height.
 				ApplyLineSpacing(queue, p, charSlots, charLineIndexes);
+			}
+
+			// 对齐
+			if (charLineIndexes != null)
+			{
+				ApplyAlignment(queue, p.LineAlignment, charLineIndexes);
 			}
 		}
 
@@ -92,25 +88,15 @@ namespace CatiaAider.Modules.TextSketchModule.Service
 					{
 					// With no centre given, each glyph turns about its own box centre, not the
 					// text's.
-					c = GetRect(geoms).Center;
+					c = Center(GetRect(geoms));
 					}
 
 				foreach (var geom in geoms)
 				{
-					if (geom.GeomType == Geom.Point)
+					var pts = geom.Points;
+					for (int i = 0; i < pts.Length; i++)
 					{
-						Point r = Rotate(geom.X, geom.Y, c, cos, sin);
-						geom.X = r.X;
-						geom.Y = r.Y;
-					}
-					else
-					{
-						for (int i = 0; i < 4; i++)
-						{
-							Point r = Rotate(geom.Data[i * 2 + 0], geom.Data[i * 2 + 1], c, cos, sin);
-							geom.Data[i * 2 + 0] = r.X;
-							geom.Data[i * 2 + 1] = r.Y;
-						}
+						pts[i] = Rotate(pts[i].X, pts[i].Y, c, cos, sin);
 					}
 				}
 			}
@@ -136,18 +122,11 @@ namespace CatiaAider.Modules.TextSketchModule.Service
 			{
 				foreach (IGeomElement? geom in geoms)
 				{
-					if (geom.GeomType == Geom.Point)
+					var pts = geom.Points;
+					for (int i = 0; i < pts.Length; i++)
 					{
-						geom.X *= xScale;
-						geom.Y = (geom.Y - yBaseline) * yScale + yBaseline;
-					}
-					else
-					{
-						for (int i = 0; i < 4; i++)
-						{
-							geom.Data[i * 2 + 0] = (geom.Data[i * 2 + 0] * xScale);
-							geom.Data[i * 2 + 1] = (geom.Data[i * 2 + 1] - yBaseline) * yScale + yBaseline;
-						}
+						pts[i].X *= xScale;
+						pts[i].Y = (pts[i].Y - yBaseline) * yScale + yBaseline;
 					}
 				}
 			}
@@ -157,50 +136,41 @@ namespace CatiaAider.Modules.TextSketchModule.Service
 		{
 			int q = 0;
 			double xOffset = 0;
-			double x0 = double.MinValue;
-			double x1 = double.MinValue;
+			// Where the next glyph's left edge goes; NaN at the start of a line.
+			double x0 = double.NaN;
 
 			foreach (var geoms in queue)
 			{
-				var rect = GetRect(geoms);
-
-				if (q == 0)
-				{
-					x0 = rect.Left;
-				}
-				else
-				{
-					x1 = rect.Left;
-					xOffset += x1 - x0;
-				}
-
 				// 行首重置偏移：只使用 lineIndex 判定
-				if (charLineIndexes != null && q > 0 && charLineIndexes[q] != charLineIndexes[q - 1])
+				if (q == 0 || (charLineIndexes != null && charLineIndexes[q] != charLineIndexes[q - 1]))
 				{
 					// A new line index resets the offset, so each line's first glyph keeps its x.
 					// charLineIndexes needs one entry per glyph.
-					xOffset = 0;
+					x0 = double.NaN;
 				}
+
+				// A glyph with no outline (a space) takes a third of the text size and the spacing.
+				if (geoms.Count == 0)
+				{
+					x0 = (double.IsNaN(x0) ? 0 : x0) + p.TextSize / 3 + p.TextSpace;
+					q++;
+					continue;
+				}
+
+				var rect = GetRect(geoms);
+				xOffset = double.IsNaN(x0) ? 0 : rect.Left - x0;
 
 				foreach (var geom in geoms)
 				{
-					if (geom.GeomType == Geom.Point)
+					var pts = geom.Points;
+					for (int i = 0; i < pts.Length; i++)
 					{
-						geom.X -= xOffset;
-					}
-					else
-					{
-						for (int i = 0; i < 4; i++)
-						{
-							geom.Data[i * 2 + 0] = (geom.Data[i * 2 + 0] - xOffset);
-						}
+						pts[i].X -= xOffset;
 					}
 				}
 
-				// This is the glyph's left edge after its shift, which the next glyph's gap is
-				// measured from.
-				x0 = rect.Left - xOffset;
-				xOffset += p.FontSpacing;
+				// The next glyph starts TextSpace after this glyph's right edge after its shift.
+				x0 = rect.Right - xOffset + p.TextSpace;
 				q++;
 			}
 		}
@@ -214,11 +184,11 @@ namespace CatiaAider.Modules.TextSketchModule.Service
 			// The height is measured once over all glyphs before any move, so every line uses the
 			// same height.
 			var rect0 = GetRect(list.SelectMany(a => a));
-			double yOffsetFullLine = rect0.Height * (1 + p.LineSpacingPerc);
-			double yScale = p.FontSize / 1000d * p.FontScale;
-			// One line-index step: FontSize 5, FontScale 1 and LineSpacingPerc 0.5 give 0.005 * 40
+			double yOffsetFullLine = rect0.Height * (1 + p.LineSpacing);
+			double yScale = p.TextSize / 1000d * p.FontScale;
+			// One line-index step: TextSize 5, FontScale 1 and LineSpacing 0.5 give 0.005 * 40
 			// * 1.5 = 0.3.
-			double yOffsetLine = yScale * 40 * (1 + p.LineSpacingPerc);
+			double yOffsetLine = yScale * 40 * (1 + p.LineSpacing);
 
 			for (int i = 0; i < list.Count; i++)
 			{
@@ -232,20 +202,43 @@ namespace CatiaAider.Modules.TextSketchModule.Service
 
 				foreach (var geom in list[i])
 				{
-					if (geom.GeomType == Geom.Point)
+					var pts = geom.Points;
+					for (int q = 0; q < pts.Length; q++)
 					{
-						geom.Y = geom.Y + dy;
-					}
-					else
-					{
-						for (int q = 0; q < 4; q++)
-						{
-							geom.Data[q * 2 + 1] = (geom.Data[q * 2 + 1] + dy);
-						}
+						pts[q].Y += dy;
 					}
 				}
 			}
 		}
+
+		/// <summary>
+		/// Shifts each line so that it stands left, centred or right within the widest line.
+		/// </summary>
+		private static void ApplyAlignment(Queue<List<IGeomElement>> queue, TextLineAlignment alignment, List<int> charLineIndexes)
+		{
+			var list = queue.ToList();
+			var lines = Enumerable.Range(0, list.Count).Where(i => list[i].Count > 0).GroupBy(i => charLineIndexes[i])
+				.Select(g => (Glyphs: g.Select(i => list[i]).ToList(), Rect: GetRect(g.SelectMany(i => list[i])))).ToList();
+			if (lines.Count == 0 || alignment == TextLineAlignment.Left) return;
+
+			double left = lines.Min(l => l.Rect.Left), right = lines.Max(l => l.Rect.Right);
+			foreach (var line in lines)
+			{
+				double dx = alignment == TextLineAlignment.Center
+					? (left + right) / 2 - (line.Rect.Left + line.Rect.Right) / 2
+					: right - line.Rect.Right;
+				foreach (var geom in line.Glyphs.SelectMany(g => g))
+				{
+					var pts = geom.Points;
+					for (int q = 0; q < pts.Length; q++)
+					{
+						pts[q].X += dx;
+					}
+				}
+			}
+		}
+
+		private static Point Center(Rect r) => new Point(r.X + r.Width / 2, r.Y + r.Height / 2);
 
 		/// <summary>
 		/// 获取边界矩形
@@ -256,26 +249,15 @@ namespace CatiaAider.Modules.TextSketchModule.Service
 			// element.
 			double minX = double.MaxValue, minY = double.MaxValue;
 			double maxX = double.MinValue, maxY = double.MinValue;
-			int step = 4;
 
 			foreach (var geom in geoms)
 			{
-				if (geom.GeomType == Geom.Point)
+				foreach (var pt in geom.Points)
 				{
-					minX = Math.Min(minX, geom.X);
-					minY = Math.Min(minY, geom.Y);
-					maxX = Math.Max(maxX, geom.X);
-					maxY = Math.Max(maxY, geom.Y);
-				}
-				else
-				{
-					for (int i = 0; i < step; i++)
-					{
-						minX = Math.Min(minX, geom.Data[i * 2 + 0]);
-						minY = Math.Min(minY, geom.Data[i * 2 + 1]);
-						maxX = Math.Max(maxX, geom.Data[i * 2 + 0]);
-						maxY = Math.Max(maxY, geom.Data[i * 2 + 1]);
-					}
+					minX = Math.Min(minX, pt.X);
+					minY = Math.Min(minY, pt.Y);
+					maxX = Math.Max(maxX, pt.X);
+					maxY = Math.Max(maxY, pt.Y);
 				}
 			}
 

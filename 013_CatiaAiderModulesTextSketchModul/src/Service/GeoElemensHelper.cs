@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Runtime.InteropServices;
+using System.Windows;
 using System.Windows.Media;
 using CatiaAider.Modules.TextSketchModule.Models;
 
@@ -44,8 +45,19 @@ namespace CatiaAider.Modules.TextSketchModule.Service
 
         private static System.Drawing.FontStyle ConvertToFontStyle(Typeface f)
         {
-            return System.Drawing.FontStyle.Regular;
+            var style = System.Drawing.FontStyle.Regular;
+            if (f.Weight.ToOpenTypeWeight() >= FontWeights.Bold.ToOpenTypeWeight())
+                style |= System.Drawing.FontStyle.Bold;
+            if (f.Style == FontStyles.Italic || f.Style == FontStyles.Oblique)
+                style |= System.Drawing.FontStyle.Italic;
+            return style;
         }
+
+        [DllImport("User32", EntryPoint = "ReleaseDC")]
+        static extern int ReleaseDC(IntPtr hWnd, IntPtr hDC);
+
+        [DllImport("gdi32", EntryPoint = "DeleteObject")]
+        static extern bool DeleteGdiObject(IntPtr hObject);
         /// <summary>
         /// Mirrors TTPOLYGONHEADER. Size is the byte length of the whole contour including its
         /// curve records, so the next contour starts Size bytes after this one.
@@ -142,23 +154,101 @@ namespace CatiaAider.Modules.TextSketchModule.Service
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         private static double FixedToDouble(FixedValue a)
         {
-            return 0;
+            return a.Value + a.Fraction / 65536.0;
         }
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         internal static void ReleaseDC(IntPtr a)
         {
+            ReleaseDC(IntPtr.Zero, a);
         }
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         internal static void DeleteObject(IntPtr a)
         {
+            DeleteGdiObject(a);
         }
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         internal static List<IGeomElement> GetGlyphElements(Typeface a, double b, char c)
         {
-            return null;
+            // The outline of c in font a at b pixels per em, y down (as WPF outlines are), the
+            // glyph's origin at (0, 0). A character the font has no outline for gives an empty list.
+            var elements = new List<IGeomElement>();
+            using var font = new System.Drawing.Font(a.FontFamily.Source, (float)b, ConvertToFontStyle(a), System.Drawing.GraphicsUnit.Pixel);
+            var hFont = font.ToHfont();
+            hDC = GetDC(IntPtr.Zero);
+            var oldFont = SelectObject(hDC, hFont);
+            var buffer = IntPtr.Zero;
+            try
+            {
+                var identity = new Matrix2 { M11 = new FixedValue { Value = 1 }, M22 = new FixedValue { Value = 1 } };
+                var size = GetGlyphOutlineW(hDC, c, GGO_NATIVE, out _, 0, IntPtr.Zero, ref identity);
+                if (size == 0 || size == uint.MaxValue)
+                    return elements;
+                buffer = Marshal.AllocHGlobal((int)size);
+                GetGlyphOutlineW(hDC, c, GGO_NATIVE, out _, size, buffer, ref identity);
+
+                Point ToPoint(PointFx p) => new Point(FixedToDouble(p.X), -FixedToDouble(p.Y));
+                var pointSize = Marshal.SizeOf<PointFx>();
+                var contour = 0;
+                while (contour < size)
+                {
+                    // One contour: TTPOLYGONHEADER, then TTPOLYCURVE records (wType, cpfx, cpfx points).
+                    var header = Marshal.PtrToStructure<GlyphPosition>(buffer + contour);
+                    var start = ToPoint(header.Start);
+                    var current = start;
+                    var record = contour + Marshal.SizeOf<GlyphPosition>();
+                    while (record < contour + header.Size)
+                    {
+                        var type = (ushort)Marshal.ReadInt16(buffer + record);
+                        var count = (ushort)Marshal.ReadInt16(buffer + record + 2);
+                        var points = new Point[count];
+                        for (var i = 0; i < count; i++)
+                            points[i] = ToPoint(Marshal.PtrToStructure<PointFx>(buffer + record + 4 + i * pointSize));
+
+                        if (type == TT_PRIM_LINE)
+                        {
+                            elements.Add(new PolyLine(current, points));
+                            current = points[^1];
+                        }
+                        else if (type == TT_PRIM_QSPLINE)
+                        {
+                            // A quadratic B-spline: between two control points lies an implied
+                            // on-curve point midway; each piece becomes one cubic Bezier.
+                            for (var i = 0; i < count - 1; i++)
+                            {
+                                var end = i == count - 2 ? points[i + 1] : new Point((points[i].X + points[i + 1].X) / 2, (points[i].Y + points[i + 1].Y) / 2);
+                                var control = points[i];
+                                elements.Add(new CubicBezierSpline(current, current + (control - current) * (2.0 / 3), end + (control - end) * (2.0 / 3), end));
+                                current = end;
+                            }
+                        }
+                        else if (type == TT_PRIM_CSPLINE)
+                        {
+                            for (var i = 0; i + 2 < count; i += 3)
+                            {
+                                elements.Add(new CubicBezierSpline(current, points[i], points[i + 1], points[i + 2]));
+                                current = points[i + 2];
+                            }
+                        }
+                        record += 4 + count * pointSize;
+                    }
+                    // Each contour closes back to its start.
+                    if (current != start)
+                        elements.Add(new PolyLine(current, start));
+                    contour += header.Size;
+                }
+                return elements;
+            }
+            finally
+            {
+                if (buffer != IntPtr.Zero)
+                    Marshal.FreeHGlobal(buffer);
+                SelectObject(hDC, oldFont);
+                DeleteObject(hFont);
+                ReleaseDC(hDC);
+            }
         }
     }
 }

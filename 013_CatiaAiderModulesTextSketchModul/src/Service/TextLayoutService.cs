@@ -107,6 +107,55 @@ namespace CatiaAider.Modules.TextSketchModule.Service
 				return new Point(c.X + x0 * cos - y0 * sin, c.Y + x0 * sin + y0 * cos);
 			}
 		}
+
+		/// <summary>
+		/// 沿圆或曲线排布：each glyph (spaces included) goes, by the middle of its foot, to one
+		/// sample and turns to the sample's direction. Circular text runs clockwise from
+		/// StartAngleDeg over AngleSpanDeg on CircleRadius, upright outside the circle, or
+		/// counterclockwise with its top to the centre when IsConcave; curve text follows
+		/// CurveSamples. Horizontal and vertical text is left as it is.
+		/// </summary>
+		public static void ApplyArrangement(Queue<List<IGeomElement>> queue, TextLayoutParams p)
+		{
+			var glyphs = queue.ToList();
+			var all = glyphs.SelectMany(a => a).ToList();
+			if (all.Count == 0) return;
+
+			IReadOnlyList<CurvePointSample> samples;
+			double turn;
+			if (p.Arrangement == TextArrangement.Circular)
+			{
+				var circle = Enumerable.Range(0, 360).Select(i => new Point(p.CircleRadius * Math.Cos(i * Math.PI / 180), p.CircleRadius * Math.Sin(i * Math.PI / 180))).ToList();
+				samples = CurvePath2D.Create(circle, true).Resample(glyphs.Count, p.StartAngleDeg / 360, p.AngleSpanDeg / 360, !p.IsConcave);
+				// The circle's points run counterclockwise, so its direction at a sample is the
+				// counterclockwise tangent; clockwise text turns half round from it.
+				turn = p.IsConcave ? 0 : 180;
+			}
+			else if (p.Arrangement == TextArrangement.Curve && p.CurveSamples != null)
+			{
+				samples = p.CurveSamples;
+				turn = 0;
+			}
+			else return;
+
+			double foot = GetRect(all).Top;
+			for (int i = 0; i < glyphs.Count && i < samples.Count; i++)
+			{
+				if (glyphs[i].Count == 0) continue;
+				var rect = GetRect(glyphs[i]);
+				double dx = samples[i].X - (rect.Left + rect.Right) / 2, dy = samples[i].Y - foot;
+				foreach (var geom in glyphs[i])
+				{
+					var pts = geom.Points;
+					for (int q = 0; q < pts.Length; q++)
+					{
+						pts[q].X += dx;
+						pts[q].Y += dy;
+					}
+				}
+				ApplyRotation(new Queue<List<IGeomElement>>(new[] { glyphs[i] }), samples[i].AngleDeg + turn, new Point(samples[i].X, samples[i].Y));
+			}
+		}
 		#endregion
 
 		#region 私有辅助

@@ -377,6 +377,22 @@ namespace CatiaAider.Modules.TextSketchModule.Models
 
         private Type EqualityContract => typeof(BaseGridLabelCandidate);
 
+        /// <summary>
+        /// Inside the board and clear of every line and placed label.
+        /// </summary>
+        public bool IsValid => !_isOutsideBoard && _collidingLineIds.Count == 0 && _collidingLabelIds.Count == 0;
+
+        /// <summary>
+        /// The label this candidate places.
+        /// </summary>
+        public BaseGridLabelLayout Input => _layout;
+
+        /// <summary>
+        /// Where the settings wanted the label, and where this candidate puts it.
+        /// </summary>
+        public GridRect TextBoundsBeforeCorrection => _layout.PreferredBounds;
+        public GridRect TextBoundsAfterCorrection => _layout.Bounds;
+
         public BaseGridLabelLayout Layout
         {
             get => _layout;

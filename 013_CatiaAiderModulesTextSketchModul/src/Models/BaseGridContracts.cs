@@ -16,6 +16,17 @@ public sealed record BaseGridLayoutResult(BaseGridFrame Frame, IReadOnlyList<Bas
     public bool Success => Failure == BaseGridLabelFailure.None;
 
     /// <summary>
+    /// The candidate chosen for each placed label, then, after a failure, those tried for the
+    /// label that did not fit.
+    /// </summary>
+    public IReadOnlyList<BaseGridLabelCandidate> Candidates { get; init; } = Array.Empty<BaseGridLabelCandidate>();
+
+    /// <summary>
+    /// The board's rectangle.
+    /// </summary>
+    public GridRect BBox => Frame.Bounds;
+
+    /// <summary>
     /// 转换为坐标系框架图
     /// </summary>
     /// <returns> 返回框架图 </returns>

@@ -31,6 +31,15 @@ namespace CatiaAider.Modules.TextSketchModule.Models
             return MaxU > other.MinU && other.MaxU > MinU
                 && MaxV > other.MinV && other.MaxV > MinV;
         }
+
+        /// <summary>
+        /// The smallest rectangle holding this one and other grown by offset on every side.
+        /// </summary>
+        public GridRect Union( GridRect other, double offset )
+        {
+            return new GridRect( Math.Min( MinU, other.MinU - offset ), Math.Min( MinV, other.MinV - offset ),
+                Math.Max( MaxU, other.MaxU + offset ), Math.Max( MaxV, other.MaxV + offset ) );
+        }
     }
 
     // 세션 기준 설정은 preview와 검증에 참조평면 이동 폭을 적용할 수 있게 최종 CATIA 객체와 분리해서 보관한다.
@@ -130,6 +139,21 @@ namespace CatiaAider.Modules.TextSketchModule.Models
             get => createPocket;
             set => createPocket = value;
         }
+
+        /// <summary>
+        /// How the grid lines are laid out; the planner fills the label lists of both axes.
+        /// </summary>
+        public BaseGridLayoutSettings Layout { get; } = new BaseGridLayoutSettings();
+
+        /// <summary>
+        /// Labels of the lines across U (constant U, drawn upright).
+        /// </summary>
+        public BaseGridAxisSettings VerticalAxis { get; } = new BaseGridAxisSettings();
+
+        /// <summary>
+        /// Labels of the lines across V (constant V, drawn level).
+        /// </summary>
+        public BaseGridAxisSettings HorizontalAxis { get; } = new BaseGridAxisSettings();
 
         // 폰트별 pocket 적용 여부를 해석한다. single-line 폰트 경로에서는 건너뛴다.
         public bool EffectiveCreatePocket( bool isSingleLineFont ) => !isSingleLineFont && CreatePocket;

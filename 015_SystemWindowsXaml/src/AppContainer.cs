@@ -1,15 +1,23 @@
 using System.Diagnostics.CodeAnalysis;
 using AutoMapper;
-using CatiaAider.Domain.Database;
-using CatiaAider.Domain.Domain.Book;
-using CatiaAider.Domain.MappingProfile;
-using CatiaAider.Shared.Helpers;
-using CatiaAider.Shared.Interfaces;
+using CatiaAider.Domain.Constant;
+using CatiaAider.Domain.Context;
+using CatiaAider.Domain.Extensions;
+using CatiaAider.Domain.IService;
+using CatiaAider.Domain.Service;
 using CatiaInterop.Shared;
+using CatiaInterop.Shared.Connection;
 using CatiaInterop.Shared.Interfaces;
 using Microsoft.EntityFrameworkCore;
 using Microsoft.Extensions.DependencyInjection;
+using Prism;
 using System.Runtime.CompilerServices;
+using System.Windows.Xaml.Authorize;
+using System.Windows.Xaml.CareTips;
+using System.Windows.Xaml.Mvvm;
+using System.Windows.Xaml.ProgramConfig;
+using System.Windows.Xaml.Service;
+using System.Windows.Xaml.Using;
 
 namespace System.Windows.Xaml;
 
@@ -22,7 +30,7 @@ public class AppContainer
     #region 获取单例实例
 
     /// <summary>
-    /// Built once by the type initializer, so every caller shares one container and one set of
+    /// Created once by the type initializer, so every caller shares one container and one set of
     /// registrations.
     /// </summary>
     private static readonly AppContainer _instance = new AppContainer();
@@ -39,19 +47,25 @@ public class AppContainer
     #endregion
 
     /// <summary>
-    /// Assigned only in the private constructor. The service collection is local to it, so no
-    /// registration can be added after the provider is built.
+    /// Null until <see cref="Build"/>; callers that may run earlier wait for it.
     /// </summary>
-    private readonly ServiceProvider _sp;
+    private ServiceProvider _sp;
 
     /// <summary>
     ///     当前程序的服务提供者
     /// </summary>
-    public ServiceProvider Services
+    public ServiceProvider SP
     {
         [MethodImpl(MethodImplOptions.NoInlining)]
         get => _sp;
     }
+
+    /// <summary>
+    /// Prism's view of the same container: the start and every module register here before
+    /// <see cref="Build"/>, and resolve through it after. Each view model it builds runs FinalAction
+    /// once, as the last step of being built.
+    /// </summary>
+    public PrismContainer Container { get; }
 
     /// <summary>
     ///     无参构造方法
@@ -63,7 +77,7 @@ public class AppContainer
         var container = new ServiceCollection();
 
         // 注入数据库上下文
-        container.AddDbContext<BookContext>(option =>
+        container.AddDbContext<CatiaAiderDataContext>(option =>
         {
             // 使用 Sqlite 数据库
             option.UseSqlite(Constants.DB_CONNECTION);
@@ -72,13 +86,44 @@ public class AppContainer
         container.AddTransient(_ => new MapperConfiguration(config =>
         {
             // 导入映射规则
-            config.AddProfile<MapperProfile>();
+            config.AddProfile<AutoMapperProfile>();
         }).CreateMapper());
 
         // 注入 CATIA
         container.AddSingleton(typeof(ICatia), sp => Catia.Instance);
 
-        // 创建服务提供者
-        _sp = container.BuildServiceProvider();
+        container.AddSingleton<ILogService, LogService>();
+        container.AddSingleton<IPopupService, PopupService>();
+        container.AddSingleton<IAppConfig, AppConfig>();
+        container.AddSingleton<IAuthorize, AuthorizeService>();
+        container.AddSingleton<ICareTipService, CareTipService>();
+
+        container.AddTransient<IBomItemModelService, BomItemModelService>();
+        container.AddTransient<IHoleColorModelService, HoleColorModelService>();
+        container.AddTransient<IHoleDimensionTemplateService, HoleDimensionTemplateService>();
+        container.AddTransient<IMatchInfoModelService, MatchInfoModelService>();
+        container.AddTransient<IMyConfigModelService, MyConfigModelService>();
+        container.AddTransient<IPart3DParameterModelService, Part3DParameterModelService>();
+        container.AddTransient<IPropertyModelService, PropertyModelService>();
+        container.AddTransient<ISetColorConfigModelService, SetColorConfigModelService>();
+        container.AddTransient<IDatabaseImportService, DatabaseImportService>();
+
+        Container = new PrismContainer(container, built => (built as MyBindableBase)?.FinalAction());
+
+        // The data layer's errors go to the program's log.
+        DomainLog.OnError = (source, exception) => _sp?.GetService<ILogService>()?.Error(exception, source);
+    }
+
+    /// <summary>
+    /// Builds the service provider once every registration is in, and publishes it under each
+    /// name the code reads it by.
+    /// </summary>
+    public ServiceProvider Build()
+    {
+        if (_sp != null) return _sp;
+        _sp = Container.Build();
+        Global.CurrentServiceProvider = _sp;
+        CatiaServiceLocator.ServiceProvider = _sp;
+        return _sp;
     }
 }

@@ -1,5 +1,7 @@
+using System.Globalization;
 using System.Runtime.CompilerServices;
-using System.Windows.Xaml.Window;
+using System.Windows.Media;
+using CatiaAider.UserControls.Views;
 
 namespace System.Windows.Xaml;
 
@@ -20,7 +22,20 @@ public class MessageDialog
     /// </summary>
     [MethodImpl(MethodImplOptions.NoInlining)] public static bool MyMessageBoxShow(string borderColorHex, string messageTitle, string messageContent, string erroContent, string ensureButton = null, string cancelButton = null)
     {
-        return true;
+        // True when closed with OK; false for "show log" or the close button. Shown on the UI thread
+        // whichever thread asks.
+        return Application.Current.Dispatcher.Invoke(() =>
+        {
+            var box = new MyMessageBoxView
+            {
+                Title = messageTitle,
+                DataContext = new { Message = string.IsNullOrEmpty(erroContent) ? messageContent : messageContent + "\n\n" + erroContent }
+            };
+            // Callers also pass a title here; only a colour is used.
+            try { box.BorderBrush = new SolidColorBrush((Color)ColorConverter.ConvertFromString(borderColorHex)); }
+            catch (Exception) { }
+            return box.ShowDialog() == true;
+        });
     }
 
     /// <summary>
@@ -28,6 +43,7 @@ public class MessageDialog
     /// </summary>
     [MethodImpl(MethodImplOptions.NoInlining)] public static bool MsgShow(string borderColorHex, string cnMessage, string enMessage, string erroContent = "")
     {
-        return true;
+        var message = CultureInfo.CurrentUICulture.TwoLetterISOLanguageName == "zh" ? cnMessage : enMessage;
+        return MyMessageBoxShow(borderColorHex, "", message, erroContent);
     }
 }

@@ -1,8 +1,12 @@
 using Microsoft.Extensions.DependencyInjection;
 using Prism;
 using Prism.Events;
+using Prism.Ioc;
 using Prism.Mvvm;
+using System.Collections.Generic;
 using System.ComponentModel;
+using System.Linq.Expressions;
+using System.Runtime.CompilerServices;
 using System.Runtime.InteropServices;
 using System.Windows.Xaml.Service;
 using System.Windows.Xaml.Using;
@@ -19,9 +23,16 @@ namespace System.Windows.Xaml.Mvvm
 
         #region 构造
         /// <summary>
-        /// Every derived view model must supply this.
+        /// The "final constructor": the container runs it once, right after it has built the view
+        /// model (see AppContainer).
         /// </summary>
-        public abstract void FinalAction();
+        public virtual void FinalAction()
+        {
+        }
+
+        public MyBindableBase()
+        {
+        }
 
         public MyBindableBase(IEventAggregator eventAggregator) => this.EventAggregator = eventAggregator;
         #endregion
@@ -47,6 +58,42 @@ namespace System.Windows.Xaml.Mvvm
 
         public string ViewName { get; set; }
         public bool IsViewEnabled { get; set; } = true;
+
+        /// <summary>The view this view model is shown in, when its view sets it.</summary>
+        public FrameworkElement View { get; set; }
+
+        /// <summary>The program's container.</summary>
+        public IContainerProvider Container => Global.CurrentServiceProvider?.GetService<IContainerProvider>();
+
+        protected IContainerProvider _container => Container;
+        #endregion
+
+        #region 属性存取
+        private readonly Dictionary<string, object> _values = new();
+
+        /// <summary>SetProperty under a shorter name.</summary>
+        protected bool Set<T>(ref T storage, T value, [CallerMemberName] string propertyName = null) =>
+            SetProperty(ref storage, value, propertyName);
+
+        /// <summary>The value stored for the calling property, or default until one is set.</summary>
+        protected T GetProperty<T>([CallerMemberName] string propertyName = null) =>
+            GetProperty(default(T), propertyName);
+
+        /// <summary>The value stored for the calling property, or defaultValue until one is set.</summary>
+        protected T GetProperty<T>(T defaultValue, [CallerMemberName] string propertyName = null) =>
+            _values.TryGetValue(propertyName, out var value) ? (T)value : defaultValue;
+
+        /// <summary>The current value of another property, e.g. GetProperty(() => SomeCommand).</summary>
+        protected T GetProperty<T>(Expression<Func<T>> property) => property.Compile()();
+
+        /// <summary>Stores the value for the calling property and raises PropertyChanged if it changed.</summary>
+        protected bool SetProperty<T>(T value, [CallerMemberName] string propertyName = null)
+        {
+            if (_values.TryGetValue(propertyName, out var old) && EqualityComparer<T>.Default.Equals((T)old, value)) return false;
+            _values[propertyName] = value;
+            RaisePropertyChanged(propertyName);
+            return true;
+        }
         #endregion
 
         #region 引用CATIA

@@ -33,13 +33,20 @@ public class AppConfig : IAppConfig
     }
 
 
+    /// <summary>
+    /// Starts loading the settings; IsAlready tells when they are loaded.
+    /// </summary>
     public AppConfig()
     {
+        GetPropertiesFromDb();
     }
 
+    /// <summary>
+    /// Loads once: until a load succeeds, each read of IsAlready tries again.
+    /// </summary>
     private async void GetPropertiesFromDb()
     {
-        if (!_IsAlready) return;
+        if (_IsAlready) return;
 
         this.AppConfigs = new List<MyConfigModelDto>();
         var response =
@@ -49,6 +56,7 @@ public class AppConfig : IAppConfig
         {
             var resultAll = (List<MyConfigModelDto>)response.Body;
             this.AppConfigs = resultAll.FindAll(x => x.IsDeleted == false);
+            _IsAlready = true;
         }
     }
 

@@ -181,6 +181,19 @@ namespace CatiaAider.Domain.Dtos
         public string PropName { get; set; }
 
         public string PropValue { get; set; }
+
+        /// <summary>
+        /// The key (SN) under the name the config API uses. Written after SN, so that reading the
+        /// API's answer back sets the key from Id.
+        /// </summary>
+        [Newtonsoft.Json.JsonProperty(Order = 1)]
+        public int Id { get => SN; set => SN = value; }
+
+        public bool IsDeleted { get; set; }
+
+        public bool IsSelected { get; set; }
+
+        public DateTime UpdatedDate { get; set; }
     }
 
     public class Part3DParameterModelDto : BaseModelDto

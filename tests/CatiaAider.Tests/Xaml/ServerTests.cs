@@ -1,0 +1,105 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Threading;
+using System.Threading.Tasks;
+using System.Windows.Xaml.Authorize;
+using System.Windows.Xaml.ProgramConfig;
+using System.Windows.Xaml.Service;
+using CatiaAider.Domain.Dtos;
+using CatiaAider.Servers;
+using CatiaAider.Shared;
+using Xunit;
+
+namespace CatiaAider.Tests.Xaml;
+
+/// <summary>The jobs that talk to the outside servers, against their stand-ins on this machine.</summary>
+public class ServerTests : IDisposable
+{
+    private readonly ServerStandIn _server;
+
+    public ServerTests()
+    {
+        var probe = new TcpListener(IPAddress.Loopback, 0);
+        probe.Start();
+        int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+        probe.Stop();
+        _server = new ServerStandIn(port);
+        WpfStaticConstants.MY_CONFIG_API_URL = _server.BaseUrl + "/api/MyConfig";
+        WpfStaticConstants.AUTHORIZE_API_URL = _server.BaseUrl + "/api/Authorize";
+    }
+
+    public void Dispose() => _server.Dispose();
+
+    private static AppConfig Loaded()
+    {
+        var config = new AppConfig();
+        var watch = Stopwatch.StartNew();
+        while (!config.IsAlready)
+        {
+            Assert.True(watch.Elapsed < TimeSpan.FromSeconds(10), "settings never loaded");
+            Thread.Sleep(20);
+        }
+        return config;
+    }
+
+    [Fact]
+    public async Task Settings_load_change_and_save_round_trip()
+    {
+        var seed = new List<MyConfigModelDto>
+        {
+            new() { PropName = "Theme", PropValue = "Dark" },
+            new() { PropName = "Theme", PropValue = "Light", IsSelected = true },
+        };
+        Assert.True((await MyHttpHelperService.Instance.PostAsync(seed, WpfStaticConstants.MY_CONFIG_API_URL + "/Creates")).IsSuccess);
+
+        var config = Loaded();
+        Assert.Equal("Light", config.GetValue("Theme"));
+        Assert.Equal("", config.GetValue("Missing"));
+
+        config.SetValue("Blue", "Theme");
+        await config.SaveToFileAsync();
+
+        Assert.Equal("Blue", Loaded().GetValue("Theme"));
+    }
+
+    [Fact]
+    public async Task Refused_device_stays_unlicensed_and_holds_the_single_copy_mutex()
+    {
+        var authorize = new AuthorizeService();
+        await authorize.GetDeviceAuthorizeAsync();
+
+        Assert.Equal(AuthorizeType.NoAuthorize, authorize.Atype);
+        Assert.Contains("not licensed", authorize.Message);
+        Assert.False(AuthorizeTextHelper.GetIslandResultTexts(authorize).Item1);
+
+        ProgramRuntimeManager.Initialize();
+        using (var probe = new Mutex(false, ProgramRuntimeManager.AppMutexName, out bool createdNew))
+            Assert.False(createdNew);
+        ProgramRuntimeManager.Release();
+        using (var probe = new Mutex(false, ProgramRuntimeManager.AppMutexName, out bool createdNew))
+            Assert.True(createdNew);
+    }
+
+    [Fact]
+    public void Log_service_keeps_writes_and_announces_each_entry()
+    {
+        var log = new LogService();
+        LogEntry announced = null;
+        log.LogAdded += (_, e) => announced = e;
+        var marker = Guid.NewGuid().ToString();
+
+        log.Error(new InvalidOperationException(marker), "test");
+
+        Assert.Equal(LogLevel.Error, announced.Level);
+        Assert.Equal(marker, announced.Message);
+        Assert.Same(announced, log.Entries.Single());
+        Assert.Contains(marker, File.ReadAllText(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "log", "CatiaAider.log")));
+        log.Clear();
+        Assert.Empty(log.Entries);
+    }
+}

@@ -221,7 +221,7 @@ public class SunkKeyModel
     }
 
     /// <summary>
-    /// Keyway width tolerance on the shaft side. Normal gives N9 and Tight gives P9; any other
+    /// Keyway width tolerance on the shaft side. Normal gives N9 and Precision gives P9; any other
     /// grade, including values added to the enum later, falls through to H9.
     /// </summary>
     public String GetB1Tolerance(KeywayGrade grade)
@@ -231,7 +231,7 @@ public class SunkKeyModel
 	    return TolN9;
 	}
 
-	if (grade != KeywayGrade.Tight)
+	if (grade != KeywayGrade.Precision)
 	{
 	    return TolH9;
 	}
@@ -240,7 +240,7 @@ public class SunkKeyModel
     }
 
     /// <summary>
-    /// Keyway width tolerance on the hub side. Normal gives Js9 and Tight gives P9, the same column
+    /// Keyway width tolerance on the hub side. Normal gives Js9 and Precision gives P9, the same column
     /// as the shaft side; any other grade falls through to D10.
     /// </summary>
     public String GetB2Tolerance(KeywayGrade grade)
@@ -250,7 +250,7 @@ public class SunkKeyModel
 	    return TolJs9;
 	}
 
-	if (grade != KeywayGrade.Tight)
+	if (grade != KeywayGrade.Precision)
 	{
 	    return TolD10;
 	}

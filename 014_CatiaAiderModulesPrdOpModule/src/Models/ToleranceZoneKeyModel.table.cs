@@ -85,11 +85,11 @@ public partial class ToleranceZoneKeyModel
     };
 
     /// <summary>
-    /// Zone rows carry no overrides, so every cell label is the column header alone. The row number
-    /// from rowsSpec is passed on as the grade.
+    /// Zone rows carry no overrides, so every cell label is the column header followed by the
+    /// row's IT grade from rowsSpec, for example "H" in row 6 gives "H6".
     /// </summary>
     private static ToleranceKeyboardTable BuildZoneTable(string[] headers, (int, string)[] rowsSpec, IReadOnlyList<ToleranceZoneKeyModel> zones) =>
-        BuildTable(CreateColumns(headers), rowsSpec.Select(row => (row.Item2, row.Item1, new (string, int)[] { })).ToArray(), (grade, label, _) => CreateCell(zones, grade, label));
+        BuildTable(CreateColumns(headers), rowsSpec.Select(row => (row.Item2, row.Item1, new (string, int)[] { })).ToArray(), (grade, label, _) => CreateCell(zones, grade, label + grade));
 
     /// <summary>
     /// rowsSpec holds (row label, grade, overrides). createCell receives the grade, the cell label
@@ -146,8 +146,9 @@ public partial class ToleranceZoneKeyModel
     });
 
     /// <summary>
-    /// Every base-fit cell starts empty regardless of its label. The last argument, which
-    /// BuildTable passes as the column group, becomes Priority.
+    /// A base-fit cell is empty unless its fit list holds a fit of the row's grade (the hole grade
+    /// here) whose shaft letters are the cell's column letter, so "H7/K" is kept by "H7/k6". The
+    /// last argument, which BuildTable passes as the column group, becomes Priority.
     /// </summary>
     private static ToleranceZoneKeyModel CreateHoleBaseFitCell(int grade, string label, int priority) => new()
     {
@@ -155,19 +156,29 @@ public partial class ToleranceZoneKeyModel
         Label = label,
         Code = label,
         IsHoleZone = false,
-        IsEmpty = true,
+        IsEmpty = !HoldsFit(HoleBaseFits, fit => fit.HoleGrade, grade, label),
         Grade = grade
     };
 
+    /// <summary>
+    /// The same rule against ShaftBaseFits, matched on the shaft grade, so "h6/k" is kept by "H7/k6".
+    /// </summary>
     private static ToleranceZoneKeyModel CreateShaftBaseFitCell(int grade, string label, int priority) => new()
     {
         Priority = priority,
         Label = label,
         Code = label,
         IsHoleZone = true,
-        IsEmpty = true,
+        IsEmpty = !HoldsFit(ShaftBaseFits, fit => fit.ShaftGrade, grade, label),
         Grade = grade
     };
+
+    private static bool HoldsFit(IReadOnlyList<ToleranceZoneKeyModel> fits, Func<ToleranceZoneKeyModel, int> fitGrade, int grade, string label)
+    {
+        var letter = label.Substring(label.IndexOf('/') + 1);
+        return fits.Any(fit => fitGrade(fit) == grade &&
+            string.Equals(fit.Label!.Split('/')[1].TrimEnd("0123456789".ToCharArray()), letter, StringComparison.OrdinalIgnoreCase));
+    }
 
     /// <summary>
     /// All columns go into group 1, so labels get no prefix and the table has a single "Backlash"
@@ -182,12 +193,15 @@ public partial class ToleranceZoneKeyModel
         }).ToList();
     }
 
+    /// <summary>
+    /// One row per IT grade that the zone lists hold, one column per letter.
+    /// </summary>
     public static ToleranceKeyboardTable BuildHoleZoneTable() => BuildZoneTable(HoleLetters, [
-        (0, "H"), (1, "G"), (2, "F"), (3, "E"), (4, "D"), (5, "C"), (6, "B"), (7, "A"), (8, "AB"), (9, "AC")
+        (6, "6"), (7, "7"), (8, "8"), (9, "9"), (10, "10"), (11, "11")
     ], HoleZones);
 
     public static ToleranceKeyboardTable BuildShaftZoneTable() => BuildZoneTable(ShaftLetters, [
-        (0, "h"), (1, "g"), (2, "f"), (3, "e"), (4, "d"), (5, "c"), (6, "b"), (7, "a"), (8, "ab"), (9, "ac")
+        (5, "5"), (6, "6"), (7, "7"), (8, "8"), (9, "9"), (10, "10"), (11, "11")
     ], ShaftZones);
 
     /// <summary>

@@ -1,0 +1,45 @@
+// Stand-in for CATIA V5's HybridShapeTypeLib type library (wireframe and surface elements and their factory).
+// Interfaces only; the in-memory classes behind them are in StandIn/.
+namespace HybridShapeTypeLib;
+
+using System;
+using INFITF;
+using KnowledgewareTypeLib;
+using MECMOD;
+
+public interface HybridShapeFactory : Factory
+{
+    HybridShapePointCoord AddNewPointCoord(double iX, double iY, double iZ);
+    HybridShapeLinePtPt AddNewLinePtPt(Reference iPtOrigine, Reference iPtExtremity);
+    HybridShapeDirection AddNewDirectionByCoord(double iX, double iY, double iZ);
+}
+
+public interface HybridShapePointCoord : Point
+{
+    Length X { get; }
+    Length Y { get; }
+    Length Z { get; }
+}
+
+public interface HybridShapeLinePtPt : Line
+{
+    Reference PtOrigine { get; set; }
+    Reference PtExtremity { get; set; }
+}
+
+public interface HybridShapeDirection : HybridShape
+{
+    void GetComponents(Array oComponents);
+}
+
+public interface HybridShapePointOnCurve : Point { }
+
+public interface HybridShapeCircle : HybridShape
+{
+    Length Radius { get; }
+}
+
+public interface HybridShapeEllipse : HybridShape
+{
+    Length MinorRadius { get; }
+}

@@ -1,0 +1,21 @@
+// Stand-in for CATIA V5's PARTITF type library (part design features).
+// Interfaces only; the in-memory classes behind them are in StandIn/.
+namespace PARTITF;
+
+using INFITF;
+using KnowledgewareTypeLib;
+
+public interface ShapeFactory : Factory { }
+
+public interface Hole : MECMOD.Shape
+{
+    Limit BottomLimit { get; }
+    Length Diameter { get; }
+}
+
+public interface Limit : AnyObject
+{
+    Length Dimension { get; }
+}
+
+public interface Pattern : MECMOD.Shape { }

@@ -1,0 +1,20 @@
+// Stand-in for CATIA V5's SPATypeLib type library (space analysis: measurements).
+// Interfaces only; the in-memory classes behind them are in StandIn/.
+namespace SPATypeLib;
+
+using System;
+using INFITF;
+
+public interface SPAWorkbench : Workbench
+{
+    Measurable GetMeasurable(Reference iMeasuredItem);
+}
+
+public interface Measurable : AnyObject
+{
+    double Length { get; }
+    double Area { get; }
+    double Volume { get; }
+    void GetCOG(Array oCoordinates);
+    void GetPointsOnCurve(ref object[] oCoordinates);
+}

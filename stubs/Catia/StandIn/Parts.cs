@@ -1,0 +1,280 @@
+// Stand-in for CATIA V5 (the host program, not rebuilt): parts, bodies, sketches, geometric elements and the
+// factories. Factories make objects that hold what they were asked for and list them in Created; no geometry is
+// computed. Elements (edges, faces, planes, points) carry the data a test or caller gives them.
+namespace CatiaStandIn;
+
+using System;
+using System.Collections.Generic;
+using HybridShapeTypeLib;
+using INFITF;
+using KnowledgewareTypeLib;
+using MECMOD;
+
+public class StandInPart : StandInObject, Part
+{
+    public StandInPart(string name) : base(name)
+    {
+        Bodies = new StandInBodies(this);
+        MainBody = Bodies.Add();
+        HybridBodies = new StandInHybridBodies(this);
+        Constraints = new StandInConstraints(this);
+        Parameters = new StandInParameters(this, "Parameters");
+        ShapeFactory = new StandInShapeFactory { Owner = this };
+        HybridShapeFactory = new StandInHybridShapeFactory { Owner = this };
+        Items["CATMatManagerVBExt"] = new StandInMaterialManager { Owner = this };
+    }
+
+    public StandInBodies Bodies { get; }
+    Bodies Part.Bodies => Bodies;
+    public Body MainBody { get; set; }
+    public StandInHybridBodies HybridBodies { get; }
+    HybridBodies Part.HybridBodies => HybridBodies;
+    public Constraints Constraints { get; }
+    public StandInParameters Parameters { get; }
+    Parameters Part.Parameters => Parameters;
+    public StandInShapeFactory ShapeFactory { get; }
+    Factory Part.ShapeFactory => ShapeFactory;
+    public StandInHybridShapeFactory HybridShapeFactory { get; }
+    Factory Part.HybridShapeFactory => HybridShapeFactory;
+    public AnyObject InWorkObject { get; set; }
+
+    /// <summary>Objects passed to UpdateObject, in order.</summary>
+    public List<AnyObject> UpdatedObjects { get; } = new();
+    public int UpdateCount { get; private set; }
+
+    public Reference CreateReferenceFromObject(AnyObject iObject) => iObject as Reference ?? new StandInReference(iObject) { Owner = this };
+    public void UpdateObject(AnyObject iObject) => UpdatedObjects.Add(iObject);
+    public void Update() => UpdateCount++;
+}
+
+public class StandInBodies : StandInCollection<Body>, Bodies
+{
+    public StandInBodies(object owner) : base(owner, "Bodies") { }
+
+    /// <summary>The first body is "PartBody", then "Body.2", "Body.3", …</summary>
+    public Body Add() => Append(new StandInBody(Count == 0 ? "PartBody" : NextName("Body")));
+}
+
+public class StandInBody : StandInObject, Body
+{
+    public StandInBody(string name) : base(name)
+    {
+        Shapes = new StandInShapes(this);
+        Sketches = new StandInSketches(this);
+        HybridBodies = new StandInHybridBodies(this);
+        HybridShapes = new StandInHybridShapes(this);
+    }
+
+    public StandInShapes Shapes { get; }
+    Shapes Body.Shapes => Shapes;
+    public Sketches Sketches { get; }
+    public HybridBodies HybridBodies { get; }
+    public HybridShapes HybridShapes { get; }
+}
+
+public class StandInShapes(object owner) : StandInCollection<Shape>(owner, "Shapes"), Shapes;
+
+public class StandInConstraints(object owner) : StandInCollection<Constraint>(owner, "Constraints"), Constraints;
+
+public class StandInHybridShapes(object owner) : StandInCollection<HybridShape>(owner, "HybridShapes"), HybridShapes;
+
+public class StandInHybridBodies(object owner) : StandInCollection<HybridBody>(owner, "HybridBodies"), HybridBodies
+{
+    public HybridBody Add() => Append(new StandInHybridBody(NextName("Geometrical Set")));
+}
+
+public class StandInHybridBody : StandInObject, HybridBody
+{
+    public StandInHybridBody(string name) : base(name)
+    {
+        HybridShapes = new StandInHybridShapes(this);
+        HybridBodies = new StandInHybridBodies(this);
+    }
+
+    public StandInHybridShapes HybridShapes { get; }
+    HybridShapes HybridBody.HybridShapes => HybridShapes;
+    public HybridBodies HybridBodies { get; }
+    public void AppendHybridShape(HybridShape iHybriShape) => HybridShapes.Append(iHybriShape);
+}
+
+public class StandInSketches(object owner) : StandInCollection<Sketch>(owner, "Sketches"), Sketches
+{
+    public Sketch Add(Reference iPlane) => Append(new StandInSketch(NextName("Sketch")) { Plane = iPlane });
+}
+
+public class StandInSketch : StandInObject, Sketch
+{
+    public StandInSketch(string name) : base(name) => Factory2D = new StandInFactory2D { Owner = this };
+
+    public Reference Plane { get; set; }
+    public StandInFactory2D Factory2D { get; }
+    public bool IsInEdition { get; private set; }
+    public Axis2D AbsoluteAxis { get; } = new StandInAxis2D();
+
+    /// <summary>Origin, H direction and V direction (9 values) as last set.</summary>
+    public double[] AxisData { get; private set; } = [0, 0, 0, 1, 0, 0, 0, 1, 0];
+
+    public Factory2D OpenEdition()
+    {
+        IsInEdition = true;
+        return Factory2D;
+    }
+
+    public void CloseEdition() => IsInEdition = false;
+    public void SetAbsoluteAxisData(object[] iAxisData) => AxisData = StandInViewpoint3D.ToDoubles(iAxisData);
+    public void GetAbsoluteAxisData(object[] oAxisData) => StandInViewpoint3D.Fill(AxisData, oAxisData);
+}
+
+public class StandInAxis2D : StandInObject, Axis2D
+{
+    public StandInAxis2D() : base("AbsoluteAxis") { }
+}
+
+public class StandInFactory2D : StandInObject, Factory2D
+{
+    public List<AnyObject> Created { get; } = new();
+
+    public Point2D CreatePoint(double iX, double iY) => Made(new StandInPoint2D(iX, iY));
+
+    public Line2D CreateLine(double iX1, double iY1, double iX2, double iY2) =>
+        Made(new StandInLine2D { StartPoint = new StandInPoint2D(iX1, iY1), EndPoint = new StandInPoint2D(iX2, iY2) });
+
+    private T Made<T>(T item) where T : StandInObject
+    {
+        item.Owner = this;
+        Created.Add(item);
+        return item;
+    }
+}
+
+public class StandInPoint2D(double x, double y) : StandInObject("Point"), Point2D
+{
+    public double X { get; private set; } = x;
+    public double Y { get; private set; } = y;
+
+    public void GetCoordinates(Array oCoordinates) => StandInViewpoint3D.Fill([X, Y], oCoordinates);
+
+    public void SetData(double iX, double iY) => (X, Y) = (iX, iY);
+}
+
+public class StandInLine2D : StandInObject, Line2D
+{
+    public StandInLine2D() : base("Line") { }
+
+    public Point2D StartPoint { get; set; }
+    public Point2D EndPoint { get; set; }
+}
+
+public class StandInShapeFactory : StandInObject, PARTITF.ShapeFactory
+{
+    public List<AnyObject> Created { get; } = new();
+}
+
+public class StandInHybridShapeFactory : StandInObject, HybridShapeFactory
+{
+    public List<AnyObject> Created { get; } = new();
+
+    public HybridShapePointCoord AddNewPointCoord(double iX, double iY, double iZ) => Made(new StandInPointCoord(iX, iY, iZ));
+
+    public HybridShapeLinePtPt AddNewLinePtPt(Reference iPtOrigine, Reference iPtExtremity) =>
+        Made(new StandInLinePtPt { PtOrigine = iPtOrigine, PtExtremity = iPtExtremity });
+
+    public HybridShapeDirection AddNewDirectionByCoord(double iX, double iY, double iZ) => Made(new StandInDirection(iX, iY, iZ));
+
+    private T Made<T>(T item) where T : StandInObject
+    {
+        item.Owner = this;
+        item.Name = $"{item.Name}.{Created.Count + 1}";
+        Created.Add(item);
+        return item;
+    }
+}
+
+/// <summary>A reference to an object (what Part.CreateReferenceFromObject and SelectedElement.Reference give).</summary>
+public class StandInReference(AnyObject target) : StandInObject(target?.Name ?? ""), Reference
+{
+    public AnyObject Target { get; } = target;
+    public string DisplayName => Name;
+}
+
+public class StandInEdge(string name = "Edge") : StandInObject(name), Edge
+{
+    public string DisplayName => Name;
+}
+
+public class StandInFace(string name = "Face") : StandInObject(name), Face
+{
+    public string DisplayName => Name;
+}
+
+/// <summary>A plane with the origin and axes it is given.</summary>
+public class StandInPlane(string name = "Plane") : StandInObject(name), Plane
+{
+    public double[] Origin { get; set; } = [0, 0, 0];
+    public double[] FirstAxis { get; set; } = [1, 0, 0];
+    public double[] SecondAxis { get; set; } = [0, 1, 0];
+
+    public void GetOrigin(ref object[] oOrigin) => StandInViewpoint3D.Fill(Origin, oOrigin);
+    public void GetFirstAxis(ref object[] oFirstAxis) => StandInViewpoint3D.Fill(FirstAxis, oFirstAxis);
+    public void GetSecondAxis(ref object[] oSecondAxis) => StandInViewpoint3D.Fill(SecondAxis, oSecondAxis);
+}
+
+public class StandInPoint(string name = "Point") : StandInObject(name), Point
+{
+    public double[] Coordinates { get; set; } = [0, 0, 0];
+
+    public virtual void GetCoordinates(Array oCoordinates) => StandInViewpoint3D.Fill(Coordinates, oCoordinates);
+
+    public virtual void SetCoordinates(Array iCoordinates)
+    {
+        for (var i = 0; i < 3; i++) Coordinates[i] = Convert.ToDouble(iCoordinates.GetValue(i));
+    }
+}
+
+public class StandInPointCoord : StandInPoint, HybridShapePointCoord
+{
+    public StandInPointCoord(double x, double y, double z) : base("Point")
+    {
+        X = new StandInLength("X", x) { Owner = this };
+        Y = new StandInLength("Y", y) { Owner = this };
+        Z = new StandInLength("Z", z) { Owner = this };
+    }
+
+    public Length X { get; }
+    public Length Y { get; }
+    public Length Z { get; }
+
+    public override void GetCoordinates(Array oCoordinates) => StandInViewpoint3D.Fill([X.Value, Y.Value, Z.Value], oCoordinates);
+
+    public override void SetCoordinates(Array iCoordinates)
+    {
+        X.Value = Convert.ToDouble(iCoordinates.GetValue(0));
+        Y.Value = Convert.ToDouble(iCoordinates.GetValue(1));
+        Z.Value = Convert.ToDouble(iCoordinates.GetValue(2));
+    }
+}
+
+public class StandInLinePtPt() : StandInObject("Line"), HybridShapeLinePtPt
+{
+    public Reference PtOrigine { get; set; }
+    public Reference PtExtremity { get; set; }
+}
+
+public class StandInDirection(double x, double y, double z) : StandInObject("Direction"), HybridShapeDirection
+{
+    public double[] Components { get; } = [x, y, z];
+
+    public void GetComponents(Array oComponents) => StandInViewpoint3D.Fill(Components, oComponents);
+}
+
+public class StandInHole(string name = "Hole") : StandInObject(name), PARTITF.Hole
+{
+    public StandInLimit BottomLimit { get; } = new();
+    PARTITF.Limit PARTITF.Hole.BottomLimit => BottomLimit;
+    public Length Diameter { get; } = new StandInLength("Diameter", 10);
+}
+
+public class StandInLimit : StandInObject, PARTITF.Limit
+{
+    public Length Dimension { get; } = new StandInLength("Depth", 10);
+}

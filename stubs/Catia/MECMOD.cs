@@ -117,7 +117,13 @@ public interface Factory2D : Factory
 {
     Point2D CreatePoint(double iX, double iY);
     Line2D CreateLine(double iX1, double iY1, double iX2, double iY2);
+    ControlPoint2D CreateControlPoint(double iX, double iY);
+    Spline2D CreateSpline(object[] iPoints);
 }
+
+public interface ControlPoint2D : Point2D { }
+
+public interface Spline2D : AnyObject { }
 
 public interface Point2D : AnyObject
 {

@@ -5,7 +5,12 @@ namespace PARTITF;
 using INFITF;
 using KnowledgewareTypeLib;
 
-public interface ShapeFactory : Factory { }
+public interface ShapeFactory : Factory
+{
+    Pocket AddNewPocket(MECMOD.Sketch iSketch, double iHeight);
+}
+
+public interface Pocket : MECMOD.Shape { }
 
 public interface Hole : MECMOD.Shape
 {

@@ -139,6 +139,11 @@ public class StandInFactory2D : StandInObject, Factory2D
     public Line2D CreateLine(double iX1, double iY1, double iX2, double iY2) =>
         Made(new StandInLine2D { StartPoint = new StandInPoint2D(iX1, iY1), EndPoint = new StandInPoint2D(iX2, iY2) });
 
+    public ControlPoint2D CreateControlPoint(double iX, double iY) => Made(new StandInControlPoint2D(iX, iY));
+
+    /// <summary>A spline through the given points (control points or points made by this factory).</summary>
+    public Spline2D CreateSpline(object[] iPoints) => Made(new StandInSpline2D { Points = Array.ConvertAll(iPoints, p => (Point2D)p) });
+
     private T Made<T>(T item) where T : StandInObject
     {
         item.Owner = this;
@@ -157,6 +162,15 @@ public class StandInPoint2D(double x, double y) : StandInObject("Point"), Point2
     public void SetData(double iX, double iY) => (X, Y) = (iX, iY);
 }
 
+public class StandInControlPoint2D(double x, double y) : StandInPoint2D(x, y), ControlPoint2D;
+
+public class StandInSpline2D : StandInObject, Spline2D
+{
+    public StandInSpline2D() : base("Spline") { }
+
+    public Point2D[] Points { get; set; }
+}
+
 public class StandInLine2D : StandInObject, Line2D
 {
     public StandInLine2D() : base("Line") { }
@@ -168,6 +182,16 @@ public class StandInLine2D : StandInObject, Line2D
 public class StandInShapeFactory : StandInObject, PARTITF.ShapeFactory
 {
     public List<AnyObject> Created { get; } = new();
+
+    /// <summary>A pocket of the sketch's profile, iHeight deep, appended to the part's in-work (else main) body.</summary>
+    public PARTITF.Pocket AddNewPocket(Sketch iSketch, double iHeight)
+    {
+        var pocket = new StandInPocket { Sketch = iSketch, Height = iHeight, Name = $"Pocket.{Created.Count + 1}" };
+        var part = (StandInPart)Owner;
+        ((StandInShapes)((part.InWorkObject as Body) ?? part.MainBody).Shapes).Append(pocket);
+        Created.Add(pocket);
+        return pocket;
+    }
 }
 
 public class StandInHybridShapeFactory : StandInObject, HybridShapeFactory
@@ -277,4 +301,12 @@ public class StandInHole(string name = "Hole") : StandInObject(name), PARTITF.Ho
 public class StandInLimit : StandInObject, PARTITF.Limit
 {
     public Length Dimension { get; } = new StandInLength("Depth", 10);
+}
+
+public class StandInPocket : StandInObject, PARTITF.Pocket
+{
+    public StandInPocket() : base("Pocket") { }
+
+    public Sketch Sketch { get; set; }
+    public double Height { get; set; }
 }

@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using System.Runtime.CompilerServices;
 using System.Runtime.InteropServices;
 using System.Security;
@@ -14,6 +15,11 @@ public class Catia : ICatia
 
 
     private INFITF.Application? inst;
+
+    /// <summary>
+    /// The one connection the program shares; the container hands it out as ICatia.
+    /// </summary>
+    public static Catia Instance { get; } = new();
 
     [MethodImpl(MethodImplOptions.NoInlining)]
     public Catia()
@@ -70,9 +76,9 @@ public class Catia : ICatia
     public Application? App
     {
         [MethodImpl(MethodImplOptions.NoInlining)]
-        get => null;
+        get => inst;
         [MethodImpl(MethodImplOptions.NoInlining)]
-        set { }
+        set => inst = value;
     }
 
     public virtual string CatiaVersionFromApplication
@@ -93,21 +99,71 @@ public class Catia : ICatia
         return null;
     }
 
+    /// <summary>
+    /// Takes the running CATIA from the running object table. Without CATIA (or COM) it answers
+    /// false, logs why and keeps App as it was.
+    /// </summary>
     [MethodImpl(MethodImplOptions.NoInlining)]
     public bool GetApp()
     {
-        return true;
+        try
+        {
+            var clsid = Type.GetTypeFromProgID("CATIA.Application", true)!.GUID;
+            GetActiveObject(ref clsid, IntPtr.Zero, out var obj);
+            App = (Application)obj;
+            return true;
+        }
+        catch (Exception ex)
+        {
+            LogFailure(nameof(GetApp), ex.Message);
+            return false;
+        }
     }
 
     [MethodImpl(MethodImplOptions.NoInlining)]
     public Task<bool> GetActiveApp(bool isCn)
     {
-        return null;
+        return Task.Run(() => Attach(GetActiveCatia, isCn, nameof(GetActiveApp)));
     }
 
     [MethodImpl(MethodImplOptions.NoInlining)]
     public Task<bool> GetActiveAppRotPid(bool isCn)
     {
-        return null;
+        return Task.Run(() => Attach(GetActiveCatiaRotPid, isCn, nameof(GetActiveAppRotPid)));
     }
+
+    private delegate int NativeConnect(out IntPtr ppunk, string macroFilePath, bool isCn, out string errorMessage);
+
+    /// <summary>
+    /// Calls the native connector (status 0 is success) and keeps the application it returns.
+    /// A failing status, a missing DLL or a failed cast answers false and is logged.
+    /// </summary>
+    private bool Attach(NativeConnect connect, bool isCn, string caller)
+    {
+        var unknown = IntPtr.Zero;
+        try
+        {
+            Directory.CreateDirectory(Utils.TmpFolder);
+            var status = connect(out unknown, Path.Combine(Utils.TmpFolder, "GetActiveCatia.CATScript"), isCn, out var errorMessage);
+            if (status != 0 || unknown == IntPtr.Zero)
+            {
+                LogFailure(caller, $"{status} {errorMessage}");
+                return false;
+            }
+
+            App = (Application)Marshal.GetObjectForIUnknown(unknown);
+            return true;
+        }
+        catch (Exception ex)
+        {
+            LogFailure(caller, ex.Message);
+            return false;
+        }
+        finally
+        {
+            if (unknown != IntPtr.Zero) Marshal.Release(unknown);
+        }
+    }
+
+    private static void LogFailure(string caller, string reason) => Console.Error.WriteLine($"[Catia.{caller}] 连接CATIA失败: {reason}");
 }

@@ -13,6 +13,14 @@ namespace CatiaInterop.Shared.Helpers
             return SafeTruncateNoHash(FilterToCenterOfBalance(rawName).ConvertToSafeFilename(), maxLen);
         }
 
+        /// <summary>
+        /// Replaces each character Windows forbids in file names (and control characters) by '_'.
+        /// </summary>
+        public static string ConvertToSafeFilename(this string s)
+        {
+            return new string(s.Select(c => c < ' ' || "\\/:*?\"<>|".Contains(c) ? '_' : c).ToArray());
+        }
+
         private static string FilterToCenterOfBalance(string s)
         {
             // Keeps the text after the last backslash, then after the last '#', then before the

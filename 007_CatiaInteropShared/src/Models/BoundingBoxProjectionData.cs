@@ -21,6 +21,19 @@ public readonly struct BoundingBoxProjectionData
 
     public readonly Vector3 Up;
 
+    public Matrix4x4 ModelViewMatrix => MatrixToEye;
+
+    public double PerspectiveSceneRatio => ScaleOfUnitToViewer;
+
+    public double ImageWidth => ViewerW;
+
+    public double ImageHeight => ViewerH;
+
+    /// <summary>
+    /// The viewpoint's focus distance: at that depth one model unit is PerspectiveSceneRatio pixels.
+    /// </summary>
+    public double ViewportPerspectiveFB { get; init; }
+
     public BoundingBoxProjectionData(double viewerW, double viewerH, Matrix4x4 matrixToEye, double scaleOfUnitToViewer, Vector3 origin, Vector3 sight, Vector3 up)
     {
         ViewerW = viewerW;
@@ -73,6 +86,9 @@ public readonly struct BoundingBoxProjectionData
         // 30° ≈ 1155 visible units; a 600-pixel viewer yields ≈ 0.52.
         var unitToEyeScale = activeViewer.Height / visibleHeight;
 
-        return new(activeViewer.Width, activeViewer.Height, matrixProjectToEye, unitToEyeScale, originVector, sightVector, upVector);
+        return new(activeViewer.Width, activeViewer.Height, matrixProjectToEye, unitToEyeScale, originVector, sightVector, upVector)
+        {
+            ViewportPerspectiveFB = viewpoint.FocusDistance
+        };
     }
 }

@@ -59,4 +59,8 @@ public class PartEdgeModel
     public Vector3 EndPoint { get => _endPoint; set => _endPoint = value; }
 
     public double Length { get => _length; private set => _length = value; }
+
+    public Vector3 StartPos { get => StartPoint; set => StartPoint = value; }
+
+    public Vector3 EndPos { get => EndPoint; set => EndPoint = value; }
 }

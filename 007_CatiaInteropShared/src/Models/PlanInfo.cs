@@ -1,5 +1,6 @@
 namespace CatiaInterop.Shared.Models;
 using System;
+using System.Collections.Generic;
 using System.Numerics;
 using INFITF;
 using MECMOD;
@@ -74,6 +75,42 @@ public class PlanInfo
     public Matrix4x4 MatrixToRoot { get => _matrixToRoot; set => _matrixToRoot = value; }
 
     /// <summary>
+    /// 世界坐标系下的原点（同 OringPoint）
+    /// </summary>
+    public Vector3 Point { get => OringPoint; set => OringPoint = value; }
+
+    /// <summary>
+    /// 世界坐标系下的原点（同 OringPoint）
+    /// </summary>
+    public Vector3 Position { get => OringPoint; set => OringPoint = value; }
+
+    /// <summary>
+    /// 世界坐标系下的法向（同 DirectionZ）
+    /// </summary>
+    public Vector3 Normal { get => DirectionZ; set => DirectionZ = value; }
+
+    /// <summary>
+    /// 放置在平面上的零件沿法向的偏移距离
+    /// </summary>
+    public float Distance { get; set; }
+
+    /// <summary>
+    /// 零件是否放在平面的正面（法向一侧）
+    /// </summary>
+    public bool WorthFrontSide { get; set; }
+
+    /// <summary>
+    /// 平面上草图轮廓的角点（世界坐标系）
+    /// </summary>
+    public List<Vector3> Corners { get; set; } = new();
+
+    /// <summary>
+    /// Whether a vector from the origin points up in the plane, along DirectionY; a vector
+    /// square to it counts as up.
+    /// </summary>
+    public bool IsUpward(Vector3 vector) => Vector3.Dot(vector, DirectionY) >= 0;
+
+    /// <summary>
     /// Leaves every vector zero and MatrixToRoot as the all-zero matrix, not identity.
     /// </summary>
     public PlanInfo()
@@ -94,7 +131,7 @@ public class PlanInfo
     public PlanInfo(SelectedElement selectedPlan, bool isNeedCoordInWorld = true)
     {
         // A non-plane selection leaves every field at its default.
-        if (selectedPlan.Value is not Plane plane)
+        if (selectedPlan.Value is not MECMOD.Plane plane)
         {
             return;
         }

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Windows;
 using System.Windows.Media;
 
@@ -40,6 +41,49 @@ public sealed record BaseGridLayoutResult(BaseGridFrame Frame, IReadOnlyList<Bas
             throw new InvalidOperationException(Failure.GetDescription());
         }
         return Frame.With(Labels);
+    }
+
+    /// <summary>
+    /// The board, its grid lines and the labels in board coordinates (U right, V up): placed
+    /// labels, moved ones with the place they were meant for, and the candidates of a label that
+    /// did not fit with the lines they cross. Pens are one screen pixel wide once the board fits
+    /// a width x height view.
+    /// </summary>
+    public IEnumerable<BaseGridPreviewVisual> BuildVisuals(double width, double height, bool isSingleLineFont, bool isCnUI)
+    {
+        var pixel = width > 0 && height > 0
+            ? Math.Max(BBox.Width / width, BBox.Height / height)
+            : Math.Max(BBox.Width, BBox.Height) / 500;
+        BaseGridPreviewVisual Visual(BaseGridPreviewVisualKind kind, GridRect rect, Brush fill, Brush stroke, int? id = null, DashStyle? dash = null) =>
+            new(kind, new RectangleGeometry(new Rect(rect.MinU, rect.MinV, Math.Max(rect.Width, 0), Math.Max(rect.Height, 0))), id)
+            {
+                Fill = fill,
+                Pen = new Pen(stroke, pixel) { DashStyle = dash ?? DashStyles.Solid }
+            };
+
+        yield return Visual(BaseGridPreviewVisualKind.Board, BBox, Brushes.WhiteSmoke, Brushes.DimGray);
+        var conflictLines = Failure.Candidates.SelectMany(c => c.CollidingLineIds).ToHashSet();
+        foreach (var line in Frame.Lines)
+        {
+            yield return conflictLines.Contains(line.Id)
+                ? Visual(BaseGridPreviewVisualKind.ConflictLine, line.Rectangle, Brushes.OrangeRed, Brushes.OrangeRed, line.Id)
+                : Visual(BaseGridPreviewVisualKind.GridLine, line.Rectangle, Brushes.SteelBlue, Brushes.SteelBlue, line.Id);
+        }
+        foreach (var label in Labels)
+        {
+            var moved = label.Bounds != label.PreferredBounds;
+            if (moved)
+                yield return Visual(BaseGridPreviewVisualKind.PreferredOutline, label.PreferredBounds, Brushes.Transparent, Brushes.Gray, label.Id, DashStyles.Dash);
+            // A single-line font is engraved as strokes, so its labels are drawn as outlines only.
+            var fill = isSingleLineFont ? Brushes.Transparent : moved ? Brushes.Orange : Brushes.SeaGreen;
+            yield return Visual(moved ? BaseGridPreviewVisualKind.AdjustedLabel : BaseGridPreviewVisualKind.Label, label.Bounds, fill,
+                moved ? Brushes.DarkOrange : Brushes.DarkGreen, label.Id);
+        }
+        foreach (var candidate in Failure.Candidates)
+        {
+            yield return Visual(candidate.CollidingLabelIds.Count > 0 ? BaseGridPreviewVisualKind.ConflictLabel : BaseGridPreviewVisualKind.FailedLabel,
+                candidate.Layout.Bounds, Brushes.Transparent, Brushes.Red, candidate.Layout.Id, DashStyles.Dot);
+        }
     }
 }
 

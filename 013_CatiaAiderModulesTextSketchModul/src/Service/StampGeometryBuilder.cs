@@ -91,7 +91,7 @@ namespace CatiaAider.Modules.TextSketchModule.Service
         /// The text on one line, baseline at 0 from x = 0, its "0" TextHeight high; CharSpacing is
         /// in outline units (1000 per em).
         /// </summary>
-        private static List<IGeomElement> Text(string text, StampArgs a)
+        internal static List<IGeomElement> Text(string text, StampArgs a)
         {
             if (string.IsNullOrEmpty(text))
                 return new List<IGeomElement>();

@@ -76,6 +76,18 @@ namespace CatiaAider.Modules.TextSketchModule.ViewModels
             _createEnabled = result.Candidates.Count > 0;
             // Text gets no args here, so the message is returned as written without formatting.
             _pendingMessage = result.Candidates.Count == 0 ? Text(".Pending", "方案生成完成后，才能选择版本并创建图纸。", "Preview plan first, then create sheet.") : string.Empty;
+
+            // One list item per candidate: its label and the side of its line it stands on.
+            for (var i = 0; i < result.Candidates.Count; i++)
+            {
+                var layout = result.Candidates[i].Layout;
+                var sign = layout.Side == BaseGridLineSide.Positive ? 1 : -1;
+                var isU = result.Frame.Lines.FirstOrDefault(l => l.Id == layout.Id)?.Axis == BaseGridLineAxis.U;
+                _candidates.Add(new BaseGridPreviewCandidateItem(i + 1, result.Candidates[i],
+                    $"{layout.Text} {DescribeDirection(isU ? new GridVector3(sign, 0, 0) : new GridVector3(0, sign, 0))}"));
+            }
+            // The board is drawn from the start; a size change then fits it.
+            FitWholeBoard();
         }
 
         /// <summary>
@@ -279,7 +291,7 @@ namespace CatiaAider.Modules.TextSketchModule.ViewModels
         private string BuildSummary(int count)
             => Text(
                 ".Summary",
-                $"网格 {_settings.VerticalAxis.Labels.Count} x {_settings.HorizontalAxis.Labels.Count}, v 候选 {count} 个",
+                $"网格 {_settings.VerticalAxis.Labels.Count} x {_settings.HorizontalAxis.Labels.Count}, 候选 {count} 个",
                 $"Grid {_settings.VerticalAxis.Labels.Count} x {_settings.HorizontalAxis.Labels.Count}, {count} candidate(s). ");
 
         private static string DescribeDirection(GridVector3 direction)

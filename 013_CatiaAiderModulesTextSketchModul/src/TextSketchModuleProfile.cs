@@ -9,7 +9,7 @@ using CatiaAider.Modules.TextSketchModule.Service;
 namespace CatiaAider.Modules.TextSketchModule
 {
     /// <summary>
-    /// Both hooks are empty, so loading this module registers no types and does no startup work.
+    /// Registers the text sketch page for navigation, with its view model; no startup work.
     /// </summary>
     public class TextSketchModuleProfile : IModule
     {
@@ -19,6 +19,7 @@ namespace CatiaAider.Modules.TextSketchModule
 
         public void RegisterTypes(IContainerRegistry containerRegistry)
         {
+            containerRegistry.RegisterForNavigation<TextSketchView, ViewModels.Configuration.TextSketchViewModel>();
         }
     }
 }

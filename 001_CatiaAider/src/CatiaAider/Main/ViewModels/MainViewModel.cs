@@ -347,7 +347,7 @@ public partial class MainViewModel : MyBindableBase
             new MenuBar {Icon = "\ue62e", Title = StVar.BoltInsertModuleName, NameSpace = "ManufacturingView"}, 
             new MenuBar {Icon = "\ue63d", Title = StVar.HoleCheckModuleName, NameSpace ="MultiModelSequenceView"},
             new MenuBar {Icon = "\ue62a", Title = StVar.RePartNumberModuleName, NameSpace = "DialogView"},
-            new MenuBar {Icon = "\ue616", Title = StVar.TextSketchModuleName, NameSpace ="TormeRexView"},
+            new MenuBar {Icon = "\ue616", Title = StVar.TextSketchModuleName, NameSpace ="TextSketchView"},
             new MenuBar {Icon = "\ue655", Title = StVar.SetColorModuleName, NameSpace = "ToExcelView"},
             new MenuBar {Icon = "\ue64d", Title = StVar.ToExcelModuleName, NameSpace = "ExcelToPpt"},
             new MenuBar {Icon = "\ue730", Title = StVar.DrawingModuleName, NameSpace = "DrawingView"},

@@ -85,4 +85,9 @@ namespace System.Windows.Xaml
             
         }
     }
+
+    /// <summary>Outcome of RunIfNeeded (which has no body).</summary>
+    public class ClickOnceDatabaseMigrationResult
+    {
+    }
 }

@@ -1,4 +1,3 @@
-using CatiaAider.UserControls.UserControl.Action;
 using CatiaInterop.Shared;
 using INFITF;
 using KnowledgewareTypeLib;

@@ -1,4 +1,3 @@
-using CatiaAider.UserControls.UserControl.Action;
 using INFITF;
 using ProductStructureTypeLib;
 using System.Collections.Generic;

@@ -1,5 +1,4 @@
 using CatiaAider.Shared;
-using CatiaAider.UserControls.UserControl.Action;
 using INFITF;
 using ProductStructureTypeLib;
 using System.Collections.ObjectModel;

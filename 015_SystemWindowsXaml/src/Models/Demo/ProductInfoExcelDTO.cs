@@ -167,20 +167,20 @@ public class ProductInfoExcelDTO : ProductInfoDTOBase
     {
         // Keys are compared with ordinal, case-sensitive equality. If a key is already present,
         // only its first entry is updated and no new entry is added.
-        var existing = this.PropertyItems?.FirstOrDefault(x => x.Key == key);
+        var existing = this.PropertyKeyValues?.FirstOrDefault(x => x.Key == key);
         if (existing != null)
         {
             existing.Value = value;
             return;
         }
 
-        // PropertyItems is created here on first use. The lookup above uses ?. so that a null list
+        // PropertyKeyValues is created here on first use. The lookup above uses ?. so that a null list
         // counts as "not found" rather than throwing.
-        if (this.PropertyItems == null)
+        if (this.PropertyKeyValues == null)
         {
-            this.PropertyItems = [];
+            this.PropertyKeyValues = [];
         }
-        this.PropertyItems.Add(new PropertyKeyValue { Key = key, Value = value });
+        this.PropertyKeyValues.Add(new PropertyKeyValue { Key = key, Value = value });
     }
 
     /// <summary>
@@ -188,16 +188,16 @@ public class ProductInfoExcelDTO : ProductInfoDTOBase
     /// </summary>
     public void RemoveProperty(string key)
     {
-        if (this.PropertyItems == null)
+        if (this.PropertyKeyValues == null)
         {
             return;
         }
 
         // Only the first entry with this key is removed. Any later duplicates stay in the list.
-        var existing = this.PropertyItems.FirstOrDefault(x => x.Key == key);
+        var existing = this.PropertyKeyValues.FirstOrDefault(x => x.Key == key);
         if (existing != null)
         {
-            _ = this.PropertyItems.Remove(existing);
+            _ = this.PropertyKeyValues.Remove(existing);
         }
     }
 
@@ -206,9 +206,9 @@ public class ProductInfoExcelDTO : ProductInfoDTOBase
     /// </summary>
     public void ClearProperty()
     {
-        // When PropertyItems is null this does nothing. Otherwise the same collection instance is
+        // When PropertyKeyValues is null this does nothing. Otherwise the same collection instance is
         // kept and emptied, so UI bindings to it stay attached.
-        this.PropertyItems?.Clear();
+        this.PropertyKeyValues?.Clear();
     }
 
     /// <summary>

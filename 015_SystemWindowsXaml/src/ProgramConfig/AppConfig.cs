@@ -17,6 +17,7 @@ public class AppConfig : IAppConfig
     private readonly IMyConfigModelService myConfigModelService;
     private List<MyConfigModelDto> Configs;
     private bool _IsAlready = false;
+    private bool _isLoading;
 
 
     public List<MyConfigModelDto> AppConfigs { get; set; }
@@ -42,11 +43,12 @@ public class AppConfig : IAppConfig
     }
 
     /// <summary>
-    /// Loads once: until a load succeeds, each read of IsAlready tries again.
+    /// Loads once: until a load succeeds, each read of IsAlready tries again (one load at a time).
     /// </summary>
     private async void GetPropertiesFromDb()
     {
-        if (_IsAlready) return;
+        if (_IsAlready || _isLoading) return;
+        _isLoading = true;
 
         this.AppConfigs = new List<MyConfigModelDto>();
         var response =
@@ -58,6 +60,7 @@ public class AppConfig : IAppConfig
             this.AppConfigs = resultAll.FindAll(x => x.IsDeleted == false);
             _IsAlready = true;
         }
+        _isLoading = false;
     }
 
     /// <summary>

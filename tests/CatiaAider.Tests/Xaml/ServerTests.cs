@@ -17,7 +17,11 @@ using Xunit;
 
 namespace CatiaAider.Tests.Xaml;
 
-/// <summary>The jobs that talk to the outside servers, against their stand-ins on this machine.</summary>
+/// <summary>
+/// The jobs that talk to the outside servers, against their stand-ins on this machine. The server
+/// addresses are process-wide settings, so every test class that sets them joins this collection.
+/// </summary>
+[Collection("Servers")]
 public class ServerTests : IDisposable
 {
     private readonly ServerStandIn _server;

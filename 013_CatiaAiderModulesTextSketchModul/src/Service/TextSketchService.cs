@@ -62,7 +62,6 @@ namespace CatiaAider.Modules.TextSketchModule.Service
         public static SelectedElement Pick(Document document, string message, params object[] types)
         {
             var selection = document.Selection;
-            selection.Clear();
             if (selection.SelectElement2(types, message, false) != "Normal" || selection.Count == 0)
                 return null;
             var picked = selection.Item(1);

@@ -12,6 +12,7 @@ public interface HybridShapeFactory : Factory
     HybridShapePointCoord AddNewPointCoord(double iX, double iY, double iZ);
     HybridShapeLinePtPt AddNewLinePtPt(Reference iPtOrigine, Reference iPtExtremity);
     HybridShapeDirection AddNewDirectionByCoord(double iX, double iY, double iZ);
+    HybridShapePointOnCurve AddNewPointOnCurveFromDistance(Reference iCurve, double iLongitude, bool iOrientation);
 }
 
 public interface HybridShapePointCoord : Point

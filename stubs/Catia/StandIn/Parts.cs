@@ -5,6 +5,7 @@ namespace CatiaStandIn;
 
 using System;
 using System.Collections.Generic;
+using System.Runtime.InteropServices;
 using HybridShapeTypeLib;
 using INFITF;
 using KnowledgewareTypeLib;
@@ -181,6 +182,18 @@ public class StandInHybridShapeFactory : StandInObject, HybridShapeFactory
 
     public HybridShapeDirection AddNewDirectionByCoord(double iX, double iY, double iZ) => Made(new StandInDirection(iX, iY, iZ));
 
+    /// <summary>
+    /// Answers where the point at a distance along a curve lies (x, y, z); the stand-in has no curve geometry of its
+    /// own. Without it a point on a curve cannot be made.
+    /// </summary>
+    public Func<Reference, double, bool, double[]> PointOnCurve { get; set; }
+
+    public HybridShapePointOnCurve AddNewPointOnCurveFromDistance(Reference iCurve, double iLongitude, bool iOrientation) =>
+        Made(new StandInPointOnCurve(iCurve, iLongitude, iOrientation)
+        {
+            Coordinates = PointOnCurve?.Invoke(iCurve, iLongitude, iOrientation) ?? throw new COMException("No curve geometry.")
+        });
+
     private T Made<T>(T item) where T : StandInObject
     {
         item.Owner = this;
@@ -252,6 +265,14 @@ public class StandInPointCoord : StandInPoint, HybridShapePointCoord
         Y.Value = Convert.ToDouble(iCoordinates.GetValue(1));
         Z.Value = Convert.ToDouble(iCoordinates.GetValue(2));
     }
+}
+
+/// <summary>A point at a distance along a curve, as the factory was asked for it.</summary>
+public class StandInPointOnCurve(Reference curve, double distance, bool orientation) : StandInPoint("Point"), HybridShapePointOnCurve
+{
+    public Reference Curve { get; } = curve;
+    public double Distance { get; } = distance;
+    public bool Orientation { get; } = orientation;
 }
 
 public class StandInLinePtPt() : StandInObject("Line"), HybridShapeLinePtPt

@@ -13,6 +13,7 @@ public interface HybridShapeFactory : Factory
     HybridShapeLinePtPt AddNewLinePtPt(Reference iPtOrigine, Reference iPtExtremity);
     HybridShapeDirection AddNewDirectionByCoord(double iX, double iY, double iZ);
     HybridShapePointOnCurve AddNewPointOnCurveFromDistance(Reference iCurve, double iLongitude, bool iOrientation);
+    HybridShapePlane3Points AddNewPlane3Points(Reference iPoint1, Reference iPoint2, Reference iPoint3);
 }
 
 public interface HybridShapePointCoord : Point
@@ -34,6 +35,8 @@ public interface HybridShapeDirection : HybridShape
 }
 
 public interface HybridShapePointOnCurve : Point { }
+
+public interface HybridShapePlane3Points : Plane { }
 
 public interface HybridShapeCircle : HybridShape
 {

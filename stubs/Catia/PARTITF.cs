@@ -5,7 +5,18 @@ namespace PARTITF;
 using INFITF;
 using KnowledgewareTypeLib;
 
-public interface ShapeFactory : Factory { }
+public interface ShapeFactory : Factory
+{
+    Split AddNewSplit(Reference iSplittingElement, CatSplitSide iSplitSide);
+}
+
+public enum CatSplitSide
+{
+    catPositiveSide,
+    catNegativeSide
+}
+
+public interface Split : MECMOD.Shape { }
 
 public interface Hole : MECMOD.Shape
 {

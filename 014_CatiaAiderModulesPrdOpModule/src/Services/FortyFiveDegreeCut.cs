@@ -1,5 +1,10 @@
 using System;
 using System.Numerics;
+using CatiaInterop.Shared.Models;
+using HybridShapeTypeLib;
+using INFITF;
+using MECMOD;
+using PARTITF;
 
 namespace CatiaAider.Modules.PrdOpModule.Services
 {
@@ -16,9 +21,9 @@ namespace CatiaAider.Modules.PrdOpModule.Services
         private const float Tolerance = 1e-3f;
 
         public static FortyFiveDegreeCutError Solve(Vector3 start1, Vector3 end1, Vector3 start2, Vector3 end2,
-            Vector3 start3, Vector3 end3, bool reverse, out Vector3 cutStart, out Vector3 cutEnd, out Vector3 faceNormal)
+            Vector3 start3, Vector3 end3, bool reverse, out Vector3 cutStart, out Vector3 cutEnd, out Vector3 keepSide)
         {
-            cutStart = cutEnd = faceNormal = default;
+            cutStart = cutEnd = keepSide = default;
             if (Vector3.Distance(start1, end1) < Tolerance) return FortyFiveDegreeCutError.FirstEdgeDegenerate;
             if (Vector3.Distance(start2, end2) < Tolerance) return FortyFiveDegreeCutError.SecondEdgeDegenerate;
             if (Vector3.Distance(start3, end3) < Tolerance) return FortyFiveDegreeCutError.ThirdEdgeDegenerate;
@@ -48,7 +53,40 @@ namespace CatiaAider.Modules.PrdOpModule.Services
             if (reach < width - Tolerance) return FortyFiveDegreeCutError.InvalidCutLine;
 
             (cutStart, cutEnd) = reverse ? (across, corner + width * inward) : (corner, across + width * inward);
-            faceNormal = Vector3.Normalize(Vector3.Cross(inward, across - corner));
+            // The cut plane holds the cut line and the face normal; keepSide is its normal toward the profile.
+            var faceNormal = Vector3.Cross(inward, across - corner);
+            keepSide = Vector3.Normalize(Vector3.Cross(cutEnd - cutStart, faceNormal));
+            if (Vector3.Dot(keepSide, inward) < 0) keepSide = -keepSide;
+            return FortyFiveDegreeCutError.None;
+        }
+
+        /// <summary>
+        /// Splits the part's main body with the cut plane, keeping the profile side. The plane's three
+        /// points go into a new geometrical set, so the cut stays editable in the part.
+        /// </summary>
+        public static FortyFiveDegreeCutError Cut(Part part, PartEdgeModel first, PartEdgeModel second, PartEdgeModel third, bool reverse)
+        {
+            var error = Solve(first.StartPoint, first.EndPoint, second.StartPoint, second.EndPoint, third.StartPoint, third.EndPoint,
+                reverse, out var cutStart, out var cutEnd, out var keepSide);
+            if (error != FortyFiveDegreeCutError.None) return error;
+
+            var factory = (HybridShapeFactory)part.HybridShapeFactory;
+            var set = part.HybridBodies.Add();
+            // The third point lies in the plane beside the cut line, so the plane's normal (p1p2 x p1p3) is keepSide.
+            var beside = cutStart + Vector3.Normalize(Vector3.Cross(keepSide, cutEnd - cutStart)) * Vector3.Distance(cutStart, cutEnd);
+            var references = new Reference[3];
+            var corners = new[] { cutStart, cutEnd, beside };
+            for (int i = 0; i < 3; i++)
+            {
+                var point = factory.AddNewPointCoord(corners[i].X, corners[i].Y, corners[i].Z);
+                set.AppendHybridShape(point);
+                references[i] = part.CreateReferenceFromObject(point);
+            }
+            var plane = factory.AddNewPlane3Points(references[0], references[1], references[2]);
+            set.AppendHybridShape(plane);
+            part.InWorkObject = part.MainBody;
+            ((ShapeFactory)part.ShapeFactory).AddNewSplit(part.CreateReferenceFromObject(plane), CatSplitSide.catPositiveSide);
+            part.Update();
             return FortyFiveDegreeCutError.None;
         }
     }

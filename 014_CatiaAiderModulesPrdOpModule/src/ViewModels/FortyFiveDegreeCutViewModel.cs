@@ -1,10 +1,7 @@
 using CatiaAider.Modules.PrdOpModule.CatiaWindow;
-using CatiaAider.Services;
-using CatiaInterop.Extension;
-using CatiaSolution.Utilities;
+using CatiaInterop.Shared;
 using INFITF;
 using MECMOD;
-using MF.Utills;
 using Prism.Commands;
 using SPATypeLib;
 using System.Diagnostics;
@@ -19,6 +16,11 @@ namespace CatiaAider.Modules.PrdOpModule.ViewModels
     /// </summary>
     public class FortyFiveDegreeCutViewModel : MyBindableBase
     {
+        public FortyFiveDegreeCutViewModel()
+        {
+            ExecuteCutCommand = new DelegateCommand(ExecuteCutAction);
+            ReverseCutCommand = new DelegateCommand(ExecuteReverseCut);
+        }
 
         string _CutDepthText;
         public string CutDepthText
@@ -77,7 +79,7 @@ namespace CatiaAider.Modules.PrdOpModule.ViewModels
         private void ExecuteCutAction()
         {
 
-            MessageService.ShowMessageSync("执行45度切开");
+            MsgWrapper.Show("执行45度切开");
 
             FortyFiveDegreeCutAssistWindow fortyFiveDegreeCutAssistWin = new FortyFiveDegreeCutAssistWindow();
             // Show is modeless, so this returns at once and each run opens another helper window.
@@ -91,7 +93,7 @@ namespace CatiaAider.Modules.PrdOpModule.ViewModels
         /// </summary>
         private void ExecuteReverseCut()
         {
-            MessageService.ShowMessageSync("执行45度反切");
+            MsgWrapper.Show("执行45度反切");
 
             FortyFiveDegreeReverseCutAssistWindow fortyFiveDegreeReverseCutAssistWin = new FortyFiveDegreeReverseCutAssistWindow();
             // This has to be set before Show, because WPF reads the startup location only when the

@@ -169,6 +169,21 @@ public class StandInLine2D : StandInObject, Line2D
 public class StandInShapeFactory : StandInObject, PARTITF.ShapeFactory
 {
     public List<AnyObject> Created { get; } = new();
+
+    /// <summary>The split goes into the part's in-work body, as CATIA puts new features there.</summary>
+    public PARTITF.Split AddNewSplit(Reference iSplittingElement, PARTITF.CatSplitSide iSplitSide)
+    {
+        var split = new StandInSplit(iSplittingElement, iSplitSide);
+        Created.Add(split);
+        ((Owner as Part)?.InWorkObject as StandInBody)?.Shapes.Append(split);
+        return split;
+    }
+}
+
+public class StandInSplit(Reference splittingElement, PARTITF.CatSplitSide splitSide) : StandInObject("Split"), PARTITF.Split
+{
+    public Reference SplittingElement { get; } = splittingElement;
+    public PARTITF.CatSplitSide SplitSide { get; } = splitSide;
 }
 
 public class StandInHybridShapeFactory : StandInObject, HybridShapeFactory
@@ -187,6 +202,9 @@ public class StandInHybridShapeFactory : StandInObject, HybridShapeFactory
     /// own. Without it a point on a curve cannot be made.
     /// </summary>
     public Func<Reference, double, bool, double[]> PointOnCurve { get; set; }
+
+    public HybridShapePlane3Points AddNewPlane3Points(Reference iPoint1, Reference iPoint2, Reference iPoint3) =>
+        Made(new StandInPlane3Points(iPoint1, iPoint2, iPoint3));
 
     public HybridShapePointOnCurve AddNewPointOnCurveFromDistance(Reference iCurve, double iLongitude, bool iOrientation) =>
         Made(new StandInPointOnCurve(iCurve, iLongitude, iOrientation)
@@ -265,6 +283,12 @@ public class StandInPointCoord : StandInPoint, HybridShapePointCoord
         Y.Value = Convert.ToDouble(iCoordinates.GetValue(1));
         Z.Value = Convert.ToDouble(iCoordinates.GetValue(2));
     }
+}
+
+/// <summary>A plane through three points, as the factory was asked for it.</summary>
+public class StandInPlane3Points(Reference point1, Reference point2, Reference point3) : StandInPlane("Plane"), HybridShapePlane3Points
+{
+    public Reference[] Points { get; } = [point1, point2, point3];
 }
 
 /// <summary>A point at a distance along a curve, as the factory was asked for it.</summary>

@@ -1,5 +1,8 @@
+using System.Linq;
 using System.Numerics;
 using CatiaAider.Modules.PrdOpModule.Services;
+using CatiaInterop.Shared.Models;
+using CatiaStandIn;
 using Xunit;
 
 namespace CatiaAider.Tests.PrdOp;
@@ -16,9 +19,11 @@ public class FortyFiveDegreeCutTests
     public void Cut_AndReverseCut_RunAt45DegreesAcrossTheFace()
     {
         Assert.Equal(FortyFiveDegreeCutError.None, FortyFiveDegreeCut.Solve(A, C, D, B, B, C, false, out var s, out var e, out var n));
-        Assert.Equal((C, new Vector3(20, 20, 0), Vector3.UnitZ), (s, e, n));
-        Assert.Equal(FortyFiveDegreeCutError.None, FortyFiveDegreeCut.Solve(A, C, D, B, B, C, true, out s, out e, out _));
+        Assert.Equal((C, new Vector3(20, 20, 0)), (s, e));
+        Assert.True(Vector3.Distance(Vector3.Normalize(new Vector3(1, -1, 0)), n) < 1e-6f);   // toward the profile
+        Assert.Equal(FortyFiveDegreeCutError.None, FortyFiveDegreeCut.Solve(A, C, D, B, B, C, true, out s, out e, out n));
         Assert.Equal((B, new Vector3(20, 0, 0)), (s, e));
+        Assert.True(Vector3.Distance(Vector3.Normalize(new Vector3(1, 1, 0)), n) < 1e-6f);
     }
 
     [Fact]
@@ -34,5 +39,31 @@ public class FortyFiveDegreeCutTests
         Assert.Equal(FortyFiveDegreeCutError.DirectionNotResolvable, Solve(C, A, B, new Vector3(-50, 20, 0), C, B));
         Assert.Equal(FortyFiveDegreeCutError.InvalidCutLine, Solve(C, A, B, new Vector3(10, 20, 0), C, B));
         Assert.Equal(FortyFiveDegreeCutError.InvalidCutLine, Solve(C, new Vector3(10, 0, 0), B, D, C, B, reverse: true));
+    }
+
+    [Fact]
+    public void Cut_SplitsTheMainBodyWithAPlaneThroughTheCutLine_AndAFaultyPickMakesNothing()
+    {
+        var doc = new StandInPartDocument("Profile");
+        PartEdgeModel Edge(Vector3 s, Vector3 e)
+        {
+            var m = (s + e) / 2;
+            doc.Selection.Add(new StandInEdge { Measure = new MeasureData { Length = Vector3.Distance(s, e), PointsOnCurve = [s.X, s.Y, s.Z, m.X, m.Y, m.Z, e.X, e.Y, e.Z] } });
+            return new PartEdgeModel { SelectedEdge = doc.Selection.Item(doc.Selection.Count) };
+        }
+        var (first, second, third) = (Edge(A, C), Edge(D, B), Edge(B, C));
+
+        Assert.Equal(FortyFiveDegreeCutError.ThirdEdgeDegenerate, FortyFiveDegreeCut.Cut(doc.Part, first, second, Edge(B, B), false));
+        Assert.Empty(doc.Part.ShapeFactory.Created);
+
+        Assert.Equal(FortyFiveDegreeCutError.None, FortyFiveDegreeCut.Cut(doc.Part, first, second, third, false));
+        var split = (StandInSplit)Assert.Single(((StandInBody)doc.Part.MainBody).Shapes.List);
+        Assert.Equal(PARTITF.CatSplitSide.catPositiveSide, split.SplitSide);
+        var plane = (StandInPlane3Points)((StandInReference)split.SplittingElement).Target;
+        var corners = plane.Points.Select(p => { var a = new object[3]; ((MECMOD.Point)((StandInReference)p).Target).GetCoordinates(a); return new Vector3(a.Select(System.Convert.ToSingle).ToArray()); }).ToArray();
+        Assert.Equal((C, new Vector3(20, 20, 0)), (corners[0], corners[1]));
+        // The third point makes the plane's normal point into the profile (+X side of the cut line).
+        Assert.True(Vector3.Dot(Vector3.Cross(corners[1] - corners[0], corners[2] - corners[0]), Vector3.UnitX) > 0);
+        Assert.Equal(1, doc.Part.UpdateCount);
     }
 }

@@ -37,6 +37,18 @@ namespace CatiaAider.UserControls
         }
 
         /// <summary>
+        /// Whether the card shows its content below the title; collapsed cards show the title only.
+        /// </summary>
+        public static readonly DependencyProperty IsExpandedProperty =
+            DependencyProperty.Register("IsExpanded", typeof(bool), typeof(Card), new PropertyMetadata(true));
+
+        public bool IsExpanded
+        {
+            get { return (bool)GetValue(IsExpandedProperty); }
+            set { SetValue(IsExpandedProperty, value); }
+        }
+
+        /// <summary>
         /// Makes WPF look up the default style keyed by Card instead of ContentControl's.
         /// CardWidth, Title and Kind take effect only through that style.
         /// </summary>

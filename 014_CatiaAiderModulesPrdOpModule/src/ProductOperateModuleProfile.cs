@@ -1,3 +1,4 @@
+using CatiaAider.Modules.PrdOpModule.Views;
 using Microsoft.Extensions.DependencyInjection;
 using Prism.Ioc;
 using Prism.Modularity;
@@ -16,6 +17,8 @@ namespace CatiaAider.Modules.PrdOpModule
 
         public void RegisterTypes(IContainerRegistry containerRegistry)
         {
+            // The side menu navigates to "ProductOperateView"; its view model is found by name.
+            containerRegistry.RegisterForNavigation<ProductOperateView>();
         }
     }
 }

@@ -7,8 +7,11 @@ using KnowledgewareTypeLib;
 
 public interface ShapeFactory : Factory
 {
+    Pocket AddNewPocket(MECMOD.Sketch iSketch, double iHeight);
     Split AddNewSplit(Reference iSplittingElement, CatSplitSide iSplitSide);
 }
+
+public interface Pocket : MECMOD.Shape { }
 
 public enum CatSplitSide
 {

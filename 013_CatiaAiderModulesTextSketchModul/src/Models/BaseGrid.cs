@@ -377,6 +377,22 @@ namespace CatiaAider.Modules.TextSketchModule.Models
 
         private Type EqualityContract => typeof(BaseGridLabelCandidate);
 
+        /// <summary>
+        /// Inside the board and clear of every line and placed label.
+        /// </summary>
+        public bool IsValid => !_isOutsideBoard && _collidingLineIds.Count == 0 && _collidingLabelIds.Count == 0;
+
+        /// <summary>
+        /// The label this candidate places.
+        /// </summary>
+        public BaseGridLabelLayout Input => _layout;
+
+        /// <summary>
+        /// Where the settings wanted the label, and where this candidate puts it.
+        /// </summary>
+        public GridRect TextBoundsBeforeCorrection => _layout.PreferredBounds;
+        public GridRect TextBoundsAfterCorrection => _layout.Bounds;
+
         public BaseGridLabelLayout Layout
         {
             get => _layout;
@@ -486,6 +502,28 @@ namespace CatiaAider.Modules.TextSketchModule.Models
         /// means the instance, not the candidates in it.
         /// </summary>
         private readonly IReadOnlyList<BaseGridLabelCandidate> _candidates;
+
+        /// <summary>
+        /// No failure: every label was placed. It holds the shared empty array, so only this
+        /// value equals it.
+        /// </summary>
+        public static BaseGridLabelFailure None { get; } = new(0, string.Empty, Array.Empty<BaseGridLabelCandidate>());
+
+        /// <summary>
+        /// The label and, per candidate tried, why it was refused.
+        /// </summary>
+        public string GetDescription()
+        {
+            var builder = new StringBuilder($"Label {_id} \"{_text}\" does not fit ({_candidates.Count} candidate(s))");
+            foreach (var candidate in _candidates)
+            {
+                builder.Append($"; {candidate.Layout.Side}/{candidate.Layout.Endpoint}:");
+                if (candidate.IsOutsideBoard) builder.Append(" outside the board");
+                if (candidate.CollidingLineIds.Count > 0) builder.Append(" crosses line(s) ").Append(string.Join(",", candidate.CollidingLineIds));
+                if (candidate.CollidingLabelIds.Count > 0) builder.Append(" overlaps label(s) ").Append(string.Join(",", candidate.CollidingLabelIds));
+            }
+            return builder.ToString();
+        }
 
         public BaseGridLabelFailure(int Id, string Text, IReadOnlyList<BaseGridLabelCandidate> Candidates)
         {

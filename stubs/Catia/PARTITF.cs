@@ -8,9 +8,18 @@ using KnowledgewareTypeLib;
 public interface ShapeFactory : Factory
 {
     Pocket AddNewPocket(MECMOD.Sketch iSketch, double iHeight);
+    Split AddNewSplit(Reference iSplittingElement, CatSplitSide iSplitSide);
 }
 
 public interface Pocket : MECMOD.Shape { }
+
+public enum CatSplitSide
+{
+    catPositiveSide,
+    catNegativeSide
+}
+
+public interface Split : MECMOD.Shape { }
 
 public interface Hole : MECMOD.Shape
 {

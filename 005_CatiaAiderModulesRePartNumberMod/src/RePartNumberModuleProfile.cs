@@ -21,5 +21,13 @@ public class RePartNumberModuleProfile : IModule
         containerRegistry.Register<RePartNumberModuleViewModel>();
         containerRegistry.Register<RePartNumberModuleView>();
 
+        // The side menu opens "RePartNumberModuleView"; its menu opens the three tools in its region,
+        // and the save result is shown as a dialog.
+        containerRegistry.RegisterForNavigation<RePartNumberModuleView>();
+        containerRegistry.RegisterForNavigation<RePartNumberView>();
+        containerRegistry.RegisterForNavigation<OthreRePartNumberView>();
+        containerRegistry.RegisterForNavigation<ReSortView>();
+        containerRegistry.RegisterForNavigation<SaveTreeResultView>();
+
     }
 }

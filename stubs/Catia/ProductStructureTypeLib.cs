@@ -8,6 +8,10 @@ using KnowledgewareTypeLib;
 public interface Product : AnyObject
 {
     string PartNumber { get; set; }
+    string Definition { get; set; }
+    string Nomenclature { get; set; }
+    string DescriptionRef { get; set; }
+    CatProductSource Source { get; set; }
     Products Products { get; }
     Product ReferenceProduct { get; }
     Parameters UserRefProperties { get; }
@@ -15,6 +19,13 @@ public interface Product : AnyObject
     Position Position { get; }
     object GetTechnologicalObject(string iApplicationType);
     void Update();
+}
+
+public enum CatProductSource
+{
+    catProductSourceUnknown,
+    catProductMade,
+    catProductBought
 }
 
 public interface Products : Collection

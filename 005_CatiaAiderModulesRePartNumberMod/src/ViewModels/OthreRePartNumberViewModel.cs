@@ -26,7 +26,7 @@ namespace CatiaAider.Modules.RePartNumberModule.ViewModels
     /// symmetry-update tools. Each tool clears its button flag while running and sets it back when
     /// done.
     /// </summary>
-    public class OthreRePartNumberViewModel : MyBindableBase
+    public partial class OthreRePartNumberViewModel : MyBindableBase
     {
         public DelegateCommand PartReplaceProductCommand { get; set; }
         public DelegateCommand PrdConvertToPartCommand { get; set; }
@@ -74,13 +74,14 @@ namespace CatiaAider.Modules.RePartNumberModule.ViewModels
             foreach (var leafProduct in LeafProducts)
             {
                 Logger.InfoLineTimeStampToLogFile("——子树——");
+                FC.ConvertNextLeaf = new ConvertLeaf(leafProduct, this);
 
                 Product newProduct = DocContainer.Products.AddNewProduct();//创建新部件
                 //子树 结构树下一层
                 List<object> children = leafProduct._Children();
 
                 //父节点单位缩放比
-                double fatherProduct_visais = 1 / leafProduct.Parent._ApplicationUnitsConversionFactor("unit.length");//获得父部件单位
+                double fatherProduct_visais = 1 / ((object)leafProduct.Parent)._ApplicationUnitsConversionFactor("unit.length");//获得父部件单位
                 // Both factors are inverted before multiplying. For example, a root factor of 2
                 // and a parent factor of 4 give 0.5 × 0.25 = 0.125, which is logged as 0.13.
                 double fatherAndRootProduct = rootProduct_visais * fatherProduct_visais;
@@ -108,7 +109,7 @@ namespace CatiaAider.Modules.RePartNumberModule.ViewModels
                     //根节点批量顺替
                     if (child is Product product)
                     {
-                        ((Product)newProduct.Products).AddProductInstance(((Product)product).ReferenceProduct, ((Product)product).PartNumber);
+                        newProduct.Products.AddProductInstance(((Product)product).ReferenceProduct, ((Product)product).PartNumber);
 
                         // The instance has to exist under newProduct before its position can be
                         // re-expressed relative to that new parent.
@@ -117,7 +118,7 @@ namespace CatiaAider.Modules.RePartNumberModule.ViewModels
                     }
                     else if (child is Reference reference)
                     {
-                        ((Product)newProduct.Products).AddComponentsFromReferences(new Reference[] { ((Reference)reference) }, null);
+                        newProduct.Products.AddComponentsFromReferences(new Reference[] { ((Reference)reference) }, null);
 
                         reference.ChangeCoordToParent(newProduct, fatherProduct_visais, fatherAndRootProduct);
                         Logger.InfoLineTimeStampToLogFile($"    {((Reference)reference).PartNumber}（B节点,零件）");
@@ -196,7 +197,7 @@ namespace CatiaAider.Modules.RePartNumberModule.ViewModels
                     newProduct.ReferenceProduct.Update();
 
                     var child = oldProduct._Children();
-                    ((Product)newProduct.Products).AddComponentsFromReferences(child.OfType<Reference>().ToArray(), null);
+                    newProduct.Products.AddComponentsFromReferences(child.OfType<Reference>().ToArray(), null);
 
                     // The CATPart is saved beside the old product's document and named after its
                     // part number.
@@ -278,28 +279,14 @@ namespace CatiaAider.Modules.RePartNumberModule.ViewModels
         private void ResetFileContainer()
         {
             // The previous container is disposed before a fresh one is resolved.
-            if (null != base.FC)
+            if (null != FC)
             {
-                base.FC.Dispose();
+                FC.Dispose();
             }
             FC = Container.Resolve<FileEntityContainer>();
             
         }
     
-        [MethodImpl(MethodImplOptions.NoInlining)]
-        private void ShowToolbars()
-        {
-            DocContainer.Win.CommandBars.Item("标准").Visible = true;
-            DocContainer.Win.CommandBars.Item("视图").Visible = true;
-        }
-        [MethodImpl(MethodImplOptions.NoInlining)]
-        private void HideToolbars()
-        {
-            // The selection is cleared before the toolbars are hidden.
-            DocContainer.Selection.Clear();
-            DocContainer.Win.CommandBars.Item("标准").Visible = false;
-            DocContainer.Win.CommandBars.Item("视图").Visible = false;
-        }
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void CheckSelectedSameSource()
         {
@@ -322,6 +309,10 @@ namespace CatiaAider.Modules.RePartNumberModule.ViewModels
         [MethodImpl(MethodImplOptions.NoInlining)]
         public override void FinalAction()
         {
+            PartReplaceProductCommand = new DelegateCommand(() => ExcuteAction(PartReplaceProduct));
+            PrdConvertToPartCommand = new DelegateCommand(() => ExcuteAction(PrdConvertToPart));
+            RePartNumberByFatherCommand = new DelegateCommand(() => ExcuteAction(RePartNumberByFather));
+            UpdateSymmetryCommand = new DelegateCommand(() => ExcuteAction(UpdateSymmetry));
         }
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void EnsureUserFolderExists()

@@ -10,6 +10,8 @@ using System.Windows.Xaml.Models.Demo;
 using System.Windows.Xaml.Mvvm;
 using System.Windows.Xaml.Mvvm.ValidatesOnDataErrors;
 using CatiaAider.Modules.RePartNumberModule.Models;
+using CatiaAider.Modules.RePartNumberModule.Services;
+using CatiaInterop.Shared.CatiaInvokers;
 using INFITF;
 using MECMOD;
 using Prism.Commands;
@@ -137,10 +139,11 @@ public partial class RePartNumberViewModel : MyBindableBase
         {
             string reference = productInfo.ReferenceProduct;
 
-            // An empty reference, or a document path without a directory part, ends with false
-            // before any folder is created.
+            // An empty reference, or no folder to save into, ends with false before any folder is
+            // created. Each node is saved into a folder named after its part number inside the
+            // chosen folder.
             if (string.IsNullOrEmpty(reference)) return false;
-            string directory = Path.GetDirectoryName(document.FullName);
+            string directory = redirectedFolder;
             if (string.IsNullOrWhiteSpace(directory)) return false;
 
             directory = EffectiveResourcesService.Str2DBCInWindowsFolder(directory);
@@ -208,11 +211,6 @@ public partial class RePartNumberViewModel : MyBindableBase
 
         if (!string.IsNullOrEmpty(errorMesage)) LogSaveTreeInfo(allResults, true, $"保存失败: {errorMesage}");
     }
-    private void NavigateToUnitLayout()
-    {
-        UriService.NavigateLayout<RePartNumberUnitLayout>("RePartNumberRegion");
-    }
-
     private void ClearProductInfos(ObservableCollection<ProductInfoRePartNumberDTO> productInfoList)
     {
         productInfoList.Clear();
@@ -402,15 +400,11 @@ public partial class RePartNumberViewModel : MyBindableBase
     [StringNotChineseRule(null)]
     public string UnitProductSuffix { get; set; }
 
-    public string GetTreeStatus { get; set; }
-
     public int ReadMaxLayer { get; set; }
 
     public bool IsJumpNumber { get; set; }
 
     public ObservableCollection<ProductInfoRePartNumberDTO> SelectedTreeNodes { get; set; }
-
-    public ObservableCollection<ProductInfoRePartNumberDTO> ProductInfoList { get; set; }
 
     public bool IsProductEffective_RePartNumbe_RePartNumber { get; set; }
 
@@ -602,7 +596,6 @@ public partial class RePartNumberViewModel : MyBindableBase
             // changes.
             _app.DisplayFileAlerts = false;
             Task? catiaInitTask = _app.InitPNConfigAsync(description, getDescription, source, getSource, initWeight);
-            randomRePartNumberRegion = _container.Resolve<RePartNumberRegion>();
 
             // The continuation runs on the caller's synchronization context, so this method must
             // be called from the UI thread. Without a context, FromCurrentSynchronizationContext
@@ -625,7 +618,6 @@ public partial class RePartNumberViewModel : MyBindableBase
                     {
                         creatorTask.SetRePartNumber();
                     }
-                    _ = _regionManager.RequestNavigateAsync("MainContentRegion", "dis");
                     _ = _logger.AddLog("Catia配置修改成功。", StatusType.Success);
                     _ = _logger.AddLog("零件编码修改成功。", StatusType.Success);
                 }
@@ -635,19 +627,6 @@ public partial class RePartNumberViewModel : MyBindableBase
         {
             _ = _logger.AddLog($"RePartNumberCatia修改配置失败。{e}", StatusType.Fail);
         }
-    }
-    private void NavigateToQueryLayout(object sender, EventArgs e)
-    {
-        UriService.NavigateLayout<RePartNumberQueryLayout>("RightRegion");
-        _ = _regionManager.RequestNavigateAsync("MainContentRegion", "RePartNumberTab");
-    }
-    private void NavigateToReplaceString()
-    {
-        UriService.NavigateShell("RePartNumberUnitLayout", "ReplaceStringContent");
-    }
-    private void NavigateToEditString()
-    {
-        UriService.NavigateShell("RePartNumberUnitLayout", "EditStringContent");
     }
     private void GetTree()
     {
@@ -702,8 +681,8 @@ public partial class RePartNumberViewModel : MyBindableBase
                         // MfgTemplate, and a "V6ConfigurationItem" definition with "Optional" type
                         // becomes Optional.
                         EffectiveResourcesService.GetAllChildProducts(product1, productInfo1,
-                           item => productInfo1.SetNodeType(item.ProductInfos.PartNumber is "MfgPartTemplate", NodeType.MfgTemplate),
-                           item => productInfo1.SetNodeType(item.ProductInfos.DefinitionOrEntity is "V6ConfigurationItem" && item.ProductInfos.NomenclatureOrType is "Optional", NodeType.Optional));
+                           item => item.ProductInfo.SetNodeType(item.ProductInfos.PartNumber is "MfgPartTemplate", NodeType.MfgTemplate),
+                           item => item.ProductInfo.SetNodeType(item.ProductInfos.DefinitionOrEntity is "V6ConfigurationItem" && item.ProductInfos.NomenclatureOrType is "Optional", NodeType.Optional));
                     }
                     else
                     {
@@ -722,8 +701,8 @@ public partial class RePartNumberViewModel : MyBindableBase
                         };
 
                         EffectiveResourcesService.GetAllChildProducts(product1, productInfo1,
-                           item => productInfo1.SetNodeType(item.ProductInfos.PartNumber is "MfgPartTemplate", NodeType.MfgTemplate),
-                           item => productInfo1.SetNodeType(item.ProductInfos.DefinitionOrEntity is "V6ConfigurationItem" && item.ProductInfos.NomenclatureOrType is "Optional", NodeType.Optional));
+                           item => item.ProductInfo.SetNodeType(item.ProductInfos.PartNumber is "MfgPartTemplate", NodeType.MfgTemplate),
+                           item => item.ProductInfo.SetNodeType(item.ProductInfos.DefinitionOrEntity is "V6ConfigurationItem" && item.ProductInfos.NomenclatureOrType is "Optional", NodeType.Optional));
 
                     }
                     break;
@@ -733,7 +712,7 @@ public partial class RePartNumberViewModel : MyBindableBase
                 {
                     // In a part document, the root node is built only when exactly one item is
                     // selected. Any other count empties the list.
-                    if (_app.ActiveWindow.ActiveViewer.Selection.Count is 1)
+                    if (_app.ActiveDocument.Selection.Count is 1)
                     {
                         _ = _logger.AddLog("正在添加根节点", StatusType.Success);
                         ProductInfoRePartNumberDTO productInfo1 = new ProductInfoRePartNumberDTO
@@ -765,17 +744,18 @@ public partial class RePartNumberViewModel : MyBindableBase
                     return;
                 }
         }
-        switch (_app.ActiveWindow.ActiveViewer.Selection.Count)
+        switch (_app.ActiveDocument.Selection.Count)
         {
             case > 0 when document.DocumentType == CatDocumentType.catProduct:
                 {
-                    var eachSelect = _app.ActiveWindow.ActiveViewer.Selection.Cast<Selection>();
+                    Selection selected = _app.ActiveDocument.Selection;
+                    var eachSelect = Enumerable.Range(1, selected.Count).Select(selected.Item);
                     var eachReference = eachSelect.Select(a => a.Value as Reference);
 
                     _ = _logger.AddLog("正在添加选中的节点", StatusType.Success);
                     // Indexes run from 1 to Count-1, so the first selected item is never added.
                     // With four selected items, only items 1, 2 and 3 are read.
-                    IEnumerable<int> range = Enumerable.Range(1, _app.ActiveWindow.ActiveViewer.Selection.Count - 1);
+                    IEnumerable<int> range = Enumerable.Range(1, _app.ActiveDocument.Selection.Count - 1);
                     foreach (int x in range)
                     {
                         string name = string.Empty;
@@ -784,7 +764,7 @@ public partial class RePartNumberViewModel : MyBindableBase
                         // throws.
                         if (eachReference.ToList()[x]?.Name.Substring(eachReference.ToList()[x].Name.Length - 7, 7) == "CATPart")
                         {
-                            Selection selection = eachSelect.ToList()[x];
+                            dynamic selection = eachSelect.ToList()[x];
                             // This climbs the selection's parents until one sits in a CATProduct,
                             // prepending each name, so the path reads top-down like "/A/B".
                             while (!selection.Parent.FullName.Contains("CATProduct"))
@@ -795,7 +775,7 @@ public partial class RePartNumberViewModel : MyBindableBase
 
                             ProductInfoRePartNumberDTO productInfo1 = new ProductInfoRePartNumberDTO
                             {
-                                ProductInfoInstancePath = selection.Parent + name,
+                                ProductInfoInstancePath = product1.Name + name,
                                 ReferenceProduct = eachSelect.ToList()[x].Parent.FullName,
                                 IsEffectiveRePartNumber = true,
                                 CommercialName = product1.GetProductCommercialName(),

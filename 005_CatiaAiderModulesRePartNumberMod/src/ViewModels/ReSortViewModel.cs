@@ -9,6 +9,7 @@ using System.Windows.Xaml.Mvvm;
 using Prism.Commands;
 using ProductStructureTypeLib;
 using CatiaAider.Modules.RePartNumberModule.Models;
+using CatiaAider.Modules.RePartNumberModule.Services;
 namespace CatiaAider.Modules.RePartNumberModule.ViewModels;
 public class ReSortViewModel : MyBindableBase
 {
@@ -23,8 +24,14 @@ public class ReSortViewModel : MyBindableBase
     public bool IsIgnoreSymmetry { get; set; } = true;
 	public bool IsUpdateToCatiaBtnAnimate { get; set; } = true;
 	public int SleepTime { get; set; }
-	public ObservableCollection<ReSortModel> ReSortModels { get; set; }
+	public ObservableCollection<ReSortModel> ReSortModels { get => GetProperty<ObservableCollection<ReSortModel>>(); set => SetProperty(value); }
+	/// <summary>How far the update to CATIA is, 0 to 1.</summary>
+	public decimal PercentOfProgressBar { get => GetProperty<decimal>(); set => SetProperty(value); }
 	#endregion
+
+	public ReSortViewModel() => InitializeCommand();
+
+	private void SetPercentOfProgressBar(decimal percent) => PercentOfProgressBar = percent;
 
 	#region Methods
 	[SuppressMessage("Style", "IDE0051:删除未使用的私有成员", Justification = "<挂起>")]
@@ -178,6 +185,8 @@ public class ReSortViewModel : MyBindableBase
 	        var index = 1m;
 	        foreach (var model in models)
 	        {
+	            // The parts are put back in CATIA in the list's order, so each parent's children end up in it.
+	            model.MoveToEndOfParent();
 	            if (IsUpdateToCatiaBtnAnimate)
 	            {
 	                // Decimal division keeps the fraction. Part 3 of 4 gives 0.75, and the last

@@ -1,4 +1,6 @@
 using Prism.Regions;
+using System.Windows.Xaml.Models.Demo;
+using CatiaAider.Modules.RePartNumberModule.ViewModels;
 using System.CodeDom.Compiler;
 using System.Windows;
 using System.Windows.Controls;
@@ -25,5 +27,12 @@ public partial class RePartNumberView : UserControl
     public RePartNumberView()
     {
         InitializeComponent();
+    }
+
+    /// <summary>The tree's selection goes to the view model's TreeViewSelectedItemChangedCommand.</summary>
+    private void Tree_SelectedItemChanged(object sender, RoutedPropertyChangedEventArgs<object> e)
+    {
+        if (DataContext is RePartNumberViewModel viewModel && e.NewValue is ProductInfoRePartNumberDTO node)
+            viewModel.TreeViewSelectedItemChangedCommand.Execute(node);
     }
 }

@@ -9,6 +9,8 @@ using System.Windows.Media.Animation;
 using System.Windows.Automation;
 using System.Windows.Shell;
 
+using CatiaAider.Modules.RePartNumberModule.ViewModels;
+
 namespace CatiaAider.Modules.RePartNumberModule.Views;
 
 public partial class SaveTreeResultView : Window
@@ -20,10 +22,14 @@ public partial class SaveTreeResultView : Window
 
     private void Ensure_Click(object sender, RoutedEventArgs e)
     {
+        DialogResult = true;
     }
 
+    /// <summary>Opens the log file with the program the system gives its type.</summary>
     private void OpenLog_Click(object sender, RoutedEventArgs e)
     {
+        if (DataContext is SaveTreeResultViewModel { LogPath: { Length: > 0 } logPath } && System.IO.File.Exists(logPath))
+            System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo(logPath) { UseShellExecute = true });
     }
 
     /// <summary>
@@ -32,9 +38,12 @@ public partial class SaveTreeResultView : Window
     /// </summary>
     private void TitleBar_MouseLeftButtonDown(object sender, MouseButtonEventArgs e)
     {
+        if (e.LeftButton == MouseButtonState.Pressed)
+            DragMove();
     }
 
     private void BtnClose_Click(object sender, RoutedEventArgs e)
     {
+        Close();
     }
 }

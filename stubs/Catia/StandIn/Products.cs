@@ -15,6 +15,8 @@ public class StandInProduct : StandInObject, Product
     private readonly StandInParameters _userRefProperties;
     private readonly StandInParameters _parameters;
     private string _partNumber;
+    private string _definition = "", _nomenclature = "", _description = "";
+    private CatProductSource _source;
 
     public StandInProduct(string partNumber, StandInProduct reference = null) : base(partNumber)
     {
@@ -40,6 +42,12 @@ public class StandInProduct : StandInObject, Product
             else _partNumber = value;
         }
     }
+
+    /// <summary>Reference properties: an instance reads and writes those of its reference.</summary>
+    public string Definition { get => (Reference ?? this)._definition; set => (Reference ?? this)._definition = value; }
+    public string Nomenclature { get => (Reference ?? this)._nomenclature; set => (Reference ?? this)._nomenclature = value; }
+    public string DescriptionRef { get => (Reference ?? this)._description; set => (Reference ?? this)._description = value; }
+    public CatProductSource Source { get => (Reference ?? this)._source; set => (Reference ?? this)._source = value; }
 
     public StandInProducts Products => Reference?.Products ?? _products;
     Products Product.Products => Products;

@@ -6,7 +6,7 @@ namespace System.Windows.Xaml.Models.Demo;
 /// RePartNumber功能专用的数据模型
 /// 用于描述CATIA文档在重新编号图号功能中的影响项目信息
 /// </summary>
-public class ProductInfoRePartNumberDTO : ProductInfoDTOBase
+public class ProductInfoRePartNumberDTO : ProductInfoBase
     , IProductInfoDTOBase<ProductInfoRePartNumberDTO>
 {
     /// <summary>
@@ -42,7 +42,7 @@ public class ProductInfoRePartNumberDTO : ProductInfoDTOBase
     /// <summary>
     /// 零件号
     /// </summary>
-    public string? PartNumber { get; set; }
+    public override string? PartNumber { get; set; }
 
     /// <summary>
     /// 父零件号
@@ -85,9 +85,66 @@ public class ProductInfoRePartNumberDTO : ProductInfoDTOBase
     public bool IsItemSelected { get; set; } = false;
 
     /// <summary>
+    /// Path of the instance in the tree, instance names joined by '/', e.g. "Asm/Sub.1/P1.1".
+    /// </summary>
+    public string? ProductInfoInstancePath { get; set; }
+
+    /// <summary>
+    /// Full name of the document that holds the reference product; null for a component.
+    /// </summary>
+    public string? ReferenceProduct { get; set; }
+
+    public bool IsEffectiveRePartNumber { get; set; }
+
+    public string? CommercialName { get; set; }
+
+    public string? DraftingInfo { get; set; }
+
+    /// <summary>
+    /// Further instances of the same reference met later in the tree.
+    /// </summary>
+    public List<ProductInfoBase> ElseProductInfoInstancePaths { get; set; } = [];
+
+    public bool IsVisited { get; set; }
+
+    /// <summary>
+    /// Why this node cannot be renumbered or saved; null when nothing failed.
+    /// </summary>
+    public string? Error { get; set; }
+
+    /// <summary>
+    /// True once the node's document is saved under its current part number.
+    /// </summary>
+    public bool IsFileSaved { get; set; }
+
+    public int InitialIndex { get; set; }
+
+    public int WeightIndex { get; set; }
+
+    public NodeType NodeType { get; set; }
+
+    /// <summary>
+    /// Tags the node with the type when the condition holds.
+    /// </summary>
+    public void SetNodeType(bool condition, NodeType nodeType)
+    {
+        if (condition) NodeType = nodeType;
+    }
+
+    /// <summary>
     /// 构造函数
     /// </summary>
     public ProductInfoRePartNumberDTO()
     {
     }
+}
+
+/// <summary>
+/// Kind of a node in the renumbering tree.
+/// </summary>
+public enum NodeType
+{
+    Normal,
+    MfgTemplate,
+    Optional
 }

@@ -346,7 +346,7 @@ public partial class MainViewModel : MyBindableBase
             new MenuBar {IconGeometry = "\ue764", Title = StVar.SectionSketchModuleName, NameSpace ="BoltInsertArrangeView"},
             new MenuBar {Icon = "\ue62e", Title = StVar.BoltInsertModuleName, NameSpace = "ManufacturingView"}, 
             new MenuBar {Icon = "\ue63d", Title = StVar.HoleCheckModuleName, NameSpace ="MultiModelSequenceView"},
-            new MenuBar {Icon = "\ue62a", Title = StVar.RePartNumberModuleName, NameSpace = "DialogView"},
+            new MenuBar {Icon = "\ue62a", Title = StVar.RePartNumberModuleName, NameSpace = "RePartNumberModuleView"},
             new MenuBar {Icon = "\ue616", Title = StVar.TextSketchModuleName, NameSpace ="TextSketchView"},
             new MenuBar {Icon = "\ue655", Title = StVar.SetColorModuleName, NameSpace = "ToExcelView"},
             new MenuBar {Icon = "\ue64d", Title = StVar.ToExcelModuleName, NameSpace = "ExcelToPpt"},

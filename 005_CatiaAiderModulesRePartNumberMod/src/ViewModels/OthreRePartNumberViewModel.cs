@@ -205,7 +205,7 @@ namespace CatiaAider.Modules.RePartNumberModule.ViewModels
                     newProduct.ReferenceProduct.SaveAs(targetPath);
                     Logger.InfoLineTimeStampToLogFile($"第{index}个装配件转换成功：{System.IO.Path.GetFileName(targetPath)}");
 
-                    ((Product)oldProduct.Parent).Products.Remove(oldProduct.PartNumber);
+                    ((Products)oldProduct.Parent).Remove(oldProduct.Name);
                     oldProduct.ReferenceProduct.ParentDocument.Close();
 
                 }

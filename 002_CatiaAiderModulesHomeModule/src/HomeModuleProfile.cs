@@ -3,6 +3,7 @@ using System.Diagnostics;
 using System.Windows;
 using CatiaAider.Modules.HomeModule.ViewModels;
 using CatiaAider.Modules.HomeModule.Views;
+using Prism.Ioc;
 
 namespace CatiaAider.Modules.HomeModule;
 

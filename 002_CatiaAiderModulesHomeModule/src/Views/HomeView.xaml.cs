@@ -11,21 +11,7 @@ public partial class HomeView : UserControl
 {
     private OpeningFxBase _selectedFxControl;
 
-    private static readonly Func<OpeningFxBase>[] _overlayFxFactories = new Func<OpeningFxBase>[]
-    {
-        () => new BreathingWindowFlashFx(),
-        () => new AmbientRimSweepFx(),
-        () => new LineShard_VeilSweepFx(),
-        () => new LineShard_PulseCoreFx(),
-        () => new LineShard_RingBloomFx(),
-        () => new LineShard_GridSweepFx(),
-        () => new LineShard_TrailDashCircFx(),
-        () => new LineShard_ConstellationStrikeFx(),
-        () => new LineShard_TopDropCenterFx(),
-        () => new LineShard_CircleCrossSweepFx(),
-        () => new GridPerimeterPulseFx(),
-        () => new LineShard_ConstellationDashFx()
-    };
+    private static readonly Func<OpeningFxBase>[] _overlayFxFactories = OpeningFxBase.Factories;
 
     public HomeView()
     {
@@ -56,6 +42,7 @@ public partial class HomeView : UserControl
     {
         UpdateOverlayClip();
         UpdateOverlayFx();
+        _selectedFxControl?.Play();
     }
 
     /* 更新展示层 */

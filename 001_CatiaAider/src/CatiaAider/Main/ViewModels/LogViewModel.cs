@@ -7,6 +7,7 @@ using System.Collections.ObjectModel;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
+using System.Threading;
 using System.Windows;
 using System.Windows.Xaml;
 using System.Windows.Xaml.Service;
@@ -30,7 +31,10 @@ namespace CatiaAider.Main.ViewModels
             _log = AppContainer.Instance.SP.GetRequiredService<ILogService>();
             foreach (LogEntry e in _log.Entries)
                 _allEntries.Add(new LogEntryViewModel(e));
-            _log.LogAdded += OnLogAdded;
+            // LogAdded comes on the logging thread; the bound lists change on the thread that made
+            // this view model.
+            var ui = SynchronizationContext.Current;
+            _log.LogAdded += (s, e) => { if (ui == null) OnLogAdded(s, e); else ui.Post(_ => OnLogAdded(s, e), null); };
 
             _clearCmd = new DelegateCommand(OnClear);
             _copyAllCmd = new DelegateCommand(OnCopyAll);

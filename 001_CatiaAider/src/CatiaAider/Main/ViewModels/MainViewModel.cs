@@ -340,7 +340,7 @@ public partial class MainViewModel : MyBindableBase
         // navigation.
         MenuBars = new ObservableCollection<MenuBar>
         {
-            new MenuBar {Icon = "\ue87b", Title = StVar.HomeModuleName, NameSpace ="GuideSettingView"},
+            new MenuBar {Icon = "\ue87b", Title = StVar.HomeModuleName, NameSpace ="HomeView"},
             new MenuBar {Icon = "\ue630", Title =  StVar.AddProductModuleName, NameSpace ="InterfaceOperationView"},
             new MenuBar {Icon = "\ue62e", Title = StVar.CreateHolesModuleName, NameSpace = "AssemblySequenceView"},
             new MenuBar {IconGeometry = "\ue764", Title = StVar.SectionSketchModuleName, NameSpace ="BoltInsertArrangeView"},
@@ -500,11 +500,11 @@ public partial class MainViewModel : MyBindableBase
             DynamicIslandHost.Collapse();
             if (ex.InnerException != null)
             {
-                ValdalorMsg.MsgShow("提示", $"{ex.Message}，请重新打开后重试 ！=>{ex.InnerException.Message}", $"{ex.Message} =>{ex.InnerException.Message}", ex.StackTrace ?? "");
+                MessageDialog.MsgShow("提示", $"{ex.Message}，请重新打开后重试 ！=>{ex.InnerException.Message}", $"{ex.Message} =>{ex.InnerException.Message}", ex.StackTrace ?? "");
             }
             else
             {
-                ValdalorMsg.MsgShow("提示", $"{ex.Message}，请重新打开后重试 ！", $"{ex.Message}", ex.StackTrace ?? "");
+                MessageDialog.MsgShow("提示", $"{ex.Message}，请重新打开后重试 ！", $"{ex.Message}", ex.StackTrace ?? "");
             }
         }
     }

@@ -98,7 +98,7 @@ namespace CatiaAider.Main.Views
                 }
                 catch (Exception ex)
                 {
-                    LgqMsg.MsgShow(StringResolver.Decoder.rpFcYDnAIM(792), ex.Message, ex.Message, "");
+                    MessageDialog.MsgShow(StringResolver.Decoder.rpFcYDnAIM(792), ex.Message, ex.Message, "");
                     return;
                 }
             }

@@ -1,0 +1,36 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using CatiaAider.Modules.HomeModule;
+using CatiaAider.Modules.PrdOpModule;
+using CatiaAider.Modules.TextSketchModule;
+using Prism;
+using Prism.Modularity;
+
+namespace CatiaAider;
+
+/// <summary>
+/// Every module profile in the repository, in load order. A module joins the program with one line
+/// here.
+/// </summary>
+public static class ModuleCatalog
+{
+    public static readonly Type[] Modules =
+    {
+        typeof(HomeModuleProfile),
+        typeof(ProductOperateModuleProfile),
+        typeof(TextSketchModuleProfile),
+    };
+
+    /// <summary>
+    /// Loads the modules as Prism does: RegisterTypes on each, then the container is built, then
+    /// OnInitialized on each.
+    /// </summary>
+    public static void Load(PrismContainer container, Action build, IEnumerable<Type> modules = null)
+    {
+        var loaded = (modules ?? Modules).Select(type => (IModule)Activator.CreateInstance(type)).ToList();
+        loaded.ForEach(module => module.RegisterTypes(container));
+        build();
+        loaded.ForEach(module => module.OnInitialized(container));
+    }
+}

@@ -43,3 +43,35 @@ public interface HybridShapeEllipse : HybridShape
 {
     Length MinorRadius { get; }
 }
+
+// Not types of CATIA's library (there: PARTITF.Hole and PARTITF.Pad): a hole feature and a pad as the
+// hole finder (015 HoleInfo) reads them.
+public interface Hole : AnyObject
+{
+    Point Center { get; }
+    HybridShapeDirection Direction { get; }
+    Point FirstLimitPoint { get; }
+    Point SecondLimitPoint { get; }
+}
+
+public interface HybridShapePad : HybridShape
+{
+    HybridShapePadPoint StartPoint { get; }
+    PARTITF.Limit FirstLimit { get; }
+    HybridShapeProfile Profile { get; }
+}
+
+public interface HybridShapePadPoint : Point
+{
+    HybridShapePadPlane Plane { get; }
+}
+
+public interface HybridShapePadPlane : Plane
+{
+    HybridShapeDirection Normal { get; }
+}
+
+public interface HybridShapeProfile : HybridShape
+{
+    HybridShapes SubElements { get; }
+}

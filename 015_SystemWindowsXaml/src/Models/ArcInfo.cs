@@ -38,6 +38,7 @@ namespace System.Windows.Xaml.Models
         }
 
         public string PartNumber { get => _partNumber; set => _partNumber = value; }
+        public string InstanceName { get; set; }
         public double Radius { get => _radius; set => _radius = value; }
         public Vector3 Center { get => _center; set => _center = value; }
         public double Length { get => _length; set => _length = value; }

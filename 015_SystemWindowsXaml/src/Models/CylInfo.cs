@@ -9,6 +9,7 @@ using SPATypeLib;
 using Measurable = SPATypeLib.Measurable;
 
 using DataFormatFunHubLib;
+using System.Windows.Xaml.Using;
 
 namespace System.Windows.Xaml.Models;
 
@@ -180,7 +181,7 @@ public partial class CylInfo
     /// </summary>
     public static CylInfo? GetSingleCylInfoInWorld(INFITF.SelectedElement cyl)
     {
-        Document doc = GlobalInstance.Document;
+        Document doc = Global.ActiveDoc;
 
         #region Set field values
 
@@ -273,7 +274,7 @@ public partial class CylInfo
     /// </summary>
     public static List<CylInfo> GetCylInfosBySearchAllFaceInPart(IEventAggregator eventAggregator)
     {
-        Document doc = GlobalInstance.Document;
+        Document doc = Global.ActiveDoc;
 
         // The hard cast throws InvalidCastException when the active document is not a
         // ProductDocument.
@@ -287,12 +288,12 @@ public partial class CylInfo
         // part coordinates are used as they are.
         var matrixToPart = part.Parent is Product parentProduct
             ? AfrCommandHelper.Utils.FunctionHubHelper.GetMatrixByVectors(
-                (double[])parentProduct.GetItem(part.GetItem("InstanceName").StringValueSilently).Position.GetValue())
+                (double[])((Product)parentProduct.GetItem(part.GetItem("InstanceName").StringValueSilently)).Position.GetValue())
             : Matrix4x4.Identity;
 
         return facesInPart
             .Select(e =>
-                GetCylInfoInPart(e, matrixToPart, part.PartNumber,
+                GetCylInfoInPart(e, matrixToPart, (part.Parent as Product)?.PartNumber,
                     part.GetItem("InstanceName").StringValueSilently))
             .Where(i => i != null)
             .OfType<CylInfo>().ToList();

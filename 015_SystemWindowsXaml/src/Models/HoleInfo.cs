@@ -6,6 +6,7 @@ using System.Numerics;
 using CATIAHelper;
 using INFITF;
 using System.Windows.Xaml.Services;
+using System.Windows.Xaml.Using;
 using System.ComponentModel;
 using System.Diagnostics.CodeAnalysis;
 
@@ -95,11 +96,11 @@ namespace System.Windows.Xaml.Models
             Radius = arcInfo.Radius;
             // Centre (0,0,0), direction (0,0,1) and height 20 give Pt1 (0,0,-10) and Pt2 (0,0,10),
             // so Pt2 - Pt1 points along holeDirection.
-            Pt1 = arcInfo.CenterPt - holeDirection * (float)height / 2;
-            Pt2 = arcInfo.CenterPt + holeDirection * (float)height / 2;
+            Pt1 = arcInfo.Center - holeDirection * (float)height / 2;
+            Pt2 = arcInfo.Center + holeDirection * (float)height / 2;
             Direction =holeDirection;
-            EdgeArcAngle = arcInfo.SweepAngle;
-            COG = arcInfo.CenterPt;
+            EdgeArcAngle = arcInfo.Angle;
+            COG = arcInfo.Center;
             Height = height;
         }
         /// <summary>
@@ -130,7 +131,7 @@ namespace System.Windows.Xaml.Models
         {
 
             var holes=new List<HoleInfo>();
-            holes= arcInfos.Where(r => holeDirection.IsAlmostSame(r.Direction)  )
+            holes= arcInfos.Where(r => holeDirection.IsAlmostSame(r.Axis)  )
                     .Select(w => new HoleInfo(w, holeDirection, holeHeight, isAsFullHole))
                     .ToList();
             return holes;
@@ -172,10 +173,8 @@ namespace System.Windows.Xaml.Models
                     var baseBinding = bindings[(int)Hole_Type_Name.limit_depth];
                     // The value is the text after the last '=' of the field, e.g. "x=5.5" gives
                     // 5.5.
-                    var radiusValue = unvell.ReoGrid.Utility.ObjectExtensions.
-                        ToDouble(radiusBinding.Split('=')[^1]);
-                    var baseValue = unvell.ReoGrid.Utility.ObjectExtensions.
-                        ToDouble(baseBinding.Split('=')[^1]);
+                    var radiusValue = double.Parse(radiusBinding.Split('=')[^1]);
+                    var baseValue = double.Parse(baseBinding.Split('=')[^1]);
                     // Radius and height are divided by 1000 like the coordinates below, so all
                     // lengths share one scale. The direction is left unscaled.
                     holeInfo.Radius =radiusValue /1000;
@@ -218,17 +217,17 @@ namespace System.Windows.Xaml.Models
             {
                 var holeInfosTemp=new List<HoleInfo>();
                 selection.Search($"型式 == 孔特征属性,all in {x.PartNumber} ");
-                var users = new List<AnyObject>();
+                var users = new List<Product>();
                 for (var i = 1; i <= selection.Count; i++)
                 {
-                    if (selection.Item2(i).LeafProduct is AnyObject anyObject)
+                    if (selection.Item2(i).LeafProduct is Product anyObject)
                     {
                         users.Add(anyObject);
                     }
                 }
                 users.ForEach(u =>
                 {
-                    var holeFeature = u.GetTechnologicalObject("holeType");
+                    var holeFeature = (MECMOD.Body)u.GetTechnologicalObject("holeType");
                     HoleInfo? holeInfo = null;
                     for (var i = 1; i <= holeFeature.Shapes.Count; i++)
                     {
@@ -247,10 +246,10 @@ namespace System.Windows.Xaml.Models
                                 switch (pad.Profile.SubElements.Item(1))
                                 {
                                     case HybridShapeTypeLib.HybridShapeCircle circle:
-                                        holeInfo.Radius = circle.Radius / 1000;
+                                        holeInfo.Radius = circle.Radius.Value / 1000;
                                         break;
                                     case HybridShapeTypeLib.HybridShapeEllipse ellipse:
-                                        holeInfo.Radius = ellipse.MinorRadius / 1000;
+                                        holeInfo.Radius = ellipse.MinorRadius.Value / 1000;
                                         break;
                                     default:
                                         break;

@@ -13,6 +13,9 @@ public class Global
     /// <summary>Set by AppContainer.Build.</summary>
     public static IServiceProvider CurrentServiceProvider { get; set; }
 
+    /// <summary>The document active in CATIA.</summary>
+    public static INFITF.Document ActiveDoc => CatiaInterop.Shared.CatiaApp.Application?.ActiveDocument;
+
     /// <summary>Name of the command running now (the view that started it), null between commands.</summary>
     public string CurrentCommand { get; private set; }
 

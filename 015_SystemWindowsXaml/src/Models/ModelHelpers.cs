@@ -1,0 +1,91 @@
+using System.Diagnostics;
+using System.Numerics;
+
+namespace CATIAHelper
+{
+    /// <summary>Comparisons of points, directions and lengths within a tolerance.</summary>
+    public static class GeometryCompare
+    {
+        public const double Tolerance = 0.001;
+
+        public static bool IsAlmostSame(this double a, double b, double tolerance = Tolerance) => Math.Abs(a - b) <= tolerance;
+
+        public static bool IsAlmostSame(this Vector3 a, Vector3 b, double tolerance = Tolerance) => Vector3.Distance(a, b) <= tolerance;
+
+        public static bool IsAlmostSame(this Vector3 a, MECMOD.Point point, double tolerance = Tolerance)
+        {
+            var coordinates = new double[3];
+            point.GetCoordinates(coordinates);
+            return a.IsAlmostSame(new Vector3((float)coordinates[0], (float)coordinates[1], (float)coordinates[2]), tolerance);
+        }
+
+        /// <summary>Whether point lies on the segment from p to end, within the tolerance.</summary>
+        public static bool IsInLine_s(this Vector3 p, Vector3 point, double tolerance, Vector3 end)
+        {
+            var segment = end - p;
+            float t = segment == Vector3.Zero ? 0 : Math.Clamp(Vector3.Dot(point - p, segment) / segment.LengthSquared(), 0, 1);
+            return Vector3.Distance(point, p + t * segment) <= tolerance;
+        }
+
+        public static bool IsInLine_s(this Vector3 p, Vector3 point, Vector3 end) => p.IsInLine_s(point, Tolerance, end);
+
+        /// <summary>The segment shrunk to p: point within the tolerance of p.</summary>
+        public static bool IsInLine_s(this Vector3 p, Vector3 point, double tolerance) => p.IsInLine_s(point, tolerance, p);
+
+        public static Vector3 Normalized_s(this Vector3 v) => v == Vector3.Zero ? v : Vector3.Normalize(v);
+
+        public static double Distance2point(this Vector3 a, Vector3 b) => Vector3.Distance(a, b);
+
+        /// <summary>Length of the part of v across the direction.</summary>
+        public static double Distance2Line(this Vector3 v, Vector3 direction) => Vector3.Cross(v, direction.Normalized_s()).Length();
+    }
+
+    /// <summary>Indexes of the fields in a hole feature's name ("field=value,field=value;…").</summary>
+    public enum Hole_Type_Name
+    {
+        semi_diameter,
+        limit_depth
+    }
+}
+
+namespace DataFormatFunHubLib
+{
+    public static class TraceExtensions
+    {
+        /// <summary>Writes the text to the trace listeners and hands it back.</summary>
+        public static string TraceInformation(this string text)
+        {
+            Trace.TraceInformation(text);
+            return text;
+        }
+
+        /// <summary>The 12 placement values of a position (the three axes, then the origin).</summary>
+        public static double[] GetValue(this ProductStructureTypeLib.Position position)
+        {
+            var components = new object[12];
+            position.GetComponents(components);
+            return Array.ConvertAll(components, Convert.ToDouble);
+        }
+
+        extension(object parameter)
+        {
+            /// <summary>The value of a string parameter, or "" when it is none.</summary>
+            public string StringValueSilently => (parameter as KnowledgewareTypeLib.StrParam)?.Value ?? "";
+        }
+    }
+}
+
+namespace AfrCommandHelper.Utils
+{
+    public static class FunctionHubHelper
+    {
+        /// <summary>
+        /// The placement matrix of a CATIA position (12 values: the three axes, then the origin).
+        /// </summary>
+        public static Matrix4x4 GetMatrixByVectors(double[] position) => new(
+            (float)position[0], (float)position[1], (float)position[2], 0,
+            (float)position[3], (float)position[4], (float)position[5], 0,
+            (float)position[6], (float)position[7], (float)position[8], 0,
+            (float)position[9], (float)position[10], (float)position[11], 1);
+    }
+}

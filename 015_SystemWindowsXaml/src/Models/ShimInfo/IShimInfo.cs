@@ -1,0 +1,7 @@
+namespace System.Windows.Xaml.Models.ShimInfo
+{
+    /// <summary>Marks the shim descriptions (ShimInfoBase and its subclasses).</summary>
+    public interface IShimInfo
+    {
+    }
+}

@@ -5,6 +5,7 @@ namespace CatiaStandIn;
 
 using System;
 using System.Collections.Generic;
+using System.Runtime.InteropServices;
 using HybridShapeTypeLib;
 using INFITF;
 using KnowledgewareTypeLib;
@@ -192,6 +193,22 @@ public class StandInShapeFactory : StandInObject, PARTITF.ShapeFactory
         Created.Add(pocket);
         return pocket;
     }
+
+    /// <summary>A split of the in-work (else main) body by the element, keeping the given side.</summary>
+    public PARTITF.Split AddNewSplit(Reference iSplittingElement, PARTITF.CatSplitSide iSplitSide)
+    {
+        var split = new StandInSplit(iSplittingElement, iSplitSide);
+        Created.Add(split);
+        var part = (StandInPart)Owner;
+        ((StandInShapes)((part.InWorkObject as Body) ?? part.MainBody).Shapes).Append(split);
+        return split;
+    }
+}
+
+public class StandInSplit(Reference splittingElement, PARTITF.CatSplitSide splitSide) : StandInObject("Split"), PARTITF.Split
+{
+    public Reference SplittingElement { get; } = splittingElement;
+    public PARTITF.CatSplitSide SplitSide { get; } = splitSide;
 }
 
 public class StandInHybridShapeFactory : StandInObject, HybridShapeFactory
@@ -204,6 +221,21 @@ public class StandInHybridShapeFactory : StandInObject, HybridShapeFactory
         Made(new StandInLinePtPt { PtOrigine = iPtOrigine, PtExtremity = iPtExtremity });
 
     public HybridShapeDirection AddNewDirectionByCoord(double iX, double iY, double iZ) => Made(new StandInDirection(iX, iY, iZ));
+
+    /// <summary>
+    /// Answers where the point at a distance along a curve lies (x, y, z); the stand-in has no curve geometry of its
+    /// own. Without it a point on a curve cannot be made.
+    /// </summary>
+    public Func<Reference, double, bool, double[]> PointOnCurve { get; set; }
+
+    public HybridShapePlane3Points AddNewPlane3Points(Reference iPoint1, Reference iPoint2, Reference iPoint3) =>
+        Made(new StandInPlane3Points(iPoint1, iPoint2, iPoint3));
+
+    public HybridShapePointOnCurve AddNewPointOnCurveFromDistance(Reference iCurve, double iLongitude, bool iOrientation) =>
+        Made(new StandInPointOnCurve(iCurve, iLongitude, iOrientation)
+        {
+            Coordinates = PointOnCurve?.Invoke(iCurve, iLongitude, iOrientation) ?? throw new COMException("No curve geometry.")
+        });
 
     private T Made<T>(T item) where T : StandInObject
     {
@@ -276,6 +308,20 @@ public class StandInPointCoord : StandInPoint, HybridShapePointCoord
         Y.Value = Convert.ToDouble(iCoordinates.GetValue(1));
         Z.Value = Convert.ToDouble(iCoordinates.GetValue(2));
     }
+}
+
+/// <summary>A plane through three points, as the factory was asked for it.</summary>
+public class StandInPlane3Points(Reference point1, Reference point2, Reference point3) : StandInPlane("Plane"), HybridShapePlane3Points
+{
+    public Reference[] Points { get; } = [point1, point2, point3];
+}
+
+/// <summary>A point at a distance along a curve, as the factory was asked for it.</summary>
+public class StandInPointOnCurve(Reference curve, double distance, bool orientation) : StandInPoint("Point"), HybridShapePointOnCurve
+{
+    public Reference Curve { get; } = curve;
+    public double Distance { get; } = distance;
+    public bool Orientation { get; } = orientation;
 }
 
 public class StandInLinePtPt() : StandInObject("Line"), HybridShapeLinePtPt

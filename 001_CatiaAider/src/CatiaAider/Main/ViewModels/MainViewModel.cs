@@ -341,7 +341,7 @@ public partial class MainViewModel : MyBindableBase
         MenuBars = new ObservableCollection<MenuBar>
         {
             new MenuBar {Icon = "\ue87b", Title = StVar.HomeModuleName, NameSpace ="GuideSettingView"},
-            new MenuBar {Icon = "\ue630", Title =  StVar.AddProductModuleName, NameSpace ="InterfaceOperationView"},
+            new MenuBar {Icon = "\ue630", Title =  StVar.AddProductModuleName, NameSpace ="AddProductView"},
             new MenuBar {Icon = "\ue62e", Title = StVar.CreateHolesModuleName, NameSpace = "AssemblySequenceView"},
             new MenuBar {IconGeometry = "\ue764", Title = StVar.SectionSketchModuleName, NameSpace ="BoltInsertArrangeView"},
             new MenuBar {Icon = "\ue62e", Title = StVar.BoltInsertModuleName, NameSpace = "ManufacturingView"}, 

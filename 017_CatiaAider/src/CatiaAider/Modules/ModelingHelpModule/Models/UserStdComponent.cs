@@ -16,11 +16,12 @@ namespace CatiaAider.Modules.ModelingHelpModule.Models
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			get
 			{
-				return null;
+				return stdComponentName;
 			}
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			set
 			{
+				stdComponentName = value;
 			}
 		}
 
@@ -29,11 +30,12 @@ namespace CatiaAider.Modules.ModelingHelpModule.Models
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			get
 			{
-				return null;
+				return stdType;
 			}
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			set
 			{
+				stdType = value;
 			}
 		}
 
@@ -42,11 +44,12 @@ namespace CatiaAider.Modules.ModelingHelpModule.Models
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			get
 			{
-				return null;
+				return partPath;
 			}
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			set
 			{
+				partPath = value;
 			}
 		}
 
@@ -55,11 +58,12 @@ namespace CatiaAider.Modules.ModelingHelpModule.Models
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			get
 			{
-				return null;
+				return partImage;
 			}
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			set
 			{
+				partImage = value;
 			}
 		}
 
@@ -68,11 +72,12 @@ namespace CatiaAider.Modules.ModelingHelpModule.Models
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			get
 			{
-				return true;
+				return isBreakLink;
 			}
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			set
 			{
+				isBreakLink = value;
 			}
 		}
 
@@ -85,11 +90,12 @@ namespace CatiaAider.Modules.ModelingHelpModule.Models
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			get
 			{
-				return null;
+				return properties;
 			}
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			set
 			{
+				properties = value;
 			}
 		}
 
@@ -98,11 +104,12 @@ namespace CatiaAider.Modules.ModelingHelpModule.Models
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			get
 			{
-				return null;
+				return parameterSetting;
 			}
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			set
 			{
+				parameterSetting = value;
 			}
 		}
 

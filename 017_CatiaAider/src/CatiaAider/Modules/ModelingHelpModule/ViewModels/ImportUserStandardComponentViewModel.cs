@@ -1,4 +1,8 @@
+using System;
+using System.Collections.Generic;
+using System.Globalization;
 using CatiaAider.Modules.ModelingHelpModule.Models;
+using CatiaInterop.Shared.Interfaces;
 using KnowledgewareTypeLib;
 using Microsoft.VisualBasic;
 using MiniExcelLibs;
@@ -27,6 +31,14 @@ namespace CatiaAider.Modules.ModelingHelpModule.ViewModels
     /// </summary>
     public class ImportUserStandardComponentViewModel : MyBindableBase
     {
+        private readonly ICatia _catia;
+
+        public ImportUserStandardComponentViewModel(ICatia catia)
+        {
+            _catia = catia;
+            ViewName = "ModelingHelpView";
+        }
+
         #region Commands
 
         /// <summary>
@@ -70,7 +82,7 @@ namespace CatiaAider.Modules.ModelingHelpModule.ViewModels
         /// <summary>
         /// File.Exists returns false rather than throwing for a null, empty or malformed path.
         /// </summary>
-        bool IsPartFileExisting(UserStdComponent component) => File.Exists(component.PartFilePath);
+        bool IsPartFileExisting(UserStdComponent component) => File.Exists(component.PartPath);
 
         /// <summary>
         /// Returns the String.
@@ -146,6 +158,11 @@ namespace CatiaAider.Modules.ModelingHelpModule.ViewModels
             {
             }
         }
+
+        /// <summary>
+        /// Numeric parameters of the component shown, by name; the eight slots show the first eight.
+        /// </summary>
+        public Dictionary<string, double> UserPartParametersDictionary { get; set; } = new();
 
         public string ParameterName1 { get; set; }
         public string ParameterName2 { get; set; }
@@ -370,6 +387,123 @@ namespace CatiaAider.Modules.ModelingHelpModule.ViewModels
               = !ScreenClipping.ExitSystemShortcutLaunch;
             KeyboardMouseOperations.Isblockdetector
               = !KeyboardMouseOperations.Isblockdetector;
+
+            SelectUserExcelFileCommand = new DelegateCommand(() => ExcuteActionWithoutCATIA(SelectUserExcelFile));
+            ReadExcelFileCommand = new DelegateCommand(() => ExcuteActionWithoutCATIA(ReadExcelFile));
+            STDListSelectionChangedCommand = new DelegateCommand<object>(item => ExcuteActionWithoutCATIA(() => ShowComponent(item as UserStdComponent)), CanExecute);
+            InsertPlanBlockCommand = new DelegateCommand<object>(item => ExcuteAction(() => InsertComponent(item as UserStdComponent)), CanExecute);
+            EnsureCommand = new DelegateCommand<object>(_ => ExcuteAction(ApplyParameters), CanExecute);
+        }
+
+        private void SelectUserExcelFile()
+        {
+            var dialog = new Microsoft.Win32.OpenFileDialog { Filter = "Excel (*.xlsx)|*.xlsx" };
+            if (dialog.ShowDialog() != true) return;
+            UserComponentsInformationExcelFilePath = dialog.FileName;
+            RaisePropertyChanged(nameof(UserComponentsInformationExcelFilePath));
+        }
+
+        /// <summary>
+        /// The workbook's first sheet, one component a row, under a header row: STDComponentName,
+        /// STDType, PartPath, PartImage (files relative to the workbook), IsBreakLink; every other
+        /// column is a parameter of the component.
+        /// </summary>
+        private void ReadExcelFile()
+        {
+            string[] columns = [nameof(UserStdComponent.STDComponentName), nameof(UserStdComponent.STDType), nameof(UserStdComponent.PartPath),
+                nameof(UserStdComponent.PartImage), nameof(UserStdComponent.IsBreakLink)];
+            var folder = Path.GetDirectoryName(Path.GetFullPath(UserComponentsInformationExcelFilePath));
+            var components = new ObservableCollection<UserStdComponent>();
+            foreach (IDictionary<string, object> row in MiniExcel.Query(UserComponentsInformationExcelFilePath, useHeaderRow: true))
+            {
+                string text(string column) => row.TryGetValue(column, out var v) ? Convert.ToString(v, CultureInfo.InvariantCulture)?.Trim() ?? "" : "";
+                if (text(columns[0]) == "") continue;
+                var component = new UserStdComponent
+                {
+                    STDComponentName = text(columns[0]),
+                    STDType = text(columns[1]),
+                    PartPath = Path.Combine(folder, text(columns[2])),
+                    IsBreakLink = text(columns[4]).Equals("true", StringComparison.OrdinalIgnoreCase),
+                    Properties = row.Where(c => !columns.Contains(c.Key) && c.Value != null)
+                        .ToDictionary(c => c.Key, c => Convert.ToString(c.Value, CultureInfo.InvariantCulture)),
+                };
+                if (text(columns[3]) != "") LoadImage(component, Path.Combine(folder, text(columns[3])));
+                components.Add(component);
+            }
+            STDComponents = components;
+            RaisePropertyChanged(nameof(STDComponents));
+        }
+
+        // Apart, so that reading a workbook without pictures loads no WPF type.
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+        private static void LoadImage(UserStdComponent component, string path) =>
+            component.PartImage = File.Exists(path) ? new BitmapImage(new Uri(path)) : null;
+
+        /// <summary>The component's numeric parameters in the slots (the view shows its picture).</summary>
+        private void ShowComponent(UserStdComponent component)
+        {
+            if (component == null) return;
+            UserPartParametersDictionary = component.Properties
+                .Where(p => double.TryParse(p.Value, out _))
+                .ToDictionary(p => p.Key, p => double.Parse(p.Value));
+            UpdateParameterNames();
+            ShowParameterValues();
+        }
+
+        /// <summary>
+        /// Inserts the component's part file under the selected product (else the root product) and
+        /// gives the new instance the component's parameters, then the values of the slots.
+        /// </summary>
+        private void InsertComponent(UserStdComponent component)
+        {
+            if (component == null) throw new InvalidOperationException("Select a component.");
+            if (!IsPartFileExisting(component)) throw new FileNotFoundException("The component's part file does not exist.", component.PartPath);
+            var document = _catia.App?.ActiveDocument ?? throw new InvalidOperationException("CATIA has no active document.");
+            var father = document.Selection.Count > 0 && document.Selection.Item(1).Value is Product selected
+                ? selected
+                : (document as ProductDocument)?.Product ?? throw new InvalidOperationException("Select a product.");
+
+            var product = father.Products.AddExternalComponent(_catia.App.Documents.Read(component.PartPath));
+            foreach (var parameter in component.Properties)
+                SetParameter(product, parameter.Key, parameter.Value);
+            CurrentInsertedProduct = product;
+            ApplyParameters();
+        }
+
+        /// <summary>Writes the slots' values into the inserted product, then reads its parameters back.</summary>
+        private void ApplyParameters()
+        {
+            var product = CurrentInsertedProduct ?? throw new InvalidOperationException("Insert a component first.");
+            (string Name, double Value)[] slots = [(ParameterName1, ParameterValue1), (ParameterName2, ParameterValue2),
+                (ParameterName3, ParameterValue3), (ParameterName4, ParameterValue4), (ParameterName5, ParameterValue5),
+                (ParameterName6, ParameterValue6), (ParameterName7, ParameterValue7), (ParameterName8, ParameterValue8)];
+            foreach (var slot in slots.Where(s => s.Name != null && UserPartParametersDictionary.ContainsKey(s.Name)))
+                SetParameter(product, slot.Name, slot.Value.ToString(CultureInfo.InvariantCulture));
+            product.Update();
+            ReadUserParameters(product);
+            ShowParameterValues();
+        }
+
+        private static void SetParameter(Product product, string name, string value)
+        {
+            var parameter = product.UserRefProperties.Cast<Parameter>().FirstOrDefault(p => p.Name == name || p.Name.EndsWith("\\" + name));
+            if (parameter != null) parameter.ValuateFromString(value);
+            else product.UserRefProperties.CreateString(name, value);
+        }
+
+        /// <summary>Each slot's value from the dictionary, by the slot's name; then the view is refreshed.</summary>
+        private void ShowParameterValues()
+        {
+            double valueOf(string name) => name != null && UserPartParametersDictionary.TryGetValue(name, out var value) ? value : 0;
+            ParameterValue1 = valueOf(ParameterName1);
+            ParameterValue2 = valueOf(ParameterName2);
+            ParameterValue3 = valueOf(ParameterName3);
+            ParameterValue4 = valueOf(ParameterName4);
+            ParameterValue5 = valueOf(ParameterName5);
+            ParameterValue6 = valueOf(ParameterName6);
+            ParameterValue7 = valueOf(ParameterName7);
+            ParameterValue8 = valueOf(ParameterName8);
+            RaisePropertyChanged(string.Empty);
         }
 
         #endregion

@@ -1,7 +1,9 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using CatiaAider.Modules.AddProductModule;
 using CatiaAider.Modules.HomeModule;
+using CatiaAider.Modules.ModelingHelpModule;
 using CatiaAider.Modules.PrdOpModule;
 using CatiaAider.Modules.TextSketchModule;
 using Prism;
@@ -20,6 +22,8 @@ public static class ModuleCatalog
         typeof(HomeModuleProfile),
         typeof(ProductOperateModuleProfile),
         typeof(TextSketchModuleProfile),
+        typeof(AddProductModuleProfile),
+        typeof(ModelingHelpModuleProfile),
     };
 
     /// <summary>

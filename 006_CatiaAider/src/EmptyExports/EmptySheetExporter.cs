@@ -2,15 +2,11 @@ using System;
 using System.Collections.Generic;
 using System.Windows;
 using CatiaAider.Domain.Constant;
-using CatiaAider.Domain.Entities;
-using CatiaAider.Domain.Enums;
 using CatiaAider.Modules.ToExcelModule.Service;
-using CatiaAider.Shared.Helper;
 using MiniExcelLibs;
 using NPOI.HSSF.UserModel;
 using NPOI.XSSF.UserModel;
 using SheetExports;
-using static CatiaAider.Domain.Entities.ProductProperty;
 
 namespace EmptyExports;
 
@@ -25,7 +21,9 @@ internal class EmptySheetExporter : SheetExportBase
     {
     }
 
+    /// <summary>An empty form: each sheet with its titles and no rows.</summary>
     public override void Save()
     {
+        WriteWithNpoi(false);
     }
 }

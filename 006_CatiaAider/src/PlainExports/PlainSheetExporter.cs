@@ -1,5 +1,3 @@
-using CatiaAider.Domain.Entities;
-using CatiaAider.Domain.Enums;
 using CatiaAider.Modules.ToExcelModule.Service;
 using MiniExcelLibs;
 using NPOI.HSSF.UserModel;
@@ -10,14 +8,13 @@ using SheetExports;
 using System;
 using System.Collections.Generic;
 using System.Windows;
-using static CatiaAider.Domain.Entities.ProductProperty;
 using Excel = Microsoft.Office.Interop.Excel;
 
 namespace PlainExports;
 
 /// <summary>
 /// Writer variant that adds no state of its own. The file name and entries are kept by the base
-/// class.
+/// class. Writes titles and rows through NPOI.
 /// </summary>
 internal class PlainSheetExporter : SheetExportBase
 {
@@ -28,5 +25,6 @@ internal class PlainSheetExporter : SheetExportBase
 
     public override void Save()
     {
+        WriteWithNpoi(true);
     }
 }

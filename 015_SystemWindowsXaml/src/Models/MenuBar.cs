@@ -9,6 +9,7 @@ namespace System.Windows.Xaml.Models
         public  string Title { get; set; } 
         public  string NameSpace { get; set; } 
         public  string IconGeometry { get; set; }
+        public string ToolTip { get; set; }
         public MenuBar() { }
     }
 }

@@ -123,6 +123,7 @@ public class ProductInfoExcelDTO : ProductInfoDTOBase
     /// <summary>
     /// 父级影响项目
     /// </summary>
+    [Newtonsoft.Json.JsonIgnore] // a back link: saving a tree would loop
     public IProductInfoDTOBase<ProductInfoExcelDTO>? ParentProductInfo { get; set; }
 
     /// <summary>

@@ -1,6 +1,6 @@
+using CatiaAider.Modules.ToExcelModule.Services;
 using CatiaAider.Modules.ToExcelModule.ViewModels;
 using CatiaAider.Modules.ToExcelModule.Views;
-using CatiaAider.Shared.NavigationCommon;
 using Prism.Ioc;
 using Prism.Modularity;
 
@@ -18,6 +18,9 @@ namespace CatiaAider.Modules.ToExcelModule
 
 		public void RegisterTypes(IContainerRegistry containerRegistry)
 		{
+			containerRegistry.RegisterSingleton<ConfigService>();
+			containerRegistry.RegisterForNavigation<ToExcelModuleView>();
+			containerRegistry.RegisterForNavigation<ExportBomView>();
 		}
 	}
 }

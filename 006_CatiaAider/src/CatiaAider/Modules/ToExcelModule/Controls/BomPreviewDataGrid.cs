@@ -1,5 +1,4 @@
 using CatiaAider.Modules.ToExcelModule.Services.Excel;
-using CatiaAider.Shared;
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -109,12 +108,9 @@ public class BomPreviewDataGrid : DataGrid
     }
 
    /// <summary>
-   /// These two templates are built once and shared by every column of every grid instance.
+   /// Each column gets its own template: its cells read the row's value under the column key.
    /// </summary>
-   private static readonly DataTemplate ImageTemplate = CreateTemplate(true);
-   private static readonly DataTemplate TextTemplate  = CreateTemplate(false);
-
-   private static DataTemplate CreateTemplate(bool isImage)
+   private static DataTemplate CreateTemplate(bool isImage, string key)
    {
        var dt   = new DataTemplate();          // 相比 XAML，省去 XamlReader.Parse 次次解析
        var tb   = new FrameworkElementFactory(typeof(TextBlock));
@@ -122,15 +118,15 @@ public class BomPreviewDataGrid : DataGrid
        if (isImage)
        {
            tb.SetBinding(TextBlock.TextProperty,
-               new Binding("[" + "?" + "]") { Converter = BoolImageConverter.Regular });
+               new Binding("[" + key + "]") { Converter = BoolImageConverter.Regular });
            tb.SetBinding(TextBlock.UseLayoutRoundingProperty,
-               new Binding("[?]") { Converter = BoolImageConverter.Inverted });
+               new Binding("[" + key + "]") { Converter = BoolImageConverter.Inverted });
            tb.SetValue(ToolTipService.PlacementProperty, PlacementMode.Mouse);
        }
        else
        {
            tb.SetBinding(TextBlock.TextProperty, 
-               new Binding("[?]") { Converter = BoolImageConverter.Regular });
+               new Binding("[" + key + "]") { Converter = BoolImageConverter.Regular });
        }
        dt.VisualTree = tb;
        return dt;
@@ -146,7 +142,7 @@ public class BomPreviewDataGrid : DataGrid
             {
                 VisualTree = NewTbFactory(wrap, key)
             },
-            CellTemplate = key == ExcelProperty.DrawingColumnKey ? ImageTemplate : TextTemplate
+            CellTemplate = CreateTemplate(key == ExcelProperty.DrawingColumnKey, key)
         };
         return col;
 
@@ -284,8 +280,8 @@ public class BomPreviewDataGrid : DataGrid
 
         public object Convert(object c, Type e, object g, CultureInfo o)
         {
-            // DBNull becomes null so the cell shows empty instead of DBNull's text.
-            return c is DBNull ? null : c;
+            // DBNull becomes null so the cell shows empty instead of DBNull's text; the inverted one flips a flag.
+            return c is DBNull ? null : _inverted && c is bool b ? !b : c;
         }
 
         public object ConvertBack(object c, Type e, object g, CultureInfo o)

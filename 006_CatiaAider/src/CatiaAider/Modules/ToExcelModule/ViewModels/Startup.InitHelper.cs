@@ -1,7 +1,5 @@
 using CatiaAider.Domain.Dtos;
-using CatiaAider.Modules.ToExcelModule.Interfaces;
 using CatiaAider.Modules.ToExcelModule.Services;
-using CatiaAider.Modules.Views;
 using CatiaAider.Shared;
 using CatiaAider.UserControls.Controls;
 using CatiaInterop.Shared;
@@ -28,17 +26,12 @@ using System.Windows.Xaml;
 using System.Windows.Xaml.Mvvm;
 using System.Windows.Xaml.Models;
 using System.Windows.Xaml.Models.Demo;
-using System.Windows.Xaml.Services.Dialog;
-using System.Windows.Xaml.Services.Financial;
 using Application = System.Windows.Application;
 using Clipboard = System.Windows.Clipboard;
 using Color = System.Drawing.Color;
 using IDataObject = System.Windows.IDataObject;
 using MessageBox = System.Windows.MessageBox;
-using Part = System.Windows.Xaml.Models.Demo.Part;
 using Product = ProductStructureTypeLib.Product;
-using MessageBoxOptions = CatiaAider.UserControls.Controls.MessageBoxOptions;
-using MessageBoxResult = CatiaAider.UserControls.Controls.MessageBoxResult;
 using NPOI.XSSF.UserModel;
 using Microsoft.Extensions.DependencyInjection;
 using System.Security.Cryptography;
@@ -49,7 +42,6 @@ using CatiaAider.Modules.ToExcelModule.Views;
 using Microsoft.VisualBasic.Logging;
 using Path = System.IO.Path;
 using CatiaAider.Shared.XMLModel;
-using CatiaAider.Shared.Listeners;
 
 namespace CatiaAider.Modules.ToExcelModule.ViewModels
 {
@@ -222,11 +214,11 @@ namespace CatiaAider.Modules.ToExcelModule.ViewModels
 
         #endregion
 
-        public string GetTreeStatus { get; set; } 
+        public string GetTreeStatus { get => GetProperty<string>(); set => SetProperty(value); }
 
         public bool IsBomButtonEnable { get; set; } = true;
 
-        public ObservableCollection<ProductInfoExcelDTO> ProductInfoList { get; set; }
+        public ObservableCollection<ProductInfoExcelDTO> ProductInfoList { get => GetProperty<ObservableCollection<ProductInfoExcelDTO>>(); set => SetProperty(value); }
 
         public ObservableCollection<ProductInfoExcelDTO> SelectedTreeNodes { get; set; }
 
@@ -242,9 +234,9 @@ namespace CatiaAider.Modules.ToExcelModule.ViewModels
             // A positive version picks the matching image, for example 5 gives "catia v5.png".
             // Zero or a negative value falls back to the generic image.
             if (c > 0)
-                CATIAVersionImagePath = $"pack://application:,,,/CatiaAider.Modules.ToExcelModule.ViewModels;component/Images/To Excel/BOM/catia v{c}.png";
+                CATIAVersionImagePath = $"pack://application:,,,/CatiaAider;component/Images/To Excel/BOM/catia v{c}.png";
             else
-                CATIAVersionImagePath = $"pack://application:,,,/CatiaAider.Modules.ToExcelModule.ViewModels;component/Images/CATIA 1.0.png";
+                CATIAVersionImagePath = $"pack://application:,,,/CatiaAider;component/Images/CATIA 1.0.png";
             
         }
 
@@ -253,6 +245,8 @@ namespace CatiaAider.Modules.ToExcelModule.ViewModels
 
         public override void FinalAction()
         {
+            // The container runs this once as the view model is built, before any state is read: nothing to save.
+            if (!_statesLoaded) return;
             try
             {
                 // Steps run in order inside one try. An exception stops the remaining saves and is
@@ -386,8 +380,8 @@ namespace CatiaAider.Modules.ToExcelModule.ViewModels
         }
         #endregion
 
-        public ObservableCollection<PropertyModelDto> PropertyTemplates { get; set; }
-        public ObservableCollection<PropertyKeyValue> SelectedProductProperties { get; set; }
+        public ObservableCollection<PropertyModelDto> PropertyTemplates { get => GetProperty<ObservableCollection<PropertyModelDto>>(); set => SetProperty(value); }
+        public ObservableCollection<PropertyKeyValue> SelectedProductProperties { get => GetProperty<ObservableCollection<PropertyKeyValue>>(); set => SetProperty(value); }
 
         public PropertyModelDto SelectedPropertyTemplate { get; set; }
 
@@ -426,7 +420,7 @@ namespace CatiaAider.Modules.ToExcelModule.ViewModels
         {
             // Toggles between views 0 and 1. Any other current value goes to 0.
             BomViewIndex = BomViewIndex == 0 ? 1 : 0;
-            RaisePropertyChanged("SelectedProjectIndex");
+            RaisePropertyChanged("BomViewIndex");
         }
 
         #endregion

@@ -1,6 +1,9 @@
 using System.Collections.ObjectModel;
+using System.Windows;
 
 using Prism.Commands;
+using Prism.Ioc;
+using Prism.Mvvm;
 
 using System.Windows.Xaml.Models; // 菜单项
 using System.Windows.Xaml.Mvvm;
@@ -23,6 +26,11 @@ namespace CatiaAider.Modules.ToExcelModule.ViewModels
         public ObservableCollection<MenuBar> MenuBars { get; set; } = [];
 
         /// <summary>
+        /// 属性模板页（宿主页的主体）
+        /// </summary>
+        public AssignPropertyTemplateViewModel PropertyTemplate { get; private set; }
+
+        /// <summary>
         /// 命令处理
         /// </summary>
         /// <param name="command"></param>
@@ -31,6 +39,13 @@ namespace CatiaAider.Modules.ToExcelModule.ViewModels
             // A null entry or one with an empty NameSpace is ignored.
             if (command == null || string.IsNullOrEmpty(command.NameSpace))
                 return;
+
+            // The entry names a window registered for navigation; it is shown, with its view model.
+            if (Container.Resolve<object>(command.NameSpace) is Window window)
+            {
+                window.DataContext ??= Container.Resolve(ViewModelLocationProvider.GetViewModelType(window.GetType()));
+                window.Show();
+            }
         }
 
         /// <summary>
@@ -47,6 +62,7 @@ namespace CatiaAider.Modules.ToExcelModule.ViewModels
             // NavigateCommand stays null until FinalAction runs, so it must be called before the
             // view uses the command.
             NavigateCommand = new DelegateCommand<MenuBar>(Navigate);
+            PropertyTemplate = Container?.Resolve<AssignPropertyTemplateViewModel>();
         }
     }
 }

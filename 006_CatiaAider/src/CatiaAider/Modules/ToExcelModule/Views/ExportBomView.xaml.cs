@@ -1,6 +1,4 @@
 using CatiaAider.Domain.Constant;
-using CatiaAider.Domain.Entities;
-using CatiaAider.Shared.Helper;
 using CatiaAider.UserControls;
 using System.Windows;
 using System.Windows.Controls;
@@ -26,14 +24,17 @@ namespace CatiaAider.Modules.ToExcelModule.Views
 
         void TitleBar_MouseLeftButtonDown(object sender, MouseButtonEventArgs e)
         {
+            DragMove();
         }
 
         private void BtnMinimized_Click(object sender, RoutedEventArgs e)
         {
+            WindowState = WindowState.Minimized;
         }
 
         private void BtnClose_Click(object sender, RoutedEventArgs e)
         {
+            Close();
         }
 
         private void Border_MouseDown_1(object sender, MouseButtonEventArgs e)

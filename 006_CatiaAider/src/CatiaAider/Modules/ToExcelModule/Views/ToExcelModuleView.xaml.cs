@@ -2,12 +2,7 @@ using CatiaAider.Modules.ToExcelModule.ViewModels;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media.Animation;
-using CatiaAider.Domain.Entities;
-using CatiaAider.Domain.Repositories;
 using CatiaAider.Domain.Constant;
-using CatiaAider.Domain.Enums;
-using CatiaAider.Shared.Service;
-using CatiaAider.Shared.NavigationCommon;
 
 namespace CatiaAider.Modules.ToExcelModule.Views
 {

@@ -1,7 +1,7 @@
 namespace CatiaAider.UserControls.Controls
 {
-    /// <summary>A panel of a page whose place the user can change: panels are laid out by Order.</summary>
-    public class Control : System.Windows.Controls.ContentControl
+    /// <summary>A component of a page whose place the user can change: components are laid out by Order.</summary>
+    public class Control
     {
         public int Order { get; set; }
     }

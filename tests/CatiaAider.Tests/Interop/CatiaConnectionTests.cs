@@ -9,6 +9,7 @@ using CatiaStandIn;
 using Microsoft.Extensions.DependencyInjection;
 using Xunit;
 
+[Collection("CATIA session")] // Catia.Instance is one for the process
 public class CatiaConnectionTests
 {
     [Fact]

@@ -89,6 +89,7 @@ namespace System.Windows.Xaml.Models.Demo
 
         ProductStructureTypeLib.Product product;
 
+        [Newtonsoft.Json.JsonIgnore] // a CATIA object, not data
         public ProductStructureTypeLib.Product Product
         {
             get => product;

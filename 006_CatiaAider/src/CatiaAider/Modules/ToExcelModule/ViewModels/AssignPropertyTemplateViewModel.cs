@@ -100,7 +100,12 @@ namespace CatiaAider.Modules.ToExcelModule.ViewModels
         /// <summary>Keeps the page's size when KeepLastBrowseSize is on.</summary>
         private void SaveStates()
         {
-            if (KeepLastBrowseSize && View != null)
+            if (KeepLastBrowseSize) SaveViewSize();
+        }
+
+        private void SaveViewSize()
+        {
+            if (View != null)
                 MySqliteHelper.SaveWindowSizeModel(new WindowSizeModel { Name = "AssignPropertyTemplateViewModel", Height = View.ActualHeight, Width = View.ActualWidth });
         }
 

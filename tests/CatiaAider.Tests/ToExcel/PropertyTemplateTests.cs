@@ -1,0 +1,108 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Threading.Tasks;
+using CatiaAider.Domain.Dtos;
+using CatiaAider.Domain.Service;
+using CatiaAider.Modules.ToExcelModule.Services;
+using CatiaAider.Modules.ToExcelModule.ViewModels;
+using CatiaAider.Tests.Domain;
+using CatiaInterop.Shared.Connection;
+using System.Windows.Xaml.ProgramConfig;
+using Xunit;
+
+namespace CatiaAider.Tests.ToExcel;
+
+// The property template page, on the CATIA stand-in and a temporary database.
+[Collection("CATIA session")]
+public class PropertyTemplateTests
+{
+    private sealed class Settings : IAppConfig
+    {
+        private readonly Dictionary<string, string> _values = new();
+        public bool IsAlready => true;
+        public string GetValue(string propName) => _values.GetValueOrDefault(propName, "");
+        public void SetValue(object value, string propName = null) => _values[propName] = value.ToString();
+        public Task SaveToFileAsync() => Task.CompletedTask;
+    }
+
+    private static AssignPropertyTemplateViewModel Page(TempDb db) =>
+        new(new ConfigService(new Settings()), new PropertyModelService(db.Open(), TempDb.Mapper));
+
+    [Fact]
+    public void Template_AppliedSavedToCatiaAndStored_IsThereForTheNextPage()
+    {
+        using var db = new TempDb();
+        MySqliteHelper.ConnectionString = "Data Source=" + db.Path;
+        var tree = new BomTree();
+        Catia.Instance.App = tree.App;
+        try
+        {
+            var page = Page(db);
+            page.LoadStates();
+            page.PropertyTemplates.Add(new PropertyModelDto { Name = "钢件", Properties = { ["材料"] = "Q235", ["颜色"] = "蓝" } });
+            page.UpdatePropertyTemplates();
+            page.GetTree();
+            page.TreeViewSelectedItemChanged(page.ProductInfoList[0].ProductInfoDTOs[2]); // Sub
+            page.ProductInfoList[0].ProductInfoDTOs[0].IsItemSelected = true;              // P1, ticked
+            page.IsCoverPropertyMode = false;
+            page.ApplyPropertyTemplate("钢件");
+            page.SaveParametersToCATIA();
+            page.SelectedTreeNodes = null; // saving the selection as JSON reflects over the nodes' WPF image type: not here
+            page.FinalAction();
+
+            Assert.Equal("蓝", tree.Sub.ReferenceProduct.UserRefProperties.Item("颜色").ValueAsString());
+            Assert.Equal("红", tree.Root.Products.Item(1).ReferenceProduct.UserRefProperties.Item("颜色").ValueAsString()); // kept
+            Assert.Equal("Q235", tree.Root.Products.Item(1).ReferenceProduct.UserRefProperties.Item("材料").ValueAsString());
+
+            var next = Page(db);
+            next.FinalAction(); // run by the container as it is built: stores nothing yet
+            next.LoadStates();
+            next.GetTree();
+            Assert.Equal("Q235", next.PropertyTemplates.Single(t => t.Name == "钢件").Properties["材料"]);
+            Assert.Equal(new[] { "钢件", "钢件", "钢件" }, next.ProductInfoList[0].ProductInfoDTOs.Select(n => n.PropertyTemplateName));
+            Assert.Null(next.ProductInfoList[0].ProductInfoDTOs[2].ProductInfoDTOs[0].PropertyTemplateName); // P2
+        }
+        finally
+        {
+            Catia.Instance.App = null;
+        }
+    }
+
+    [Fact]
+    public void PropertiesImportedFromAnExportedBom_SkipTheBomColumnsAndTheIgnoredOnes()
+    {
+        using var db = new TempDb();
+        var tree = new BomTree();
+        tree.P2.ReferenceProduct.UserRefProperties.CreateString("重量", "2kg");
+        tree.P2.ReferenceProduct.UserRefProperties.CreateString("颜色", "白");
+        var root = BomService.ReadTree(tree.Root);
+        var file = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".xlsx");
+        try
+        {
+            BomService.CreateWriter("Plain", file, BomService.ToEntries(BomService.BuildSheets(root, ""))).Save();
+            var p2 = root.ProductInfoDTOs[2].ProductInfoDTOs[0];
+            p2.ClearProperty();
+
+            var page = Page(db);
+            page.ProductInfoList = [root];
+            page.TheIgnoredColumnNamesAtImportPropsFromBom = "颜色";
+            page.ImportPropertyFromBom(file);
+
+            Assert.Equal(new[] { "重量=2kg" }, p2.PropertyKeyValues.Select(p => p.Key + "=" + p.Value));
+        }
+        finally
+        {
+            File.Delete(file);
+        }
+    }
+
+    [Fact]
+    public void Host_MenuEntryNamesTheBomWindow()
+    {
+        var host = new ToExcelModuleViewModel();
+        host.FinalAction();
+        Assert.Equal("ExportBomView", host.MenuBars.Single().NameSpace);
+    }
+}

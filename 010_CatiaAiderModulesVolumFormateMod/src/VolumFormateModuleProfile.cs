@@ -19,10 +19,11 @@ namespace CatiaAider.Modules.VolumFormateModule
         }
 
         /// <summary>
-        /// Nothing is registered, so this module adds no container mapping for VolumFormateView.
+        /// The side menu navigates to "VolumFormateView"; its view model is found by name.
         /// </summary>
         public void RegisterTypes(IContainerRegistry containerRegistry)
         {
+            containerRegistry.RegisterForNavigation<VolumFormateView>();
         }
     }
 }

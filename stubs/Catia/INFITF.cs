@@ -69,6 +69,7 @@ public interface Document : AnyObject
     void Close();
     void Save();
     void SaveAs(string iFileName);
+    void ExportData(string iFileName, string iFormat);
     Workbench GetWorkbench(string iWorkbenchName);
 }
 
@@ -171,5 +172,6 @@ public enum CatVisPropertyShow
 public interface VisPropertySet : AnyObject
 {
     void SetShow(CatVisPropertyShow iShow);
+    void GetShow(out CatVisPropertyShow oShow);
     void SetRealColor(int iRed, int iGreen, int iBlue, int iInheritance);
 }

@@ -68,11 +68,32 @@ public interface HybridShapes : Collection
     HybridShape Item(object iIndex);
 }
 
-public interface Constraint : AnyObject { }
+public enum CatConstraintType
+{
+    catCstTypeReference,
+    catCstTypeDistance,
+    catCstTypeOn,
+    catCstTypeConcentric,
+    catCstTypeTangency,
+    catCstTypeLength
+}
+
+public enum CatConstraintOrientation
+{
+    catCstOrientSame,
+    catCstOrientOpposite
+}
+
+public interface Constraint : AnyObject
+{
+    Dimension Dimension { get; }
+    CatConstraintOrientation Orientation { get; set; }
+}
 
 public interface Constraints : Collection
 {
     Constraint Item(object iIndex);
+    Constraint AddMonoEltCst(CatConstraintType iCstType, Reference iFirstElem);
 }
 
 public interface Boundary : Reference { }

@@ -9,6 +9,11 @@ public interface ShapeFactory : Factory
 {
     Pocket AddNewPocket(MECMOD.Sketch iSketch, double iHeight);
     Split AddNewSplit(Reference iSplittingElement, CatSplitSide iSplitSide);
+    Hole AddNewHoleFromPoint(double iX, double iY, double iZ, Reference iSupport, double iDepth);
+    RectPattern AddNewRectPattern(AnyObject iShapeToCopy, int iNbOfCopiesInDir1, int iNbOfCopiesInDir2,
+        double iStepInDir1, double iStepInDir2, int iIdentifierOfPositionOfShapeToCopyInDir1,
+        int iIdentifierOfPositionOfShapeToCopyInDir2, Reference iDir1, Reference iDir2,
+        bool iIsReversedDir1, bool iIsReversedDir2, double iRotationAngle);
 }
 
 public interface Pocket : MECMOD.Shape { }
@@ -21,15 +26,54 @@ public enum CatSplitSide
 
 public interface Split : MECMOD.Shape { }
 
+public enum CatHoleType
+{
+    catSimpleHole,
+    catTaperedHole,
+    catCounterboredHole,
+    catSunkHole,
+    catCounterdrilledHole
+}
+
+public enum CatHoleThreadingMode
+{
+    catThreadedHoleThreading,
+    catSmoothHoleThreading
+}
+
+public enum CatLimitMode
+{
+    catOffsetLimit,
+    catUpToNextLimit,
+    catUpToLastLimit,
+    catUpToPlaneLimit,
+    catUpToSurfaceLimit,
+    catUpThruNextLimit
+}
+
 public interface Hole : MECMOD.Shape
 {
     Limit BottomLimit { get; }
     Length Diameter { get; }
+    CatHoleType Type { get; set; }
+    CatHoleThreadingMode ThreadingMode { get; set; }
+    Length ThreadDepth { get; }
+    Length ThreadDiameter { get; }
+    Length HeadDiameter { get; }
+    Length HeadDepth { get; }
+    void GetOrigin(System.Array oOrigin);
 }
 
 public interface Limit : AnyObject
 {
     Length Dimension { get; }
+    CatLimitMode LimitMode { get; set; }
+    Reference LimitingElement { get; set; }
 }
 
-public interface Pattern : MECMOD.Shape { }
+public interface Pattern : MECMOD.Shape
+{
+    AnyObject ItemToCopy { get; set; }
+}
+
+public interface RectPattern : Pattern { }

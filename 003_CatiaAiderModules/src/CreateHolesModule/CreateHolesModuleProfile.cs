@@ -1,11 +1,11 @@
+using CatiaAider.Modules.CreateHolesModule.Views;
 using Prism.Ioc;
 using Prism.Modularity;
 
 namespace CatiaAider.Modules.CreateHolesModule;
 
 /// <summary>
-/// Prism module with no registrations and no startup work. Loading it adds nothing to the
-/// container.
+/// Prism module of the create-holes page; it has no startup work.
 /// </summary>
 public class CreateHolesModuleProfile : IModule
 {
@@ -15,5 +15,7 @@ public class CreateHolesModuleProfile : IModule
 
     public void RegisterTypes(IContainerRegistry containerRegistry)
     {
+        // The side menu navigates to "CreateHolesModuleView"; its view model is found by name.
+        containerRegistry.RegisterForNavigation<CreateHolesModuleView>();
     }
 }

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using CatiaInterop;
 using INFITF;
 using CATIA = INFITF.Application;
 using ProductStructureTypeLib;
@@ -18,11 +17,9 @@ namespace CatiaAider.Modules.VolumFormateModule.Service
         {
             var catia = StaticSource.CatiaApplication;
             var doc = StaticSource.CatiaDocument;
-            // Because && binds tighter than ||, the prompt shows in three cases: the document is
-            // neither a product nor a part, there is no active window, or no file exists at its
-            // FullName.
-            if (doc is not ProductDocument &&
-                doc is not PartDocument ||
+            // The prompt shows in three cases: the document is not a product (the parts are read
+            // from a product), there is no active window, or no file exists at its FullName.
+            if (doc is not ProductDocument ||
                 catia.ActiveWindow is null ||
                 !File.Exists(doc.FullName))
             {
@@ -57,12 +54,12 @@ namespace CatiaAider.Modules.VolumFormateModule.Service
             }
             Selection oSel = activeDocument.Selection;
             // 4. 选择 CATProduct 节点
-            int status;
-            status = oSel.SelectElement2("Select a product or a part", "提示：选择一个", false);
+            string status;
+            status = oSel.SelectElement2(new object[] { "Product" }, "提示：选择一个", false);
             // 5. 判断用户是否选择了对象
-            if (status == 1)
+            if (status == "Normal")
             {
-                // Only status 1 reaches the export. The format chosen above stays set even when
+                // Only a completed selection reaches the export. The format chosen above stays set even when
                 // the selection does not succeed.
                 ProductDocument productDocument = catia.ActiveDocument as ProductDocument;
                 List<Product> selectedProducts = new List<Product>();
@@ -91,7 +88,7 @@ namespace CatiaAider.Modules.VolumFormateModule.Service
             {
                 if (komponent is null)
                     continue;
-                ProductStructureTypeLib.Product product1 = product.Products.Item(komponent.PartNumber);
+                ProductStructureTypeLib.Product product1 = product.Products.Item(komponent.Name);
                 if (product1 is null)
                     continue;
 
@@ -103,10 +100,8 @@ namespace CatiaAider.Modules.VolumFormateModule.Service
                     if (catia.ActiveDocument is not ProductDocument pd)
                         continue;
 
-                    // A leaf is looked up among the root product's direct children by its part
-                    // number. A nested leaf is kept only if some root child has the same part
-                    // number.
-                    var refProduct = pd.Product.Products.Item(product1.PartNumber) as CatiaInterop.ProductStructureRef;
+                    // A leaf is kept only when it has a reference product (the part it shows).
+                    var refProduct = product1.ReferenceProduct;
                     if (refProduct == null)
                         continue;
                     if (GetShowMode(product1))
@@ -123,7 +118,12 @@ namespace CatiaAider.Modules.VolumFormateModule.Service
         /// <returns></returns>
         public bool GetShowMode(Product oProduct)
         {
-            return true;
+            var selection = StaticSource.CatiaDocument.Selection;
+            selection.Clear();
+            selection.Add(oProduct);
+            selection.VisProperties.GetShow(out var show);
+            selection.Clear();
+            return show == CatVisPropertyShow.catVisPropertyShowAttr;
         }
     }
 }

@@ -1,15 +1,10 @@
-using CatiaAider.Modules.VolumFormateModule.Commands;
 using Prism.Commands;
 using System.Windows;
 using System.Windows.Controls;
 using CatiaAider.Modules.VolumFormateModule.Service;
-using CatiaAider.Tools;
-using Element = MECMOD.Element;
 using Application = System.Windows.Application;
 using DataGrid = System.Windows.Controls.DataGrid;
 using MessageBox = System.Windows.MessageBox;
-using CatiaAider.Modules.DimensionList.Models;
-using Hand.Windows;
 using MECMOD;
 using System.Data.SqlTypes;
 

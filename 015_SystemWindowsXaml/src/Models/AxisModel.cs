@@ -1,4 +1,5 @@
 using Microsoft.Extensions.DependencyInjection;
+using CatiaInterop.Shared.Base;
 using CatiaInterop.Shared.CatiaInvokers;
 using CatiaInterop.Shared.Models;
 using Prism.Services.Dialogs;
@@ -35,9 +36,23 @@ namespace System.Windows.Xaml.Models
         private Vector3 _zDir;
         private MECMOD.Part _supportPart;
 
+        /// <summary>
+        /// X runs along edgex from its start, Z is the face's normal, Y is square to both and points from the
+        /// edge into the face (toward its centre); edgey, when given, is the pattern's second direction.
+        /// Coordinates are those of the support face's part.
+        /// </summary>
         public AxisModel(bool isPartDoc, INFITF.SelectedElement edgex,
             INFITF.SelectedElement edgey, INFITF.SelectedElement supportFace)
         {
+            _isPartDoc = isPartDoc;
+            SupportFace = supportFace;
+            SupportPart = CatiaAppManager.GetPart(supportFace);
+            SupportBody = SupportPart?.MainBody;
+            HorEdge = new EdgeModel(true, edgex);
+            VerEdge = edgey == null ? null : new EdgeModel(true, edgey);
+            HorDirRef_ForPattener = edgex.Reference;
+            VerDirRef_ForPattener = edgey?.Reference;
+            CalulateAxisThreeDirection();
         }
 
         /// <summary>
@@ -59,7 +74,14 @@ namespace System.Windows.Xaml.Models
 
         private void CalulateAxisThreeDirection()
         {
-
+            MECMOD.CatiaHelper.GetFaceCenterAndNormal(SupportFace, out var center, out var normal);
+            XDir = HorEdge.Direction;
+            ZDir = Vector3.Normalize(normal);
+            YDir = Vector3.Normalize(Vector3.Cross(ZDir, XDir));
+            if (Vector3.Dot(center - HorEdge.StartPoint, YDir) < 0)
+                YDir = -YDir;
+            SupportPlanInfo = new PlanInfo(XDir, YDir, ZDir, center);
+            Origin = ShapeModelUtil.ProjectPointToSupportFace(HorEdge.StartPoint, SupportPlanInfo);
         }
     }
 }

@@ -45,6 +45,16 @@ namespace System.Windows.Xaml.Models
         public MatchStates MatchState { get; set; } = MatchStates.UnMatched;
         public UpdateStates UpdateState { get; set; }
 
+        /// <summary>The hole's centre (COG under the name the shim-groove grouping reads).</summary>
+        public Vector3 Position { get => COG; set => COG = value; }
+        /// <summary>The hole's length (Height under the name the shim-groove grouping reads).</summary>
+        public double Depth { get => Height; set => Height = value; }
+        public string HoleName { get; set; }
+        /// <summary>Distance of the hole from the sketch plane, and to the two sides it lies between.</summary>
+        public double Distance { get; set; }
+        public double TwoSideDistanceForwardOrDownward { get; set; }
+        public double TwoSideDistanceReversedOrCeiling { get; set; }
+
 
         /// <summary>
         /// 将孔增高（沿着中心轴方向）

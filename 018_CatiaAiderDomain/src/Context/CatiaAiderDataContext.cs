@@ -125,6 +125,29 @@ namespace CatiaAider.Domain.Context
 
         // 两列孔距
         public double EuropSpace { get; set; }
+
+        public int HoleLimitType { get; set; }
+
+        // Flags are stored as text ("True"/"False"), as BaseService.MergeDto writes them.
+        public string IsContinued { get; set; }
+
+        public string IsCounterboredHeaderCreated { get; set; }
+
+        public string ThroughHoleColor { get; set; }
+
+        public string PinHoleColor { get; set; }
+
+        public string ThreadHoleColor { get; set; }
+
+        public string CounterboredColor { get; set; }
+
+        public string HoleSetName { get; set; }
+
+        public string IsSpecificHoleType { get; set; }
+
+        public string IsSpecificHolePartType { get; set; }
+
+        public int DisplaySequence { get; set; }
     }
 
     /// <summary>

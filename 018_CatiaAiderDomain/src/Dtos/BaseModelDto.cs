@@ -153,6 +153,33 @@ namespace CatiaAider.Domain.Dtos
 
         // 两列孔距
         public double EuropSpace { get; set; }
+
+        // 孔深限制类型
+        public int HoleLimitType { get; set; }
+
+        public bool IsContinued { get; set; }
+
+        // 是否创建沉头
+        public bool IsCounterboredHeaderCreated { get; set; }
+
+        // Colours in WPF's text form, "#AARRGGBB".
+        public string ThroughHoleColor { get; set; }
+
+        public string PinHoleColor { get; set; }
+
+        public string ThreadHoleColor { get; set; }
+
+        public string CounterboredColor { get; set; }
+
+        // 孔组名称
+        public string HoleSetName { get; set; }
+
+        public bool IsSpecificHoleType { get; set; }
+
+        public bool IsSpecificHolePartType { get; set; }
+
+        // 显示顺序（从 1 起）
+        public int DisplaySequence { get; set; }
     }
 
     public class MatchInfoModelDto : BaseModelDto

@@ -59,6 +59,13 @@ public abstract class StandInDocument : StandInObject, Document
 
     public void Save() => SaveAs(FullName);
 
+    /// <summary>Writes a placeholder file of the format under the name; the files a test names are what it checks.</summary>
+    public void ExportData(string iFileName, string iFormat)
+    {
+        if (!System.IO.Path.IsPathRooted(iFileName)) throw new COMException($"Cannot export to '{iFileName}'.");
+        File.WriteAllText(iFileName, $"CATIA stand-in export of {Name} as {iFormat}");
+    }
+
     public void SaveAs(string iFileName)
     {
         if (!System.IO.Path.IsPathRooted(iFileName)) throw new COMException($"Cannot save to '{iFileName}'.");

@@ -75,7 +75,20 @@ public class StandInBody : StandInObject, Body
 
 public class StandInShapes(object owner) : StandInCollection<Shape>(owner, "Shapes"), Shapes;
 
-public class StandInConstraints(object owner) : StandInCollection<Constraint>(owner, "Constraints"), Constraints;
+public class StandInConstraints(object owner) : StandInCollection<Constraint>(owner, "Constraints"), Constraints
+{
+    public Constraint AddMonoEltCst(CatConstraintType iCstType, Reference iFirstElem) =>
+        Append(new StandInConstraint(NextName("Constraint"), iCstType, iFirstElem));
+}
+
+/// <summary>A constraint on the element it was made for; Dimension holds its value.</summary>
+public class StandInConstraint(string name, CatConstraintType type, Reference element) : StandInObject(name), Constraint
+{
+    public CatConstraintType Type { get; } = type;
+    public Reference Element { get; } = element;
+    public Dimension Dimension { get; } = new StandInLength("Offset", 0);
+    public CatConstraintOrientation Orientation { get; set; }
+}
 
 public class StandInHybridShapes(object owner) : StandInCollection<HybridShape>(owner, "HybridShapes"), HybridShapes;
 
@@ -110,7 +123,7 @@ public class StandInSketch : StandInObject, Sketch
     public Reference Plane { get; set; }
     public StandInFactory2D Factory2D { get; }
     public bool IsInEdition { get; private set; }
-    public Axis2D AbsoluteAxis { get; } = new StandInAxis2D();
+    public Axis2D AbsoluteAxis => new StandInAxis2D { Owner = this };
 
     /// <summary>Origin, H direction and V direction (9 values) as last set.</summary>
     public double[] AxisData { get; private set; } = [0, 0, 0, 1, 0, 0, 0, 1, 0];
@@ -203,6 +216,41 @@ public class StandInShapeFactory : StandInObject, PARTITF.ShapeFactory
         ((StandInShapes)((part.InWorkObject as Body) ?? part.MainBody).Shapes).Append(split);
         return split;
     }
+
+    /// <summary>A simple hole at the point, iDepth deep into the support, appended to the in-work (else main) body.</summary>
+    public PARTITF.Hole AddNewHoleFromPoint(double iX, double iY, double iZ, Reference iSupport, double iDepth)
+    {
+        var hole = new StandInHole($"Hole.{Created.Count + 1}") { Origin = [iX, iY, iZ], Support = iSupport };
+        hole.BottomLimit.Dimension.Value = iDepth;
+        return AppendShape(hole);
+    }
+
+    /// <summary>A rectangular pattern of the shape, as it was asked for.</summary>
+    public PARTITF.RectPattern AddNewRectPattern(AnyObject iShapeToCopy, int iNbOfCopiesInDir1, int iNbOfCopiesInDir2,
+        double iStepInDir1, double iStepInDir2, int iIdentifierOfPositionOfShapeToCopyInDir1,
+        int iIdentifierOfPositionOfShapeToCopyInDir2, Reference iDir1, Reference iDir2,
+        bool iIsReversedDir1, bool iIsReversedDir2, double iRotationAngle) =>
+        AppendShape(new StandInRectPattern($"RectPattern.{Created.Count + 1}")
+        {
+            ItemToCopy = iShapeToCopy, Copies = (iNbOfCopiesInDir1, iNbOfCopiesInDir2), Steps = (iStepInDir1, iStepInDir2),
+            Directions = (iDir1, iDir2)
+        });
+
+    private T AppendShape<T>(T shape) where T : Shape
+    {
+        var part = (StandInPart)Owner;
+        ((StandInShapes)((part.InWorkObject as Body) ?? part.MainBody).Shapes).Append(shape);
+        Created.Add(shape);
+        return shape;
+    }
+}
+
+public class StandInRectPattern(string name) : StandInObject(name), PARTITF.RectPattern
+{
+    public AnyObject ItemToCopy { get; set; }
+    public (int Dir1, int Dir2) Copies { get; set; }
+    public (double Dir1, double Dir2) Steps { get; set; }
+    public (Reference Dir1, Reference Dir2) Directions { get; set; }
 }
 
 public class StandInSplit(Reference splittingElement, PARTITF.CatSplitSide splitSide) : StandInObject("Split"), PARTITF.Split
@@ -342,11 +390,27 @@ public class StandInHole(string name = "Hole") : StandInObject(name), PARTITF.Ho
     public StandInLimit BottomLimit { get; } = new();
     PARTITF.Limit PARTITF.Hole.BottomLimit => BottomLimit;
     public Length Diameter { get; } = new StandInLength("Diameter", 10);
+    public PARTITF.CatHoleType Type { get; set; }
+    public PARTITF.CatHoleThreadingMode ThreadingMode { get; set; } = PARTITF.CatHoleThreadingMode.catSmoothHoleThreading;
+    public Length ThreadDepth { get; } = new StandInLength("ThreadDepth", 0);
+    public Length ThreadDiameter { get; } = new StandInLength("ThreadDiameter", 0);
+    public Length HeadDiameter { get; } = new StandInLength("HeadDiameter", 0);
+    public Length HeadDepth { get; } = new StandInLength("HeadDepth", 0);
+
+    /// <summary>Where the hole starts, in the part's coordinates.</summary>
+    public double[] Origin { get; set; } = [0, 0, 0];
+
+    /// <summary>The face the hole was made on.</summary>
+    public Reference Support { get; set; }
+
+    public void GetOrigin(Array oOrigin) => StandInViewpoint3D.Fill(Origin, oOrigin);
 }
 
 public class StandInLimit : StandInObject, PARTITF.Limit
 {
     public Length Dimension { get; } = new StandInLength("Depth", 10);
+    public PARTITF.CatLimitMode LimitMode { get; set; }
+    public Reference LimitingElement { get; set; }
 }
 
 public class StandInPocket : StandInObject, PARTITF.Pocket

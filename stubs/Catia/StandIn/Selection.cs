@@ -91,6 +91,11 @@ public class StandInVisPropertySet : StandInObject, VisPropertySet
         foreach (var o in Targets) o.Shown = iShow == CatVisPropertyShow.catVisPropertyShowAttr;
     }
 
+    /// <summary>Shown when every selected object is shown.</summary>
+    public void GetShow(out CatVisPropertyShow oShow) => oShow = Targets.All(o => o.Shown)
+        ? CatVisPropertyShow.catVisPropertyShowAttr
+        : CatVisPropertyShow.catVisPropertyNoShowAttr;
+
     public void SetRealColor(int iRed, int iGreen, int iBlue, int iInheritance)
     {
         foreach (var o in Targets) o.Color = [iRed, iGreen, iBlue];

@@ -4,10 +4,7 @@ using System.Windows.Xaml.Models;
 using INFITF;
 using Prism.Events;
 using System.Collections.Generic;
-using CatiaInterop.Shared.Helper;
-using CatiaAider.Shared.HoleCreateHelpers;
 using System.Drawing;
-using CatiaAider.Shared.Enums;
 
 namespace CatiaAider.Modules.CreateHolesModule.Service
 {
@@ -44,5 +41,13 @@ namespace CatiaAider.Modules.CreateHolesModule.Service
         bool IsMultiFaceHoleBtnAnimate { get; set; }
         bool IsLongHoleBtnAnimate { get; set; }
         bool IsSyncThreadDepthBtnAnimate { get; set; }
+
+        /// <summary>
+        /// Thread-depth alignment: threaded holes at least EndToEndDepth deep are threaded end to end, the others
+        /// get ThreadLength (at most their depth).
+        /// </summary>
+        bool IsThreadDepthSynced { get; set; }
+        double EndToEndDepth { get; set; }
+        double ThreadLength { get; set; }
     }
 }

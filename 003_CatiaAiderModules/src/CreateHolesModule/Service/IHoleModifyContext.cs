@@ -3,14 +3,10 @@ using PARTITF;
 using System.Windows.Xaml.Models;
 using INFITF;
 using Prism.Events;
-using CatiaAider.Shared.HoleCreateHelpers;
-using CatiaInterop.Shared.Helper;
 using System.Windows;
 using CatiaInterop.Shared.Models;
 using System.Drawing;
-using CatiaInterop.Shared.HybridShapeHelpers;
 using CatiaAider.Modules.CreateHolesModule.Views;
-using MECMOD.Helpers;
 using HoleTypes;
 
 namespace CatiaAider.Modules.CreateHolesModule.Service

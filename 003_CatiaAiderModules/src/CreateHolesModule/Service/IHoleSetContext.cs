@@ -4,10 +4,7 @@ using System.Windows.Xaml.Models;
 using INFITF;
 using Prism.Events;
 using System.Collections.Generic;
-using CatiaInterop.Shared.Helper;
-using CatiaAider.Shared.HoleCreateHelpers;
 using System.Drawing;
-using CatiaAider.Shared.Enums;
 
 namespace CatiaAider.Modules.CreateHolesModule.Service
 {

@@ -1,6 +1,7 @@
 using CatiaInterop.Shared.Base;
 using CatiaInterop.Shared.Helpers;
 using CatiaInterop.Shared.Models;
+using INFITF;
 using MECMOD;
 using PARTITF;
 using Prism.Events;
@@ -45,7 +46,7 @@ public static class ShimGrooveService
 
             //  获取当前文档和部件
             var doc = CatiaAppManager.Acd;
-            var selection = doc.ActiveWindow.Selection;
+            var selection = doc.Selection;
             // The ",sel" scope searches only the current selection, so picks that are not faces
             // are dropped before Count is read.
             selection.Search("Topology.Face,sel");
@@ -150,7 +151,7 @@ public static class ShimGrooveService
 
             //  获取当前文档和部件
             var doc = CatiaAppManager.Acd;
-            var selection = doc.ActiveWindow.Selection;
+            var selection = doc.Selection;
             selection.Search("Topology.Face,sel");
 
             //  验证选择数量
@@ -270,8 +271,8 @@ public static class ShimGrooveService
 
         // The corners run p55 (-x,+y), p66 (+x,+y), p77 (+x,-y), p88 (-x,-y). The edges named 矩形4,
         // 3, 2 and 1 below are top, right, bottom and left.
-        Line2D L222 = grooveSketchFt.CreateClosedLineFromPoints(
-            [p55, p66, p77, p88]);
+        Line2D L222 = grooveSketchFt.CreateLine(
+            -longEdge / 2, shortEdge / 2, longEdge / 2, -shortEdge / 2);
 
         L222.EndPoint = p77;
         L222.StartPoint = p55;
@@ -283,7 +284,7 @@ public static class ShimGrooveService
         Line2D line2D10 = CreateLine(p88, p55, grooveSketchFt, suffix + "矩形1");
 
         // Constraints are added only after edition is closed and the sketch is updated.
-        grooveSketchFt.CloseEdition();
+        grooveSketch.CloseEdition();
         CatiaHelper.Update(grooveSketch);
 
         //  添加尺寸约束

@@ -2,7 +2,7 @@ using CatiaInterop.Shared.Base;
 using MECMOD;
 using PARTITF;
 using System.Runtime.CompilerServices;
-using Shape = PARTITF.Shape;
+using Shape = MECMOD.Shape;
 
 namespace CatiaAider.Modules.CreateHolesModule.Service;
 
@@ -70,7 +70,7 @@ public static partial class SyncThreadDepthImpl
             double targetDepth = IsThreadedHole(item, viewModel.EndToEndDepth, ref nBifurcate)
                 ? CalculateThreadDepth(item, viewModel.ThreadLength)
                 : item.BottomLimit.Dimension.Value;
-            UpdateHoleDepth(p, item.Name, viewModel);
+            UpdateHoleDepth(p, item.Name, targetDepth);
         }
     }
 }

@@ -4,16 +4,10 @@ using System.Collections.ObjectModel;
 using System.ComponentModel;
 using System.Linq;
 using CatiaAider.Domain.Dtos;
-using CatiaAider.Infrastrcture.Contracts.Aider;
 using CatiaAider.Infrastrcture.Contracts.Catia;
-using CatiaAider.Shared.Helpers;
 using CatiaAider.UserControls.Controls.CreateHole;
 using CatiaAider.UserControls.Controls.CreateHole.Models;
 using CatiaAider.UserControls.Utils.Extensions;
-using CatiaAider.UserControls.ViewModels;
-using CatiaAider.UserControls.ViewModels.CreateHoles;
-using CatiaAider.UserControls.Views.CreateHoles;
-using CreatHoles.Services.Strategies;
 using INFITF;
 using MECMOD;
 using PARTITF;
@@ -22,7 +16,6 @@ using Prism.Events;
 using Prism.Ioc;
 using Prism.Services.Dialogs;
 using System.Windows.Xaml.Mvvm;
-using System.Windows.Xaml.Mvvm.Helpers;
 using System.Windows.Xaml.Mvvm.ValidatesOnDataErrors;
 using System.Windows.Xaml.Models;
 using CatiaAider.Compos.Contracts.Services;
@@ -30,7 +23,6 @@ using CatiaAider.Modules.CreateHolesModule.Service;
 using CatiaAider.Shared.Aw;
 using CatiaAider.Shared.Contracts;
 using CatiaAider.UserControls.Common;
-using CatiaAider.UserControls.Common.Model;
 using CatiaAider.UserControls.Controls.CreateHole.Services;
 using Color = System.Drawing.Color;
 
@@ -106,18 +98,19 @@ namespace CatiaAider.Modules.CreateHolesModule.ViewModels
                 // refreshes HolePart. A null selection is stored but leaves the previous dimension
                 // values and HolePart in place.
                 this.HolePart = (Part)CatiaHelper.GetCatiaPartBrdyOfSelectedHole();
-                HoleSpace = (_selectedTemplate).HoleSpace;
-                SpaceOnStartDirection = ((HoleDimensionTemplateDto)value).SpaceOnStartDirection;
-                ThroughHoleDiameter = ((HoleDimensionTemplateDto)value).ThroughHoleDiameter;
-                PinHoleDiameter = ((HoleDimensionTemplateDto)value).PinHoleDiameter;
-                ThreadHoleDiameter = ((HoleDimensionTemplateDto)value).ThreadHoleDiameter;
-                DistanceToSideEdge = ((HoleDimensionTemplateDto)value).DistanceToSideEdge;
-                DistanceToStartEdge = _selectedTemplate.DistanceToStartEdge;
+                HoleSpace = (_selectedTemplate).HoleSpace.ToString();
+                SpaceOnStartDirection = ((HoleDimensionTemplateDto)value).SpaceOnStartDirection.ToString();
+                ThroughHoleDiameter = ((HoleDimensionTemplateDto)value).ThroughHoleDiameter.ToString();
+                PinHoleDiameter = ((HoleDimensionTemplateDto)value).PinHoleDiameter.ToString();
+                ThreadHoleDiameter = ((HoleDimensionTemplateDto)value).ThreadHoleDiameter.ToString();
+                DistanceToSideEdge = ((HoleDimensionTemplateDto)value).DistanceToSideEdge.ToString();
+                DistanceToStartEdge = _selectedTemplate.DistanceToStartEdge.ToString();
+                EuropSpace = _selectedTemplate.EuropSpace.ToString();
                 HoleLimitType = ((HoleDimensionTemplateDto)value).HoleLimitType;
                 IsContinued = ((HoleDimensionTemplateDto)value).IsContinued;
                 IsCounterbored = (_selectedTemplate).IsCounterboredHeaderCreated;
-                CounterboredHeaderDiameter = (_selectedTemplate).CounterboredHeaderDiameter;
-                CounterboredHeaderDepth = (_selectedTemplate).CounterboredHeaderDepth;
+                CounterboredHeaderDiameter = (_selectedTemplate).CounterboredHeaderDiameter.ToString();
+                CounterboredHeaderDepth = (_selectedTemplate).CounterboredHeaderDepth.ToString();
                 // Template colours are stored as WPF colours and converted to System.Drawing
                 // colours here. ToDto converts them back the other way.
                 ThroughHoleColor = CommonColors.ConvertFromWindowColorToSystemColor(
@@ -140,6 +133,8 @@ namespace CatiaAider.Modules.CreateHolesModule.ViewModels
                 RaisePropertyChanged(nameof(ShowThroughHole));
                 RaisePropertyChanged(nameof(ShowCounterbored));
                 RaisePropertyChanged(nameof(ShowThreadHole));
+                // The dimension setters raise nothing, so every binding of the group reads it again.
+                RaisePropertyChanged(string.Empty);
             }
         }
 
@@ -150,7 +145,7 @@ namespace CatiaAider.Modules.CreateHolesModule.ViewModels
             foreach (var each in Templates!)
             {
                 var update = holeDimensionInvoker.Update(
-                    m => m.Id == each.Id,
+                    m => m.SN == each.SN,
                     u => u.WithUpdate(
                         x => x.DisplaySequence,
                         m => this.Templates!.IndexOf(each) + 1));
@@ -181,7 +176,7 @@ namespace CatiaAider.Modules.CreateHolesModule.ViewModels
                 // IndexOf is evaluated per item, so the cost grows with the square of the template
                 // count.
                 var update = holeDimensionInvoker.Update(
-                    m => m.Id == each.Id,
+                    m => m.SN == each.SN,
                     u => u.WithUpdate(
                         x => x.DisplaySequence,
                         m => Templates.IndexOf(each) + 1));
@@ -744,26 +739,27 @@ namespace CatiaAider.Modules.CreateHolesModule.ViewModels
             return new HoleDimensionTemplateDto()
             {
                 HoleSetName = this.typeof_hole_id_dict.Values.FirstOrDefault(),
-                HoleWorkingProcess = this.LayoutGroup,
-                HoleSetModelDesignation = this.HoleSetModelDesignation,
-                ThroughHoleDiameter = this.ThroughHoleDiameter,
-                PinHoleDiameter = this.PinHoleDiameter,
-                ThreadHoleDiameter = this.ThreadHoleDiameter,
-                DistanceToStartEdge = this.DistanceToStartEdge,
-                DistanceToSideEdge = this.DistanceToSideEdge,
-                SpaceOnStartDirection = this.SpaceOnStartDirection,
-                HoleSpace = this.HoleSpace,
+                LayoutGroup = this.LayoutGroup,
+                Designation = this.HoleSetModelDesignation,
+                ThroughHoleDiameter = CatiaHelper.ToDouble(this.ThroughHoleDiameter, rounded: false),
+                PinHoleDiameter = CatiaHelper.ToDouble(this.PinHoleDiameter, rounded: false),
+                ThreadHoleDiameter = CatiaHelper.ToDouble(this.ThreadHoleDiameter, rounded: false),
+                DistanceToStartEdge = CatiaHelper.ToDouble(this.DistanceToStartEdge, rounded: false),
+                DistanceToSideEdge = CatiaHelper.ToDouble(this.DistanceToSideEdge, rounded: false),
+                SpaceOnStartDirection = CatiaHelper.ToDouble(this.SpaceOnStartDirection, rounded: false),
+                HoleSpace = CatiaHelper.ToDouble(this.HoleSpace, rounded: false),
+                EuropSpace = CatiaHelper.ToDouble(this.EuropSpace, rounded: false),
                 HoleLimitType = this.HoleLimitType,
                 IsContinued = this.IsContinued,
                 
                 IsCounterboredHeaderCreated = this.IsCounterbored,
-                CounterboredHeaderDiameter = this.CounterboredHeaderDiameter,
-                CounterboredHeaderDepth = this.CounterboredHeaderDepth,
+                CounterboredHeaderDiameter = CatiaHelper.ToDouble(this.CounterboredHeaderDiameter, rounded: false),
+                CounterboredHeaderDepth = CatiaHelper.ToDouble(this.CounterboredHeaderDepth, rounded: false),
                 
-                ThroughHoleColor = this.ThroughHoleColor.ConvertFromSystemColorToWindowColor(),
-                PinHoleColor = this.PinColor.ConvertFromSystemColorToWindowColor(),
-                ThreadHoleColor = this.ThreadColor.ConvertFromSystemColorToWindowColor(),
-                CounterboredColor = this.CounterboredColor.ConvertFromSystemColorToWindowColor(),
+                ThroughHoleColor = this.ThroughHoleColor.ToHex(),
+                PinHoleColor = this.PinColor.ToHex(),
+                ThreadHoleColor = this.ThreadColor.ToHex(),
+                CounterboredColor = this.CounterboredColor.ToHex(),
                 
                 IsSpecificHoleType = BondedHoleService.Instance.GetIsDoubleHoleSet(this.LayoutGroup),
                 IsSpecificHolePartType = true,

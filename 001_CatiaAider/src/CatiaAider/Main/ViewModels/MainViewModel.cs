@@ -342,7 +342,7 @@ public partial class MainViewModel : MyBindableBase
         {
             new MenuBar {Icon = "\ue87b", Title = StVar.HomeModuleName, NameSpace ="GuideSettingView"},
             new MenuBar {Icon = "\ue630", Title =  StVar.AddProductModuleName, NameSpace ="InterfaceOperationView"},
-            new MenuBar {Icon = "\ue62e", Title = StVar.CreateHolesModuleName, NameSpace = "AssemblySequenceView"},
+            new MenuBar {Icon = "\ue62e", Title = StVar.CreateHolesModuleName, NameSpace = "CreateHolesModuleView"},
             new MenuBar {IconGeometry = "\ue764", Title = StVar.SectionSketchModuleName, NameSpace ="BoltInsertArrangeView"},
             new MenuBar {Icon = "\ue62e", Title = StVar.BoltInsertModuleName, NameSpace = "ManufacturingView"}, 
             new MenuBar {Icon = "\ue63d", Title = StVar.HoleCheckModuleName, NameSpace ="MultiModelSequenceView"},
@@ -353,7 +353,7 @@ public partial class MainViewModel : MyBindableBase
             new MenuBar {Icon = "\ue730", Title = StVar.DrawingModuleName, NameSpace = "DrawingView"},
             new MenuBar {Icon = "\ue621", Title = s ? StVar.CatiaCollisionGroupName : StVar.EasyCatiaModulesName, NameSpace = "CatiaColliderView"},
             new MenuBar {Icon = "\ue746", Title = StVar.ModelingHelpModuleName, NameSpace =  "ModelingHelpView"},
-            new MenuBar {Icon = "\ue712", Title = StVar.VolumFoamateModuleName, NameSpace = "VolumeFormatView"},
+            new MenuBar {Icon = "\ue712", Title = StVar.VolumFoamateModuleName, NameSpace = "VolumFormateView"},
             new MenuBar {Icon = "\ue69a", Title = StVar.PrdOpModuleName, NameSpace = "ProductOperateView"},
              new MenuBar {Icon = "\ue62f", Title = s ? StVar.MultMdlModuleName : StVar.FlatPartByAngleModuleName, NameSpace = "MultModelConversionView"},
             new MenuBar {Icon = "\ue6bb", Title = s ? StVar.ConfigSelectModuleName : StVar.ExportServerFatPartsName, NameSpace = "CatiaSelectionConfigView"},

@@ -1,5 +1,10 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using CatiaInterop.Shared.Interfaces;
 using Prism.Commands;
 using System.Windows.Xaml.Mvvm;
+using System.Windows.Xaml.ProgramConfig;
 
 namespace CatiaAider.Modules.ModelingHelpModule.ViewModels;
 
@@ -8,6 +13,49 @@ namespace CatiaAider.Modules.ModelingHelpModule.ViewModels;
 /// </summary>
 public class PlanDesignViewModel : MyBindableBase
 {
+    private readonly ICatia _catia;
+
+    /// <summary>The settings store the options below are kept in.</summary>
+    private IAppConfig App { get; }
+
+    public PlanDesignViewModel(IAppConfig appConfig, ICatia catia)
+    {
+        App = appConfig;
+        _catia = catia;
+        ViewName = "ModelingHelpView";
+    }
+
+    public override void FinalAction()
+    {
+        const string excel = "Excel (*.xlsx;*.xls)|*.xlsx;*.xls";
+        SelectWeldGunExcelFileCommand = new DelegateCommand(() => ExcuteActionWithoutCATIA(() =>
+            SelectFile(excel, path => WeldGunExcelFilePath = path, nameof(WeldGunExcelFilePath))));
+        SelectSpotBallExcelFileCommand = new DelegateCommand(() => ExcuteActionWithoutCATIA(() =>
+            SelectFile(excel, path => SpotBallExcelFilePath = path, nameof(SpotBallExcelFilePath))));
+        SelectWeldGunModelFileCommand = new DelegateCommand(() => ExcuteActionWithoutCATIA(() =>
+            SelectFile("CATIA (*.CATPart;*.CATProduct)|*.CATPart;*.CATProduct", path => WeldGunModelFilePath = path, nameof(WeldGunModelFilePath))));
+        OpenPathFolderCommand = new DelegateCommand<string>(path => ExcuteActionWithoutCATIA(() =>
+            ShellOpen(Directory.Exists(path) ? path : Path.GetDirectoryName(path))));
+        OpenPathFileCommand = new DelegateCommand<string>(path => ExcuteActionWithoutCATIA(() => ShellOpen(path)));
+        OpenWeldGunModelFileCommand = new DelegateCommand(() => ExcuteAction(() =>
+            (_catia.App ?? throw new InvalidOperationException("CATIA is not connected.")).Documents.Open(WeldGunModelFilePath)));
+    }
+
+    /// <summary>Saves the file the user picks (nothing when cancelled) and tells the view.</summary>
+    private void SelectFile(string filter, Action<string> save, string propertyName)
+    {
+        var dialog = new Microsoft.Win32.OpenFileDialog { Filter = filter };
+        if (dialog.ShowDialog() != true) return;
+        save(dialog.FileName);
+        RaisePropertyChanged(propertyName);
+    }
+
+    private static void ShellOpen(string path)
+    {
+        if (!File.Exists(path) && !Directory.Exists(path)) throw new FileNotFoundException("Not found.", path);
+        Process.Start(new ProcessStartInfo(path) { UseShellExecute = true });
+    }
+
     /// <summary>
     /// None of these commands is created in this class, so each is null until something assigns it.
     /// A binding read before that gets no command.

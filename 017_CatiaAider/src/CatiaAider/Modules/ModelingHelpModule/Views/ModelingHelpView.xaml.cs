@@ -10,6 +10,7 @@ public partial class ModelingHelpView : UserControl
     public ModelingHelpView(IContainerProvider container)
     {
         InitializeComponent();
+        PlanTab.DataContext = container.Resolve<PlanDesignViewModel>();
         ImportTab.DataContext = container.Resolve<ImportUserStandardComponentViewModel>();
     }
 

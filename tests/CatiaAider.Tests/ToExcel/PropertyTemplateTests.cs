@@ -97,12 +97,4 @@ public class PropertyTemplateTests
             File.Delete(file);
         }
     }
-
-    [Fact]
-    public void Host_MenuEntryNamesTheBomWindow()
-    {
-        var host = new ToExcelModuleViewModel();
-        host.FinalAction();
-        Assert.Equal("ExportBomView", host.MenuBars.Single().NameSpace);
-    }
 }

@@ -6,6 +6,7 @@ using CatiaAider.Modules.HomeModule;
 using CatiaAider.Modules.ModelingHelpModule;
 using CatiaAider.Modules.PrdOpModule;
 using CatiaAider.Modules.TextSketchModule;
+using CatiaAider.Modules.ToExcelModule;
 using Prism;
 using Prism.Modularity;
 
@@ -24,6 +25,7 @@ public static class ModuleCatalog
         typeof(TextSketchModuleProfile),
         typeof(AddProductModuleProfile),
         typeof(ModelingHelpModuleProfile),
+        typeof(ToExcelModuleProfile),
     };
 
     /// <summary>

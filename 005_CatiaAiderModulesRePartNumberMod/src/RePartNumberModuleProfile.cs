@@ -2,6 +2,7 @@ using CatiaAider.Modules.RePartNumberModule.ViewModels;
 using CatiaAider.Modules.RePartNumberModule.Views;
 using Prism.Ioc;
 using Prism.Modularity;
+using Prism.Services.Dialogs;
 
 namespace CatiaAider.Modules.RePartNumberModule;
 
@@ -28,6 +29,8 @@ public class RePartNumberModuleProfile : IModule
         containerRegistry.RegisterForNavigation<OthreRePartNumberView>();
         containerRegistry.RegisterForNavigation<ReSortView>();
         containerRegistry.RegisterForNavigation<SaveTreeResultView>();
+        // The renumbering page shows its dialogs through Prism's dialog service.
+        containerRegistry.RegisterSingleton<IDialogService, DialogService>();
 
     }
 }

@@ -5,6 +5,7 @@ using CatiaAider.Modules.AddProductModule;
 using CatiaAider.Modules.HomeModule;
 using CatiaAider.Modules.ModelingHelpModule;
 using CatiaAider.Modules.PrdOpModule;
+using CatiaAider.Modules.RePartNumberModule;
 using CatiaAider.Modules.TextSketchModule;
 using CatiaAider.Modules.ToExcelModule;
 using Prism;
@@ -26,6 +27,7 @@ public static class ModuleCatalog
         typeof(AddProductModuleProfile),
         typeof(ModelingHelpModuleProfile),
         typeof(ToExcelModuleProfile),
+        typeof(RePartNumberModuleProfile),
     };
 
     /// <summary>

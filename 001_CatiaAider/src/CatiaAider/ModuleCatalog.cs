@@ -2,11 +2,13 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using CatiaAider.Modules.AddProductModule;
+using CatiaAider.Modules.CreateHolesModule;
 using CatiaAider.Modules.HomeModule;
 using CatiaAider.Modules.ModelingHelpModule;
 using CatiaAider.Modules.PrdOpModule;
 using CatiaAider.Modules.TextSketchModule;
 using CatiaAider.Modules.ToExcelModule;
+using CatiaAider.Modules.VolumFormateModule;
 using Prism;
 using Prism.Modularity;
 
@@ -26,6 +28,8 @@ public static class ModuleCatalog
         typeof(AddProductModuleProfile),
         typeof(ModelingHelpModuleProfile),
         typeof(ToExcelModuleProfile),
+        typeof(CreateHolesModuleProfile),
+        typeof(VolumFormateModuleProfile),
     };
 
     /// <summary>

@@ -211,17 +211,15 @@ public partial class RePartNumberViewModel
         }
     }
 
-    /// <summary>Takes the selected nodes out of the tree; CATIA is not changed.</summary>
+    /// <summary>Takes the nodes selected in the tree out of it; CATIA is not changed.</summary>
     private void RemoveSelectedNodes()
     {
-        var nodes = (SelectedTreeNodes ?? new ObservableCollection<ProductInfoRePartNumberDTO>()).ToList();
-        if (SelectedProductInfoRePartNumber is { } selected && !nodes.Contains(selected)) nodes.Add(selected);
-        foreach (var node in nodes)
+        foreach (var node in SelectedTreeNodes?.ToList() ?? new List<ProductInfoRePartNumberDTO>())
         {
             if (node.Parent is { } parent) parent.Children.Remove(node);
             else ProductInfoList.Remove(node);
         }
-        SelectedProductInfoRePartNumber = null;
+        SelectedTreeNodes?.Clear();
         ProductInfoList = new ObservableCollection<ProductInfoRePartNumberDTO>(ProductInfoList);
     }
 

@@ -29,10 +29,11 @@ public partial class RePartNumberView : UserControl
         InitializeComponent();
     }
 
-    /// <summary>The tree's selection goes to the view model's TreeViewSelectedItemChangedCommand.</summary>
+    /// <summary>The tree's selection becomes the view model's selected nodes and goes to its TreeViewSelectedItemChangedCommand.</summary>
     private void Tree_SelectedItemChanged(object sender, RoutedPropertyChangedEventArgs<object> e)
     {
-        if (DataContext is RePartNumberViewModel viewModel && e.NewValue is ProductInfoRePartNumberDTO node)
-            viewModel.TreeViewSelectedItemChangedCommand.Execute(node);
+        if (DataContext is not RePartNumberViewModel viewModel || e.NewValue is not ProductInfoRePartNumberDTO node) return;
+        viewModel.SelectedTreeNodes = new System.Collections.ObjectModel.ObservableCollection<ProductInfoRePartNumberDTO> { node };
+        viewModel.TreeViewSelectedItemChangedCommand.Execute(node);
     }
 }

@@ -9,8 +9,6 @@ using System.Windows;
 using System.Windows.Xaml.EventAggregator;
 using System.Windows.Xaml.Events;
 using System.Windows.Xaml.Extensions;
-using System.Windows.Xaml.Logging;
-using System.Windows.Xaml.Messaging;
 using System.Windows.Xaml.Mvvm;
 using System.Windows.Xaml.Providers;
 using System.Windows.Xaml.Services.Abstractions;
@@ -20,14 +18,12 @@ using CatiaAider.Modules.SetColorModule.Adapters;
 using CatiaAider.Modules.SetColorModule.Constants;
 using CatiaAider.Modules.SetColorModule.Models;
 using CatiaAider.Services;
-using CatiaAider.Services.Abstractions;
 using Prism.Commands;
 using Prism.Events;
 using Common = CatiaAider.Modules.SetColorModule.Constants.Common;
 using ProgressBar = CatiaAider.Modules.SetColorModule.Constants.ProgressBar;
 using CatiaAider.Domain.Common;
 using CatiaAider.Domain.Dtos;
-using CatiaAider.Logging;
 
 namespace CatiaAider.Modules.SetColorModule.ViewModels
 {
@@ -35,7 +31,7 @@ namespace CatiaAider.Modules.SetColorModule.ViewModels
     /// View model for the colour panel. Commands and subscriptions are created in FinalAction, not
     /// in a constructor.
     /// </summary>
-    public class SetColorViewModel : MyBindableBase
+    public partial class SetColorViewModel : MyBindableBase
     {
         public DelegateCommand SetHoleColorCommand { get; set; }
         public DelegateCommand DeleteAllColorCommand { get; set; }
@@ -201,7 +197,7 @@ namespace CatiaAider.Modules.SetColorModule.ViewModels
             // The lambdas defer CreateSerializeObj so that it runs inside each Task.Run rather
             // than here.
             var actions = Provider<SetColorConfigAdapter>.GetOrAdd()
-                                                         .Select(c => () => c.CreateSerializeObj())
+                                                         .Select(c => (Func<string>)(() => c.CreateSerializeObj()))
                                                          .ToList();
 
             var list = actions.Select(action => Task.Run(() => Provider<CacheService>.GetOrAdd()
@@ -257,6 +253,8 @@ namespace CatiaAider.Modules.SetColorModule.ViewModels
         /// </summary>
         private void InitConfig(string o)
         {
+            _holeColorJob = o;
+
             //这里使用Task.Run的原因是为了避免阻塞UI
             Task.Run(() =>
                      {
@@ -501,6 +499,8 @@ namespace CatiaAider.Modules.SetColorModule.ViewModels
                 return;
             }
 
+            _holeColorJob = ProgressBar.Constants.HoleColorByDiameter;
+
             Task.Run(() =>
                      {
                          MoucheroUtilities.Init();
@@ -632,7 +632,7 @@ namespace CatiaAider.Modules.SetColorModule.ViewModels
 
             #region
 
-            var getEvent = Provider<IEventAggregatorService>.GetOrAdd().GetEvent<BoltOrShimProgressUpdatedEvent>();
+            var getEvent = Provider<IEventAggregator>.GetOrAdd().GetEvent<BoltOrShimProgressUpdateEvent>();
 
             // With PublisherThread, UpdateProgress runs synchronously on whichever thread
             // publishes the event, often a background thread.
@@ -660,6 +660,8 @@ namespace CatiaAider.Modules.SetColorModule.ViewModels
             // Attached only after LoadHoleDiameterColorConfigs, so its Clear and Add calls do not
             // raise this handler.
             HoleDiameterColorConfigs.CollectionChanged += OnHoleDiameterColorConfigsChanged;
+            // The loaded rows' edits are kept too (OnHoleDiameterColorConfigsChanged follows the rows added later).
+            foreach (var row in HoleDiameterColorConfigs) row.PropertyChanged += OnHoleDiameterRowChanged;
             NotifyListProperty(nameof(HoleDiameterColorConfigs), nameof(IsHoleDiameterConfigEmpty));
 
 

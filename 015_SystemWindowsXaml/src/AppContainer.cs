@@ -97,6 +97,7 @@ public class AppContainer
         container.AddSingleton<IAppConfig, AppConfig>();
         container.AddSingleton<IAuthorize, AuthorizeService>();
         container.AddSingleton<ICareTipService, CareTipService>();
+        container.AddSingleton<Services.Abstractions.IDialogService, Services.DialogService>();
 
         container.AddTransient<IBomItemModelService, BomItemModelService>();
         container.AddTransient<IHoleColorModelService, HoleColorModelService>();

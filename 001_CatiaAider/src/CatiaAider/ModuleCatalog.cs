@@ -7,6 +7,7 @@ using CatiaAider.Modules.HomeModule;
 using CatiaAider.Modules.ModelingHelpModule;
 using CatiaAider.Modules.PrdOpModule;
 using CatiaAider.Modules.RePartNumberModule;
+using CatiaAider.Modules.SetColorModule;
 using CatiaAider.Modules.TextSketchModule;
 using CatiaAider.Modules.ToExcelModule;
 using CatiaAider.Modules.VolumFormateModule;
@@ -32,6 +33,7 @@ public static class ModuleCatalog
         typeof(CreateHolesModuleProfile),
         typeof(VolumFormateModuleProfile),
         typeof(RePartNumberModuleProfile),
+        typeof(SetColorModuleProfile),
     };
 
     /// <summary>

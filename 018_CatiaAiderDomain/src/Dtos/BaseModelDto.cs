@@ -322,16 +322,46 @@ namespace CatiaAider.Domain.Dtos
 
     public class SetColorConfigModelDto : BaseModelDto
     {
+        private string colorHex;
+
         public string Name { get; set; }
 
-        public string ColorHex { get; set; }
+        /// <summary>
+        /// Notifies, so that a colour changed through the colour dialog reaches the preset's button.
+        /// </summary>
+        public string ColorHex
+        {
+            get => colorHex;
+            set
+            {
+                colorHex = value;
+                RaisePropertyChanged(nameof(ColorHex));
+            }
+        }
 
         public string ButtonContent { get; set; }
 
         /// <summary>
-        /// There is no parameterless constructor, so mapping into this type relies on the parameter
-        /// names matching Name, ColorHex and ButtonContent.
+        /// A row of the colour-by-hole-diameter table (kept as JSON): the diameter and the colours of
+        /// holes drilled in the positive and in the reverse direction.
         /// </summary>
+        public double Diameter { get; set; }
+
+        public string PositiveHex { get; set; }
+
+        public string ReverseHex { get; set; }
+
+        public string OriginalValue { get; set; }
+
+        public string Job { get; set; }
+
+        /// <summary>
+        /// For deserialising (System.Text.Json) and mapping.
+        /// </summary>
+        public SetColorConfigModelDto()
+        {
+        }
+
         public SetColorConfigModelDto(string name, string colorHex, string buttonContent)
         {
             Name = name;

@@ -34,6 +34,11 @@ namespace Prism.Events
                 return (TEventType)found;
             }
         }
+
+        /// <summary>Handed to a long-running action; setting Cancel asks it to stop.</summary>
+        public class CancelEventArgs : System.ComponentModel.CancelEventArgs
+        {
+        }
     }
 
     public class SubscriptionToken : IDisposable

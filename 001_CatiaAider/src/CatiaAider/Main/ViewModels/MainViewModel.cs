@@ -348,7 +348,7 @@ public partial class MainViewModel : MyBindableBase
             new MenuBar {Icon = "\ue63d", Title = StVar.HoleCheckModuleName, NameSpace ="MultiModelSequenceView"},
             new MenuBar {Icon = "\ue62a", Title = StVar.RePartNumberModuleName, NameSpace = "RePartNumberModuleView"},
             new MenuBar {Icon = "\ue616", Title = StVar.TextSketchModuleName, NameSpace ="TextSketchView"},
-            new MenuBar {Icon = "\ue655", Title = StVar.SetColorModuleName, NameSpace = "ToExcelView"},
+            new MenuBar {Icon = "\ue655", Title = StVar.SetColorModuleName, NameSpace = "SetColorView"},
             new MenuBar {Icon = "\ue64d", Title = StVar.ToExcelModuleName, NameSpace = "ToExcelModuleView"},
             new MenuBar {Icon = "\ue730", Title = StVar.DrawingModuleName, NameSpace = "DrawingView"},
             new MenuBar {Icon = "\ue621", Title = s ? StVar.CatiaCollisionGroupName : StVar.EasyCatiaModulesName, NameSpace = "CatiaColliderView"},

@@ -3,8 +3,10 @@ using System.Collections.ObjectModel;
 using System.ComponentModel.DataAnnotations;
 using System.Diagnostics;
 using System.Windows;
+using System.Windows.Xaml.Authorize;
 using System.Windows.Xaml.Mvvm;
-using CatiaAider.Extensions.Cryptography;
+using System.Windows.Xaml.Service;
+using CatiaAider.UserControls;
 using CatiaAider.Extensions.Infrastructure;
 using Microsoft.Extensions.DependencyInjection;
 using Microsoft.VisualBasic;
@@ -18,14 +20,11 @@ using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
 using System.Timers;
-using CatiaAider.Extensions.ExceptionExtension;
 using CatiaAider.Extensions.Ioc;
 using CatiaAider.FluentAPI;
 using CatiaAider.Modules.Infrastructure.Schedule.Const;
 using CatiaAider.Modules.Infrastructure.Schedule.Dto;
 using Newtonsoft.Json;
-using Panuon.UI.Silver;
-using Panuon.UI.Silver.Core;
 using File = System.IO.File;
 using Process = System.Diagnostics.Process;
 using CatiaAider.Modules.Infrastructure.Schedule;
@@ -415,7 +414,7 @@ namespace CatiaAider.Modules.AboutModule.ViewModels
                 // ranges, then eight more digits. For example, 13000000000 matches as 1, 30 and
                 // 00000000. A null input makes Regex.IsMatch throw, which the empty catch turns
                 // into false.
-                result = Regex.IsMatch(str_handset, @"^[1](([3][0-9])|([4][5-9])|([5][0-3,5-9])|([6][5,6])|([7][0-8])|([8][0-9])|([9][1,8,9]))[0-9]{8}$");
+                result = Regex.IsMatch(str_handset, @"^[1](([3][0-9])|([4][5-9])|([5][0-35-9])|([6][56])|([7][0-8])|([8][0-9])|([9][189]))[0-9]{8}$");
 
             }
             catch
@@ -423,6 +422,22 @@ namespace CatiaAider.Modules.AboutModule.ViewModels
             }
 
             return result;
+        }
+
+        /// <summary>Opens the program's folder.</summary>
+        private void OpenSoftRootDirectory(object sender, EventArgs e)
+        {
+            Process.Start(new ProcessStartInfo(AssemblyHelper.ExecutableAssemblyLocation) { UseShellExecute = true });
+        }
+
+        /// <summary>Runs this device's authorisation again and shows the result in the island, as the start does.</summary>
+        private async void TestAuthorize()
+        {
+            var authorize = App.Container.Resolve<IAuthorize>();
+            DynamicIslandHost.BeginVerify(AuthorizeTextHelper.GetVerifyingText());
+            await authorize.GetDeviceAuthorizeAsync();
+            var result = AuthorizeTextHelper.GetIslandResultTexts(authorize);
+            DynamicIslandHost.ShowResult(result.Item1, result.Item2, result.Item3);
         }
 
         private void RefreshAuthorize()

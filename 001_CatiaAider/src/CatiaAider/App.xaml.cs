@@ -3,6 +3,9 @@ using System.Windows.Xaml;
 using CatiaAider.Domain.Context;
 using CatiaAider.Main.ViewModels;
 using CatiaAider.Main.Views;
+using CatiaAider.Modules.AboutModule.ViewModels;
+using CatiaAider.Modules.Infrastructure.Schedule;
+using CatiaAider.Modules.Infrastructure.Schedule.Contracts;
 using CatiaAider.UserControls;
 using Microsoft.Extensions.DependencyInjection;
 using Prism.Events;
@@ -27,7 +30,11 @@ public partial class App : Application
         container.RegisterSingleton<IEventAggregator, EventAggregator>();
         container.RegisterSingleton<IRegionManager, RegionManager>();
         container.RegisterSingleton<MainViewModel>();
-        container.RegisterForNavigation<AboutView>();
+        // The start page and its services: one AboutViewModel for the page and its windows.
+        container.RegisterSingleton<ISchedulerService, SchedulerService>();
+        container.RegisterSingleton<IRemoteService, RemoteService>();
+        container.RegisterSingleton<AboutViewModel>();
+        container.RegisterForNavigation<AboutView, AboutViewModel>();
         // Build publishes the provider as AppContainer.Instance.SP, Global.CurrentServiceProvider and
         // CatiaServiceLocator.ServiceProvider before MainViewModel is resolved.
         ModuleCatalog.Load(container, () => AppContainer.Instance.Build());

@@ -57,7 +57,8 @@ namespace System.Windows.Xaml.Mvvm
         }
 
         public string ViewName { get; set; }
-        public bool IsViewEnabled { get; set; } = true;
+        public string Title { get; set; }
+        public bool IsViewEnabled { get => GetProperty(true); set => SetProperty(value); }
 
         /// <summary>The view this view model is shown in, when its view sets it.</summary>
         public FrameworkElement View { get; set; }

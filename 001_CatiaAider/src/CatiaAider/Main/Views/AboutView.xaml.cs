@@ -1,5 +1,7 @@
 using System.Windows;
 using System.Windows.Controls;
+using CatiaAider.FluentAPI;
+using CatiaAider.Modules.AboutModule.ViewModels.Dis;
 
 namespace CatiaAider.Main.Views;
 
@@ -11,11 +13,7 @@ public partial class AboutView : UserControl
         InitializeComponent();
     }
 
-    private void OnAccount(object sender, RoutedEventArgs e)
-    {
-    }
+    private void OnAccount(object sender, RoutedEventArgs e) => new AccountDisView().ShowDialogView("账户 Account", null);
 
-    private void OnAuthorizeDetails(object sender, RoutedEventArgs e)
-    {
-    }
+    private void OnAuthorizeDetails(object sender, RoutedEventArgs e) => new AboutDisView().ShowDialogView("授权 Licence", null);
 }

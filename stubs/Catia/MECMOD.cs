@@ -140,7 +140,10 @@ public interface Factory2D : Factory
     Line2D CreateLine(double iX1, double iY1, double iX2, double iY2);
     ControlPoint2D CreateControlPoint(double iX, double iY);
     Spline2D CreateSpline(object[] iPoints);
+    Circle2D CreateCircle(double iCenterX, double iCenterY, double iRadius, double iStartParam, double iEndParam);
 }
+
+public interface Circle2D : AnyObject { }
 
 public interface ControlPoint2D : Point2D { }
 

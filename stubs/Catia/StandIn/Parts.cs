@@ -158,12 +158,23 @@ public class StandInFactory2D : StandInObject, Factory2D
     /// <summary>A spline through the given points (control points or points made by this factory).</summary>
     public Spline2D CreateSpline(object[] iPoints) => Made(new StandInSpline2D { Points = Array.ConvertAll(iPoints, p => (Point2D)p) });
 
+    /// <summary>An arc of the circle from the start to the end angle (radians).</summary>
+    public Circle2D CreateCircle(double iCenterX, double iCenterY, double iRadius, double iStartParam, double iEndParam) =>
+        Made(new StandInCircle2D { Center = (iCenterX, iCenterY), Radius = iRadius, Angles = (iStartParam, iEndParam) });
+
     private T Made<T>(T item) where T : StandInObject
     {
         item.Owner = this;
         Created.Add(item);
         return item;
     }
+}
+
+public class StandInCircle2D() : StandInObject("Circle"), Circle2D
+{
+    public (double X, double Y) Center { get; set; }
+    public double Radius { get; set; }
+    public (double Start, double End) Angles { get; set; }
 }
 
 public class StandInPoint2D(double x, double y) : StandInObject("Point"), Point2D

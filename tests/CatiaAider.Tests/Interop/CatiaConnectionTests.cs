@@ -9,6 +9,7 @@ using CatiaStandIn;
 using Microsoft.Extensions.DependencyInjection;
 using Xunit;
 
+[Collection("CatiaSession")] // sets the program's one CATIA session, as the CreateHoles tests do
 public class CatiaConnectionTests
 {
     [Fact]

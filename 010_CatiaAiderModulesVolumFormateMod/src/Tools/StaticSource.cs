@@ -50,9 +50,10 @@ namespace CatiaAider.Tools
         public static void ShowDialog(string message) => MessageBoxHelper.TipMessage(message);
 
         /// <summary>The text typed, or null when the window is closed without OK.</summary>
-        public static string ShowDialog(string prompt, string title)
+        public static string ShowDialog(string prompt, string title) => Answer != null ? Answer(prompt, title) : Prompt(prompt, title);
+
+        private static string Prompt(string prompt, string title)
         {
-            if (Answer != null) return Answer(prompt, title);
             var input = new TextBox { Margin = new Thickness(0, 6, 0, 6) };
             var ok = new Button { Content = "确定", IsDefault = true, Width = 80, HorizontalAlignment = HorizontalAlignment.Right };
             var window = new Window

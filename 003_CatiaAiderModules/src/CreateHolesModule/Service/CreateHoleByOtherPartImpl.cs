@@ -202,7 +202,9 @@ public class CreateHoleByOtherPartImpl
         CatiaHelper.GetFaceCenterAndNormal(face, out var center, out var normal);
         var toWorld = face.GetMatrixToRoot();
         var z = Vector3.Normalize(Vector3.TransformNormal(normal, toWorld));
-        var x = Vector3.Normalize(Vector3.Cross(Math.Abs(z.Z) < 0.9f ? Vector3.UnitZ : Vector3.UnitX, z));
+        // X is the world X (else Y, on a face square to X) laid onto the plane.
+        var reference = Math.Abs(z.X) < 0.9f ? Vector3.UnitX : Vector3.UnitY;
+        var x = Vector3.Normalize(reference - z * Vector3.Dot(z, reference));
         return new PlanInfo(x, Vector3.Cross(z, x), z, Vector3.Transform(center, toWorld));
     }
 

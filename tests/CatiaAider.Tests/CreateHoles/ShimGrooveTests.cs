@@ -1,0 +1,37 @@
+using System.Linq;
+using CatiaAider.Modules.CreateHolesModule.Service;
+using CatiaStandIn;
+using Xunit;
+
+namespace CatiaAider.Tests.CreateHoles;
+
+// Shim guide grooves: a constrained rectangle sketch on each selected face, and swapping the last one's sizes (job 7).
+[Collection("CatiaSession")]
+public class ShimGrooveTests
+{
+    [Fact]
+    public void Groove_OnEachSelectedFace_IsARectangleOfLongAndShortEdge_AndSwappingMarksOnlyItsSizeConstraints()
+    {
+        using var session = new CatiaSession();
+        Assert.Equal(0, ShimGrooveService.SwapLastGrooveDimensions());   // no groove made yet
+        Assert.Equal("没有找到可修改的导向槽", session.Messages[^1]);
+
+        var face = session.PickFace([0, 0, 5]);
+        session.Pick(new StandInEdge());
+        session.Document.Selection.SearchResolver = query => session.Document.Selection.Elements.Select(e => e.Value).OfType<StandInFace>();
+        var count = ShimGrooveService.CreateGrooveFromSelectedFace(null, 20, 4, 8);
+
+        var sketch = (StandInSketch)Assert.Single(((StandInSketches)session.Part.MainBody.Sketches).List);
+        Assert.Same(face, sketch.Plane);
+        Assert.False(sketch.IsInEdition);
+        var corners = sketch.Factory2D.Created.OfType<StandInPoint2D>().Select(p => (p.X, p.Y)).ToList();
+        Assert.Equal(new[] { (-12.0, 6.0), (12.0, 6.0), (12.0, -6.0), (-12.0, -6.0) }, corners.Take(4));
+        var names = session.Part.Constraints.Cast<StandInConstraint>().Select(c => c.Name).ToList();
+        var prefix = $"A9{count - 1}";
+        Assert.Equal(new[] { $"&{prefix}矩形1", $"&{prefix}矩形2", $"{prefix}矩形尺寸1", $"{prefix}矩形尺寸2" }, names);
+
+        Assert.Equal(count, ShimGrooveService.SwapLastGrooveDimensions());
+        names = session.Part.Constraints.Cast<StandInConstraint>().Select(c => c.Name).ToList();
+        Assert.Equal(new[] { $"&{prefix}矩形1", $"&{prefix}矩形2", $"&{prefix}矩形尺寸1", $"&{prefix}矩形尺寸2" }, names);
+    }
+}

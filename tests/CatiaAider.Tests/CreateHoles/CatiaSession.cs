@@ -11,10 +11,6 @@ using Xunit;
 
 namespace CatiaAider.Tests.CreateHoles;
 
-/// <summary>Tests that hand the program a CATIA session (one at a time: the session is the program's one).</summary>
-[CollectionDefinition("CatiaSession")]
-public class CatiaSessionCollection;
-
 /// <summary>A stand-in CATIA with an active part document, the messages the program shows, and a temporary database.</summary>
 sealed class CatiaSession : IDisposable
 {

@@ -8,7 +8,7 @@ using Xunit;
 namespace CatiaAider.Tests.CreateHoles;
 
 // The create-holes page: its hole groups, and a hole set made from a picked edge and face (jobs 1 and 2).
-[Collection("CatiaSession")]
+[Collection("CATIA session")]
 public class HoleSetTests
 {
     [Fact]

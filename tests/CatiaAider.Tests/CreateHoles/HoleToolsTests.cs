@@ -8,7 +8,7 @@ using Xunit;
 namespace CatiaAider.Tests.CreateHoles;
 
 // The page's tools on single holes: from another part, long hole, thread depth, modify, delete (jobs 4 to 6).
-[Collection("CatiaSession")]
+[Collection("CATIA session")]
 public class HoleToolsTests
 {
     private static StandInHole AddHole(StandInPart part, double x, double y, double depth, bool threaded = false)

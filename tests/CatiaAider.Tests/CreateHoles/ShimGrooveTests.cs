@@ -6,7 +6,7 @@ using Xunit;
 namespace CatiaAider.Tests.CreateHoles;
 
 // Shim guide grooves: a constrained rectangle sketch on each selected face, and swapping the last one's sizes (job 7).
-[Collection("CatiaSession")]
+[Collection("CATIA session")]
 public class ShimGrooveTests
 {
     [Fact]

@@ -5,7 +5,7 @@ using Xunit;
 namespace CatiaAider.Tests.CreateHoles;
 
 // Hole-dimension templates of a hole group: add, select, reorder, modify, delete, all stored (job 3).
-[Collection("CatiaSession")]
+[Collection("CATIA session")]
 public class TemplateTests
 {
     [Fact]

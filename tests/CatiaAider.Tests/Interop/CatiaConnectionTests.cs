@@ -9,7 +9,7 @@ using CatiaStandIn;
 using Microsoft.Extensions.DependencyInjection;
 using Xunit;
 
-[Collection("CatiaSession")] // sets the program's one CATIA session, as the CreateHoles tests do
+[Collection("CATIA session")] // Catia.Instance is one for the process
 public class CatiaConnectionTests
 {
     [Fact]

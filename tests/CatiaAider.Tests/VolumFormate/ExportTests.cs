@@ -10,7 +10,7 @@ using Xunit;
 namespace CatiaAider.Tests.VolumFormate;
 
 // The VolumFormate page: the visible parts of the active product, exported in the format typed (jobs 9 and 10).
-[Collection("CatiaSession")]
+[Collection("CATIA session")]
 public class ExportTests
 {
     /// <summary>Car: parts A and B (hidden), and a sub-product with part C; saved in a temporary folder.</summary>

@@ -340,7 +340,7 @@ public partial class MainViewModel : MyBindableBase
         // navigation.
         MenuBars = new ObservableCollection<MenuBar>
         {
-            new MenuBar {Icon = "\ue87b", Title = StVar.HomeModuleName, NameSpace ="GuideSettingView"},
+            new MenuBar {Icon = "\ue87b", Title = StVar.HomeModuleName, NameSpace ="HomeView"},
             new MenuBar {Icon = "\ue630", Title =  StVar.AddProductModuleName, NameSpace ="AddProductView"},
             new MenuBar {Icon = "\ue62e", Title = StVar.CreateHolesModuleName, NameSpace = "CreateHolesModuleView"},
             new MenuBar {IconGeometry = "\ue764", Title = StVar.SectionSketchModuleName, NameSpace ="BoltInsertArrangeView"},
@@ -349,7 +349,7 @@ public partial class MainViewModel : MyBindableBase
             new MenuBar {Icon = "\ue62a", Title = StVar.RePartNumberModuleName, NameSpace = "DialogView"},
             new MenuBar {Icon = "\ue616", Title = StVar.TextSketchModuleName, NameSpace ="TextSketchView"},
             new MenuBar {Icon = "\ue655", Title = StVar.SetColorModuleName, NameSpace = "ToExcelView"},
-            new MenuBar {Icon = "\ue64d", Title = StVar.ToExcelModuleName, NameSpace = "ExcelToPpt"},
+            new MenuBar {Icon = "\ue64d", Title = StVar.ToExcelModuleName, NameSpace = "ToExcelModuleView"},
             new MenuBar {Icon = "\ue730", Title = StVar.DrawingModuleName, NameSpace = "DrawingView"},
             new MenuBar {Icon = "\ue621", Title = s ? StVar.CatiaCollisionGroupName : StVar.EasyCatiaModulesName, NameSpace = "CatiaColliderView"},
             new MenuBar {Icon = "\ue746", Title = StVar.ModelingHelpModuleName, NameSpace =  "ModelingHelpView"},
@@ -500,11 +500,11 @@ public partial class MainViewModel : MyBindableBase
             DynamicIslandHost.Collapse();
             if (ex.InnerException != null)
             {
-                ValdalorMsg.MsgShow("提示", $"{ex.Message}，请重新打开后重试 ！=>{ex.InnerException.Message}", $"{ex.Message} =>{ex.InnerException.Message}", ex.StackTrace ?? "");
+                MessageDialog.MsgShow("提示", $"{ex.Message}，请重新打开后重试 ！=>{ex.InnerException.Message}", $"{ex.Message} =>{ex.InnerException.Message}", ex.StackTrace ?? "");
             }
             else
             {
-                ValdalorMsg.MsgShow("提示", $"{ex.Message}，请重新打开后重试 ！", $"{ex.Message}", ex.StackTrace ?? "");
+                MessageDialog.MsgShow("提示", $"{ex.Message}，请重新打开后重试 ！", $"{ex.Message}", ex.StackTrace ?? "");
             }
         }
     }

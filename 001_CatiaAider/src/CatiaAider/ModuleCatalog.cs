@@ -6,6 +6,7 @@ using CatiaAider.Modules.CreateHolesModule;
 using CatiaAider.Modules.HomeModule;
 using CatiaAider.Modules.ModelingHelpModule;
 using CatiaAider.Modules.PrdOpModule;
+using CatiaAider.Modules.RePartNumberModule;
 using CatiaAider.Modules.TextSketchModule;
 using CatiaAider.Modules.ToExcelModule;
 using CatiaAider.Modules.VolumFormateModule;
@@ -30,6 +31,7 @@ public static class ModuleCatalog
         typeof(ToExcelModuleProfile),
         typeof(CreateHolesModuleProfile),
         typeof(VolumFormateModuleProfile),
+        typeof(RePartNumberModuleProfile),
     };
 
     /// <summary>

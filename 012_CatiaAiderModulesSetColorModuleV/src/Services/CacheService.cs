@@ -1,7 +1,6 @@
+using System.Collections.Generic;
 using System.Linq;
 using System.Text.Json;
-using CatiaAider.Compos.Contracts.Services;
-using CatiaAider.Domain.Context;
 using CatiaAider.Domain.Dtos;
 using CatiaAider.Domain.IService;
 
@@ -9,14 +8,14 @@ namespace CatiaAider.Services
 {
     /// <summary>
     /// The colour page's settings in the local database (SetColorConfigModel rows, one per name), read and
-    /// written as JSON. One call at a time: the page reads and saves its settings in parallel.
+    /// written as JSON. The page calls it from the thread pool, several at once: one call runs at a time.
     /// </summary>
     public class CacheService
     {
-        private readonly StorageInvoker<SetColorConfigModel, SetColorConfigModelDto> _storage;
+        private readonly ISetColorConfigModelService _service;
         private readonly object _lock = new();
 
-        public CacheService(ISetColorConfigModelService service) => _storage = new(service);
+        public CacheService(ISetColorConfigModelService service) => _service = service;
 
         /// <summary>The stored setting with the name of the given one, as JSON; null when none is stored.</summary>
         public string GetValueFromDb(string serializeObj)
@@ -32,9 +31,9 @@ namespace CatiaAider.Services
             lock (_lock)
             {
                 var stored = Find(dto.Name);
-                if (stored == null) return _storage.Add(dto).ExtendStorageSuccessfull;
-                dto.SN = stored.SN;
-                return _storage.Modify(dto).ExtendStorageSuccessfull;
+                if (stored != null) dto.SN = stored.SN;
+                var response = stored == null ? _service.AddAsync(dto) : _service.UpdateAsync(dto);
+                return response.GetAwaiter().GetResult().IsSuccess;
             }
         }
 
@@ -42,7 +41,8 @@ namespace CatiaAider.Services
         {
             lock (_lock)
             {
-                return _storage.Query(e => e.Name == name).FirstOrDefault();
+                var all = _service.GetAllAsync().GetAwaiter().GetResult().Body as IEnumerable<SetColorConfigModelDto>;
+                return all?.FirstOrDefault(e => e.Name == name);
             }
         }
     }

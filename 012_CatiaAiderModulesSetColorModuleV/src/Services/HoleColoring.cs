@@ -69,10 +69,13 @@ namespace CatiaAider.Modules.SetColorModule.Services
 
         private static bool OnAxisOf(HoleAxis hole, Vector3 point) => Vector3.Cross(hole.Direction, point - hole.Origin).Length() < Tolerance;
 
-        /// <summary>Gives the objects the colour; an empty colour leaves them as they are. The selection is cleared after.</summary>
+        /// <summary>
+        /// Gives the objects the colour; an empty or transparent one ("#00RRGGBB": no colour chosen on the hole page)
+        /// leaves them as they are. The selection is cleared after.
+        /// </summary>
         public static void SetColor(Selection selection, IEnumerable<AnyObject> items, string hex, int inheritance = 1)
         {
-            if (string.IsNullOrWhiteSpace(hex)) return;
+            if (string.IsNullOrWhiteSpace(hex) || hex.Trim().TrimStart('#') is { Length: 8 } argb && argb.StartsWith("00")) return;
             var (red, green, blue) = ParseHex(hex);
             selection.Clear();
             foreach (var item in items) selection.Add(item);

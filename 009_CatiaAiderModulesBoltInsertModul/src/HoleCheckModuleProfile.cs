@@ -1,10 +1,13 @@
+using CatiaAider.Modules.BoltInsertModule.ViewModels;
+using CatiaAider.Modules.BoltInsertModule.Views;
 using Prism.Ioc;
 using Prism.Modularity;
 
 namespace CatiaAider.Modules.BoltInsertModule
 {
     /// <summary>
-    /// Prism calls RegisterTypes before OnInitialized; both are empty for this module.
+    /// Prism calls RegisterTypes before OnInitialized. The hole check page is shown in the module view and works on
+    /// the bolt page's shared view model.
     /// </summary>
     public class HoleCheckModuleProfile: IModule
     {
@@ -15,7 +18,9 @@ namespace CatiaAider.Modules.BoltInsertModule
 
         public void RegisterTypes(IContainerRegistry containerRegistry)
         {
-            
+            if (!containerRegistry.IsRegistered(typeof(BoltInsertViewModel), null)) containerRegistry.RegisterSingleton<BoltInsertViewModel>();
+            containerRegistry.RegisterForNavigation<HoleCheckModuleView>();
+            containerRegistry.RegisterForNavigation<HoleCheckView>();
         }
     }
 }

@@ -5,6 +5,7 @@ using CatiaAider.Domain.Context;
 using CatiaAider.Domain.Extensions;
 using CatiaAider.Domain.IService;
 using CatiaAider.Domain.Service;
+using CatiaAider.Shared.Caa;
 using CatiaInterop.Shared;
 using CatiaInterop.Shared.Connection;
 using CatiaInterop.Shared.Interfaces;
@@ -97,6 +98,8 @@ public class AppContainer
         container.AddSingleton<IAppConfig, AppConfig>();
         container.AddSingleton<IAuthorize, AuthorizeService>();
         container.AddSingleton<ICareTipService, CareTipService>();
+        container.AddSingleton<ICaaAssemblyInjector, CaaAssemblyInjector>();
+        container.AddSingleton<ICatiaConfigurator, CatiaConfigurator>();
 
         container.AddTransient<IBomItemModelService, BomItemModelService>();
         container.AddTransient<IHoleColorModelService, HoleColorModelService>();

@@ -18,6 +18,7 @@ public interface Parameters : Collection
 public interface Parameter : AnyObject
 {
     string Comment { get; set; }
+    bool Hidden { get; set; }
     void ValuateFromString(string iValue);
     string ValueAsString();
 }

@@ -25,6 +25,8 @@ public interface Hole : MECMOD.Shape
 {
     Limit BottomLimit { get; }
     Length Diameter { get; }
+    void GetOrigin(System.Array oOrigin);
+    void GetDirection(System.Array oDirection);
 }
 
 public interface Limit : AnyObject

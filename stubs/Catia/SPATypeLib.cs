@@ -17,4 +17,10 @@ public interface Measurable : AnyObject
     double Volume { get; }
     void GetCOG(Array oCoordinates);
     void GetPointsOnCurve(ref object[] oCoordinates);
+    /// <summary>A plane's origin, then its two directions (9 values).</summary>
+    void GetPlane(Array oComponents);
+    /// <summary>The axis direction of a cylinder or cone (3 values).</summary>
+    void GetAxis(Array oAxisVector);
+    /// <summary>The radius of a circle, arc or cylinder.</summary>
+    double Radius { get; }
 }

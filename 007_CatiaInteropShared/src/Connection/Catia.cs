@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using System.Runtime.CompilerServices;
 using System.Runtime.InteropServices;
 using System.Security;
@@ -20,6 +21,32 @@ public class Catia : ICatia
     /// The one connection the program shares; the container hands it out as ICatia.
     /// </summary>
     public static Catia Instance { get; } = new();
+
+    private static string? rootFolder;
+
+    /// <summary>
+    /// CATIA's installation folder (the one above win_b64), taken from the running CNEXT process; null
+    /// while no CATIA runs. Settable, for an installation found another way.
+    /// </summary>
+    public static string? RootFolder
+    {
+        get => rootFolder ??= FindRootFolder();
+        set => rootFolder = value;
+    }
+
+    private static string? FindRootFolder()
+    {
+        try
+        {
+            // <root>\win_b64\code\bin\CNEXT.exe
+            var exe = System.Diagnostics.Process.GetProcessesByName("CNEXT").FirstOrDefault()?.MainModule?.FileName;
+            return exe is null ? null : Path.GetFullPath(Path.Combine(Path.GetDirectoryName(exe)!, "..", "..", ".."));
+        }
+        catch (Exception)
+        {
+            return null;
+        }
+    }
 
     [MethodImpl(MethodImplOptions.NoInlining)]
     public Catia()

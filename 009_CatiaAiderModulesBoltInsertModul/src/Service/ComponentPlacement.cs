@@ -1,3 +1,4 @@
+using System;
 using ProductStructureTypeLib;
 
 namespace CatiaAider.Modules.BoltInsertModule.Service
@@ -14,7 +15,7 @@ namespace CatiaAider.Modules.BoltInsertModule.Service
 
         public static object[] ToObjectArray(double[] values)
         {
-            return null;
+            return Array.ConvertAll(values, v => (object)v);
         }
     }
 }

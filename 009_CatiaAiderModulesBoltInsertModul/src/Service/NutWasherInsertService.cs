@@ -7,9 +7,13 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.Linq;
 using System.Numerics;
+using System.IO;
+using System.Windows.Xaml.EventAggregator;
 using System.Windows.Xaml.Models;
-using Vanara.PInvoke;
 using CatiaAider.Modules.BoltInsertModule.ViewModels;
+using INFITF;
+using SPATypeLib;
+using Vector = CatiaInterop.Shared.Service.Vector;
 
 namespace CatiaAider.Modules.BoltInsertModule.Service;
 
@@ -21,25 +25,61 @@ public static class NutWasherInsertService
     #region 公共方法
     /// <summary>
     /// 圆柱面+平面约束插入螺帽/垫片
+    /// The picked cylindrical face is a hole; its inserted bolts get the parts on the picked plane.
     /// </summary>
     public static void InsertByCylinderAndPlaneFace(Product activeProduct, BoltInsertViewModel viewModel)
     {
+        var selection = viewModel.Selection;
+        var face = Picked(selection).FirstOrDefault(e => e.Value is not MECMOD.Plane);
+        var plan = PlanOf(selection);
+        if (face is null || plan is null) return;
+        var measurable = ((SPAWorkbench)viewModel.Document.GetWorkbench("SPAWorkbench")).GetMeasurable(face.Reference);
+        var centre = new object[3];
+        measurable.GetCOG(centre);
+        var point = new Vector3(Convert.ToSingle(centre[0]), Convert.ToSingle(centre[1]), Convert.ToSingle(centre[2]));
+        // The holes whose axis runs through the face's centre.
+        var holes = viewModel.CachedBoltInfos.Select(b => b.RootHole).Distinct()
+            .Where(h => Vector3.Cross(point - h.Pt1, Vector.Normalize(h.Normal)).Length() < Tolerance).ToList();
+        var bolts = GetFatherBoltsFromHoles(holes, viewModel);
+        CD2AddComponent(activeProduct, viewModel, holes.Zip(bolts).ToList(), plan);
     }
 
     /// <summary>
     /// 螺栓螺纹面+平面约束插入螺帽/垫片
+    /// The picked bolts (a face of an inserted bolt) get the parts on the picked plane.
     /// </summary>
     public static void InsertByBoltThreadAndPlaneFace(Product activeProduct, BoltInsertViewModel viewModel)
     {
+        var selection = viewModel.Selection;
+        var plan = PlanOf(selection);
+        if (plan is null) return;
+        var picked = Picked(selection).SelectMany(e => new[] { e.Value, e.LeafProduct }).ToList();
+        var bolts = viewModel.CachedBoltInfos.Where(b => picked.Contains(b.RefBoltModelPart)).ToList();
+        CD2AddComponent(activeProduct, viewModel, bolts.Select(b => (b.RootHole, b)).ToList(), plan);
     }
 
     /// <summary>
     /// 双平面面+平面约束插入螺帽/垫片
+    /// Every inserted bolt whose hole starts or ends on the first picked plane gets the parts on the second one.
     /// </summary>
     public static void InsertByTwoPlaneFaces(Product activeProduct, BoltInsertViewModel viewModel)
     {
+        var plans = Picked(viewModel.Selection).Where(e => e.Value is MECMOD.Plane).Select(e => new PlanInfo(e)).ToList();
+        if (plans.Count < 2) return;
+        var targets = viewModel.CachedBoltInfos.Where(b => HoleOfBoltNearPlan(b, plans[0]) is not null).Select(b => (b.RootHole, b)).ToList();
+        CD2AddComponent(activeProduct, viewModel, targets, plans[1]);
     }
     #endregion
+
+    /// <summary>How far (mm) a point may lie off a plane or an axis and still count as on it.</summary>
+    private const float Tolerance = 0.1f;
+
+    private static List<SelectedElement> Picked(Selection selection) =>
+        Enumerable.Range(1, selection?.Count ?? 0).Select(selection.Item).ToList();
+
+    /// <summary>The last picked plane; null when none is picked.</summary>
+    private static PlanInfo PlanOf(Selection selection) =>
+        Picked(selection).LastOrDefault(e => e.Value is MECMOD.Plane) is { } plane ? new PlanInfo(plane) : null;
 
     #region 私有方法
     private static List<HoleInfo> GetGoalHoles(HoleInfo hole, double diameter)
@@ -112,9 +152,14 @@ public static class NutWasherInsertService
         return null;
     }
 
+    /// <summary>The bolt's hole when one of its ends lies on the plane; else null.</summary>
     private static HoleInfo HoleOfBoltNearPlan(BoltInfo bolt, PlanInfo plan)
     {
-        return null;
+        var normal = Vector.Normalize(plan.Normal);
+        var hole = bolt.RootHole;
+        return Math.Abs(Vector3.Dot(hole.Pt1 - plan.Point, normal)) < Tolerance || Math.Abs(Vector3.Dot(hole.Pt2 - plan.Point, normal)) < Tolerance
+            ? hole
+            : null;
     }
 
     /// <summary>
@@ -161,8 +206,36 @@ public static class NutWasherInsertService
         return result;
     }
 
+    /// <summary>
+    /// For each target, the chosen parts (ComponentTypesFromPlan) of the bolt's specification from the nut/washer
+    /// library, stacked outwards from the plane: shim, washer, then nut, each as thick as the library says.
+    /// </summary>
     private static void CD2AddComponent(Product activeProduct, BoltInsertViewModel viewModel, List<(HoleInfo Hole, BoltInfo Bolt)> targets, PlanInfo plan, bool useHoleNormal = false, bool forceRelative = false)
     {
+        var records = NutWasherLibraryProvider.Load(viewModel.NutWasherLibraryFilePath);
+        var types = ComponentTypesFromPlan(viewModel);
+        types.Reverse();
+        var folder = Path.GetDirectoryName(Path.GetFullPath(viewModel.NutWasherLibraryFilePath ?? "."));
+        var index = 0;
+        foreach (var (hole, bolt) in targets)
+        {
+            double distance = 0;
+            foreach (var type in types)
+            {
+                var record = NutWasherLibraryProvider.Find(records, bolt.Designation, type);
+                if (record is null)
+                {
+                    viewModel._logger.Warn($"螺母垫片库中没有{bolt.Designation}的{type}。");
+                    continue;
+                }
+
+                var document = activeProduct.Application.Documents.Read(Path.Combine(folder, record.FileName));
+                var component = activeProduct.Products.AddExternalComponent(document);
+                component.Position.SetComponents(ComponentParamsFrom(hole, plan, distance, useHoleNormal, forceRelative));
+                distance += record.Thickness;
+                UpdateComponentState(viewModel, ++index, targets.Count * types.Count, component.Name);
+            }
+        }
     }
 
     /// <summary>
@@ -190,17 +263,30 @@ public static class NutWasherInsertService
         };
     }
 
+    /// <summary>
+    /// The 12 position values of a part on the bolt: origin where the hole's axis meets the plane, moved distance
+    /// out of the material; Z along the bolt (the plane's normal, or the hole's with useHoleNormal).
+    /// </summary>
     private static object[] ComponentParamsFrom(HoleInfo hole, PlanInfo plan, double distance, bool useHoleNormal = false, bool forceRelative = false)
     {
-        return null;
+        var axis = Vector.Normalize(hole.Normal);
+        var normal = Vector.Normalize(useHoleNormal ? hole.Normal : plan.Normal);
+        var along = Vector3.Dot(axis, normal);
+        var z = along < 0 ? -normal : normal;
+        var onPlane = Math.Abs(along) < 1e-6
+            ? hole.Pt1 - Vector3.Dot(hole.Pt1 - plan.Point, normal) * normal
+            : hole.Pt1 + axis * (Vector3.Dot(plan.Point - hole.Pt1, normal) / along);
+        var origin = onPlane + z * (float)distance;
+        var x = Vector.Normalize(Vector3.Cross(Math.Abs(z.X) < 0.9f ? Vector3.UnitX : Vector3.UnitY, z));
+        var y = Vector3.Cross(z, x);
+        return ComponentPlacement.ToObjectArray(new double[] { x.X, x.Y, x.Z, y.X, y.Y, y.Z, z.X, z.Y, z.Z, origin.X, origin.Y, origin.Z });
     }
     #endregion
 
     private static Product GetComponentFromPolymerizedLibrary(Product product, BoltInsertViewModel viewModel)
     {
-        product.UseCatalog().FindClass(FolderType.Legacy, viewModel.ProductType)
+        return product.UseCatalog().FindClass(FolderType.Legacy, viewModel.ProductType)
             .GetComponent(product, viewModel.RootPath, viewModel.SpecificationPolymerizedLibrary[viewModel.Diameter], viewModel.Rule, viewModel.Suffix);
-        return product.UseCatalog();
     }
 
     private static void RenameToolingBall(BoltInsertViewModel viewModel, string path)
@@ -214,6 +300,7 @@ public static class NutWasherInsertService
 
     private static void UpdateComponentState(BoltInsertViewModel viewModel, int index, int count, string name)
     {
+        viewModel.EventAggregator?.GetEvent<BoltOrShimProgressUpdateEvent>().Publish(new BoltOrShimProgressUpdateEventArgs(name, index, count));
     }
 
     #region Common

@@ -1,4 +1,3 @@
-using CatiaInterop.Models;
 using CatiaInterop.Safe;
 using MiniExcelLibs;
 using NPOI.SS.Formula;

@@ -5,9 +5,8 @@ using System.IO;
 using System.Linq;
 using System.Windows.Xaml.Models;
 using CatiaAider.Shared.Helpers;
-using CatiaInterop.Shared.Constants;
+using CatiaAider.Modules.BoltInsertModule.Service;
 using CatiaInterop.Shared.Helpers;
-using CatiaInterop.Shared.Infrastructure.Applications;
 using INFITF;
 using ProductStructureTypeLib;
 
@@ -144,7 +143,7 @@ public partial class BoltInsertViewModel
 
         // IsUseClassicBoltLib is always the inverse of IsUseNewBoltLib. The shim library choice
         // depends on IsUserShimSaveAsOtherFolder.
-        this.Settings.BoltLibraryFilePath = (this.IsUseClassicBoltLib ? this.Settings.AuthorBoltLibraryFilePath : this.Settings.UserNewBoltLibraryFilePath);
+        this.Settings.BoltLibraryFilePath = (this.IsUseClassicBoltLib ? this.Settings.AuthorBoltLibraryFilePath : this.UserNewBoltLibraryFilePath);
         this.Settings.ShimLibraryFilePath = (this.IsUserShimSaveAsOtherFolder ? this.Settings.UserShimLibraryFilePath : this.Settings.AuthorShimLibraryFilePath);
         // Every option is copied into Settings here, so a view model change takes effect only
         // after this method runs again.

@@ -6,28 +6,17 @@ using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Windows.Xaml.Mvvm;
-using CatiaAider.Domain.Application.ApiClients.Parameters;
-using CatiaAider.Domain.Application.ApiClients.Shims;
-using CatiaAider.Domain.CsvExchangers;
-using CatiaAider.Domain.Enums;
-using CatiaAider.Domain.SpecificationData;
-using CatiaAider.Modules.BoltInsertModule.Dmu.HoleAnalyze.GeometryShape;
+using System.Windows.Xaml;
+using CatiaAider.Modules.BoltInsertModule.Service;
 using CatiaAider.Shared.Caa;
 using CatiaAider.Shared.Helpers;
-using CatiaAider.Shared.HighLevelHelpers;
-using CatiaAider.Shared.Models;
-using CatiaAider.Shared.Models.MachiningFeatureInfo;
-using CatiaAider.Shared.Products;
-using CatiaAider.Shared.Universal.Products;
-using CatiaAider.Shared.VisualStyles;
 using CatiaInterop.Shared.Helpers;
-using CatiaInterop.Shared.Infrastructure.ApplicationDatas;
+using CatiaInterop.Shared.Connection;
 using INFITF;
 using MECMOD;
 using Microsoft.Extensions.DependencyInjection;
 using Prism.Commands;
 using ProductStructureTypeLib;
-using Utils = CatiaAider.Shared.Helpers.Utils;
 namespace CatiaAider.Modules.BoltInsertModule.ViewModels;
 
 /// <summary>
@@ -333,17 +322,17 @@ public partial class BoltInsertViewModel : MyBindableBase
 
     public string SubProgressBarTitle
     {
-        get; set;
+        get => GetProperty<string>(); set => SetProperty(value);
     }
 
     public int SubProgressBarMax
     {
-        get; set;
+        get => GetProperty<int>(); set => SetProperty(value);
     }
 
     public int SubProgressBarValue
     {
-        get; set;
+        get => GetProperty<int>(); set => SetProperty(value);
     }
 
     public bool IsSocketFirst
@@ -438,11 +427,10 @@ public partial class BoltInsertViewModel : MyBindableBase
     public void TestCaaGetHoleInfoAction()
     {
         var selMgr = Selection;
-        var caaResult = selMgr.Search("CATAsmSurfaceSel");
-        // If Search returns null, caaElements is null and the Any call below throws inside the
-        // try, so that face is skipped.
-        var caaElements = caaResult?.OfType<Face>();
-        var faceArray = selMgr.Elements1.OfType<Face>();
+        // The user's faces are read before the search replaces the selection with the CAA faces.
+        var faceArray = selMgr.Elements1.OfType<Face>().ToList();
+        selMgr.Search("CATAsmSurfaceSel");
+        var caaElements = selMgr.Elements1.OfType<Face>().ToList();
         var xreflinesState = Document.AnyObject as AnyObject;
         foreach (var face in faceArray)
         {
@@ -484,7 +472,7 @@ public partial class BoltInsertViewModel : MyBindableBase
 
     public void DeployCaaAction()
     {
-        var assemblyInjector = App.host.Services.GetService(typeof(ICaaAssemblyInjector)) as ICaaAssemblyInjector;
+        var assemblyInjector = AppContainer.Instance.SP.GetService(typeof(ICaaAssemblyInjector)) as ICaaAssemblyInjector;
         // Only the first entry of CaaAvailableVersions is deployed. An empty collection throws
         // here, before any folder is created.
         var assembly = $@"{System.Windows.Forms.Application.StartupPath}\{CaaAvailableVersions.First()}\CaaCommand.dll";
@@ -512,7 +500,7 @@ public partial class BoltInsertViewModel : MyBindableBase
         }
 
         //将指定容器与指定变量绑定
-        var configurator = App.host.Services.GetService(typeof(ICatiaConfigurator)) as ICatiaConfigurator;
+        var configurator = AppContainer.Instance.SP.GetService(typeof(ICatiaConfigurator)) as ICatiaConfigurator;
         var configResult = configurator.BindCaaDevFunctionWithEnvVariable(ConfigHelper.GetValue("CAA:ContainerName"));
         // A false binding result is not logged.
         if (configResult is true)
@@ -523,7 +511,7 @@ public partial class BoltInsertViewModel : MyBindableBase
 
     public void UninstallCaaAction()
     {
-        var assemblyInjector = App.host.Services.GetService(typeof(ICaaAssemblyInjector)) as ICaaAssemblyInjector;
+        var assemblyInjector = AppContainer.Instance.SP.GetService(typeof(ICaaAssemblyInjector)) as ICaaAssemblyInjector;
         // This removes the container recorded by the most recent successful deploy.
         assemblyInjector.Remove(ConfigHelper.GetValue("CAA:ContainerName"));
     }
@@ -535,7 +523,7 @@ public partial class BoltInsertViewModel : MyBindableBase
         // deployment.
         var caaAssembly = Assembly.LoadFrom(
             $@"{System.Windows.Forms.Application.StartupPath}\{CaaAvailableVersions.First()}" + @"\CaaCommand.dll");
-        var allApplications = Catia.Application.Documents.OfType<Document>();
+        var allApplications = Application.Documents.OfType<Document>();
         foreach (var application in allApplications)
         {
             Debug.WriteLine(application.Name);

@@ -1,4 +1,3 @@
-using CatiaAider.Shared.MECMODHelper;
 using CatiaInterop.Shared.Helpers;
 using MECMOD;
 using Microsoft.Extensions.DependencyInjection;
@@ -12,13 +11,11 @@ using System.Windows.Xaml.EventAggregator;
 using System.Windows.Xaml.Models;
 using System.Windows.Xaml.Mvvm;
 using System.Windows.Xaml.Services;
-using System.Windows.Xaml.Services.CatiaAider.Shared.IO;
-using CatiaAider.Shared.MECMODHelper;
 using CatiaInterop.Shared.Helpers;
 using HybridShapeTypeLib;
 using Prism.Commands;
 using Prism.Events;
-using CatiaInterop.Shared.SpaWorkbench;
+using CatiaAider.Modules.BoltInsertModule.Service;
 using System.Drawing;
 
 namespace CatiaAider.Modules.BoltInsertModule.ViewModels
@@ -27,7 +24,7 @@ namespace CatiaAider.Modules.BoltInsertModule.ViewModels
     /// Hole check page. Runs checks on the active CATIA document, reports sub-progress and opens
     /// the bolt model files.
     /// </summary>
-    public class HoleCheckViewModel : MyBindableBase
+    public partial class HoleCheckViewModel : MyBindableBase
     {
         #region 数据
 

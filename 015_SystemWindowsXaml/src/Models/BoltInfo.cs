@@ -93,6 +93,27 @@ public class BoltInfo
     /// </summary>
     public object[] BoltAxisPosition { get; set; } = null;
 
+    /// <summary>The hole the bolt was placed in.</summary>
+    public HoleInfo RootHole { get; set; }
+
+    /// <summary>Nominal diameter of the bolt (mm).</summary>
+    public double Diameter { get; set; }
+
+    /// <summary>Colour of the bolt as an OLE colour value (ColorTranslator.ToOle).</summary>
+    public int BoltColor { get; set; }
+
+    /// <summary>The product the bolt was inserted under.</summary>
+    public ProductStructureTypeLib.Product Parent { get; set; }
+
+    /// <summary>The inserted bolt (its instance in Parent).</summary>
+    public ProductStructureTypeLib.Product RefBoltModelPart { get; set; }
+
+    /// <summary>The document of the bolt model.</summary>
+    public object ModelDocument { get; set; }
+
+    /// <summary>The library row the bolt was taken from.</summary>
+    public BoltConfigTableValue ConfigTableValue { get; set; } = new();
+
     /// <summary>
     /// 初始化 螺栓信息 类的新实例
     /// </summary>
@@ -118,4 +139,16 @@ public class BoltInfo
         // is not changed by this constructor.
         this.Designation = designation;
     }
+}
+
+/// <summary>A bolt library row as the bolt keeps it.</summary>
+public class BoltConfigTableValue
+{
+    public BoltInsertPartInfo InsertPartInfo { get; set; } = new();
+}
+
+public class BoltInsertPartInfo
+{
+    /// <summary>Part number of the model inserted for the bolt.</summary>
+    public string AlternateModelPartNumber { get; set; }
 }

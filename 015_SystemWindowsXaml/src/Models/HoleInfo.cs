@@ -45,6 +45,12 @@ namespace System.Windows.Xaml.Models
         public MatchStates MatchState { get; set; } = MatchStates.UnMatched;
         public UpdateStates UpdateState { get; set; }
 
+        /// <summary>Tells one hole from another when the same hole is listed more than once.</summary>
+        public string HoleGUID { get; set; } = Guid.NewGuid().ToString();
+
+        /// <summary>The hole's axis direction, under the name the placing code uses.</summary>
+        public Vector3 Normal { get => Direction; set => Direction = value; }
+
 
         /// <summary>
         /// 将孔增高（沿着中心轴方向）

@@ -1,3 +1,5 @@
+using System.IO;
+
 namespace System.Windows.Xaml.Service
 {
     /// <summary>
@@ -20,8 +22,10 @@ namespace System.Windows.Xaml.Service
         /// <summary>获取所有已遍历到的版本列表</summary>
         public static List<string>? GetAvailableVersions()
         {
-            // The list is nullable, so callers must tell a null result apart from an empty list.
-            return null;
+            // The versions are the program's sub-folders that hold the add-in (<program>\<version>\CaaCommand.dll).
+            return Directory.GetDirectories(AppContext.BaseDirectory)
+                .Where(d => File.Exists(Path.Combine(d, "CaaCommand.dll")))
+                .Select(Path.GetFileName).OrderBy(v => v).ToList();
         }
 
         /// <summary>检查某个版本是否存在产品目录</summary>

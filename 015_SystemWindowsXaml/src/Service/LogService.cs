@@ -26,6 +26,8 @@ public interface ILogService
 
     event EventHandler<LogEntry> LogAdded;
 
+    void Info(string message, string source);
+
     void Warning(string message, string source);
 
     void Error(Exception exception, string source);
@@ -53,6 +55,8 @@ public class LogService : ILogService
     }
 
     public event EventHandler<LogEntry> LogAdded;
+
+    public void Info(string message, string source) => Add(LogLevel.Info, message, source, message);
 
     public void Warning(string message, string source) => Add(LogLevel.Warning, message, source, message);
 

@@ -45,6 +45,12 @@ public class MeasureData
     public double Length { get; set; }
     public double Area { get; set; }
     public double Volume { get; set; }
+    /// <summary>A planar face: origin and two directions (9 values).</summary>
+    public double[] Plane { get; set; }
+    /// <summary>A cylindrical or conical face: its axis direction.</summary>
+    public double[] Axis { get; set; }
+    /// <summary>A circle, arc or cylinder: its radius.</summary>
+    public double Radius { get; set; }
 }
 
 internal interface IStandInCollection

@@ -29,4 +29,10 @@ public class StandInMeasurable(MeasureData data) : StandInObject("Measurable"), 
 
     public void GetPointsOnCurve(ref object[] oCoordinates) =>
         StandInViewpoint3D.Fill(data.PointsOnCurve ?? throw new COMException("Not a curve."), oCoordinates);
+
+    public void GetPlane(Array oComponents) => StandInViewpoint3D.Fill(data.Plane ?? throw new COMException("Not a plane."), oComponents);
+
+    public void GetAxis(Array oAxisVector) => StandInViewpoint3D.Fill(data.Axis ?? throw new COMException("Not a revolution surface."), oAxisVector);
+
+    public double Radius => data.Radius;
 }

@@ -27,6 +27,7 @@ public class StandInParameters(object owner, string name) : StandInCollection<Pa
 public abstract class StandInParameter(string name) : StandInObject(name), Parameter
 {
     public string Comment { get; set; } = "";
+    public bool Hidden { get; set; }
     public abstract void ValuateFromString(string iValue);
     public abstract string ValueAsString();
 

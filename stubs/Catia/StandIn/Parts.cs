@@ -342,6 +342,15 @@ public class StandInHole(string name = "Hole") : StandInObject(name), PARTITF.Ho
     public StandInLimit BottomLimit { get; } = new();
     PARTITF.Limit PARTITF.Hole.BottomLimit => BottomLimit;
     public Length Diameter { get; } = new StandInLength("Diameter", 10);
+
+    /// <summary>Where the hole starts, in the part's coordinates.</summary>
+    public double[] Origin { get; set; } = [0, 0, 0];
+
+    /// <summary>The drilling direction, in the part's coordinates.</summary>
+    public double[] Direction { get; set; } = [0, 0, -1];
+
+    public void GetOrigin(Array oOrigin) => StandInViewpoint3D.Fill(Origin, oOrigin);
+    public void GetDirection(Array oDirection) => StandInViewpoint3D.Fill(Direction, oDirection);
 }
 
 public class StandInLimit : StandInObject, PARTITF.Limit

@@ -56,9 +56,15 @@ public class StandInSelection : StandInObject, Selection
         Clear();
     }
 
-    /// <summary>No user to pick: "Normal" when something is already selected, else "Cancel".</summary>
-    public string SelectElement2(object iFilterType, string iMessage, bool iObjectSelectionBeforeCommandUsePossibility) =>
-        Count > 0 ? "Normal" : "Cancel";
+    /// <summary>What the user picks when SelectElement2 asks (given the filter); null or unset: nothing new is picked.</summary>
+    public Func<object, AnyObject> UserPick { get; set; }
+
+    /// <summary>The user's pick (UserPick) is added; "Normal" when something is selected, else "Cancel".</summary>
+    public string SelectElement2(object iFilterType, string iMessage, bool iObjectSelectionBeforeCommandUsePossibility)
+    {
+        if (UserPick?.Invoke(iFilterType) is { } picked) Add(picked);
+        return Count > 0 ? "Normal" : "Cancel";
+    }
 }
 
 public class StandInSelectedElement : StandInObject, SelectedElement

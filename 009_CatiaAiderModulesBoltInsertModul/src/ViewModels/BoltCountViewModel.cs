@@ -143,10 +143,9 @@ namespace CatiaAider.Modules.BoltInsertModule.ViewModels
                 var result = MessageBox.Show("确定删除吗", "", MessageBoxButton.OKCancel);
                 if (result != MessageBoxResult.OK) return;
             }
-            for (int i = obj.SelectedItems.Count - 1; i >= 0; i--)
+            foreach (var item in obj.SelectedItems.OfType<BoltBomItem>().ToList())
             {
-                int index = obj.SelectedIndex;
-                GridDatas.RemoveAt(index);
+                GridDatas.Remove(item);
             }
             GetContentForTable();
         }
@@ -303,7 +302,7 @@ namespace CatiaAider.Modules.BoltInsertModule.ViewModels
                         // instead.
                         if (gridItem.Length == te.LengthMm)
                         {
-                            newBodyName += ",b=" + DataUtils.CalcLengthWhithoutWasher(te).ToString() + "mm";
+                            newBodyName += ",b=" + DataUtils.CalcLengthWithoutWasher(te, te.LengthMm).ToString() + "mm";
                         }
                         else
                         {
@@ -408,16 +407,16 @@ namespace CatiaAider.Modules.BoltInsertModule.ViewModels
                     b.Show = 1;
                     // 材料为 空、123456 时规格中不加材料
                     var _specification = string.Join('*'
-                     , SelectedFastenerInfo.Description.StandardNumber
+                     , gridItem.FastenerInfo.Description.StandardNumber
                      , gridItem.FastenerInfo.TypeName == "Pin" ? gridItem.FastenerInfo.Description.PinDiameterSize : gridItem.FastenerInfo.Description.DefaultDiameterSize
                      , gridItem.Length);
 
-                    if (!string.IsNullOrEmpty(SelectedFastenerInfo.Description.PinBreakSize))
+                    if (!string.IsNullOrEmpty(gridItem.FastenerInfo.Description.PinBreakSize))
                     {
-                        _specification += " " + SelectedFastenerInfo.Description.PinBreakSize;
-                        if (!string.IsNullOrEmpty(SelectedFastenerInfo.Description.MaximumGripLength))
+                        _specification += " " + gridItem.FastenerInfo.Description.PinBreakSize;
+                        if (!string.IsNullOrEmpty(gridItem.FastenerInfo.Description.MaximumGripLength))
                         {
-                            _specification += "(校核直径" + SelectedFastenerInfo.Description.MaximumGripLength + ")";
+                            _specification += "(校核直径" + gridItem.FastenerInfo.Description.MaximumGripLength + ")";
                         }
                     }
 
@@ -449,16 +448,16 @@ namespace CatiaAider.Modules.BoltInsertModule.ViewModels
                     if (gridItem.SurfaceTreatment == "空")
                     {
                         if (
-                            SelectedFastenerInfo.Description.DefaultSurfaceTreatment == null
-                            || SelectedFastenerInfo.Description.DefaultSurfaceTreatment == "0"
-                            || SelectedFastenerInfo.Description.DefaultSurfaceTreatment == "空"
-                            || SelectedFastenerInfo.Description.DefaultSurfaceTreatment == "123456")
+                            gridItem.FastenerInfo.Description.DefaultSurfaceTreatment == null
+                            || gridItem.FastenerInfo.Description.DefaultSurfaceTreatment == "0"
+                            || gridItem.FastenerInfo.Description.DefaultSurfaceTreatment == "空"
+                            || gridItem.FastenerInfo.Description.DefaultSurfaceTreatment == "123456")
                         {
                             gridItem.SurfaceTreatment = "-";
                         }
                         else
                         {
-                            gridItem.SurfaceTreatment = SelectedFastenerInfo.Description.DefaultSurfaceTreatment;
+                            gridItem.SurfaceTreatment = gridItem.FastenerInfo.Description.DefaultSurfaceTreatment;
                         }
                     }
                     else
@@ -649,7 +648,7 @@ namespace CatiaAider.Modules.BoltInsertModule.ViewModels
                     {
                         if (item.StartsWith("Fasteners_") && item != part.MainBody.Name)
                         {
-                            part.Bodies.Item(dic.Count - i).Delete();
+                            dic[item].Delete();
                         }
                         i++;
                     }

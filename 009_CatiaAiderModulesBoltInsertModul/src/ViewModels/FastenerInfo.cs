@@ -19,9 +19,38 @@ namespace CatiaAider.Modules.BoltInsertModule.ViewModels
         }
 
 
+        public FastenerInfo()
+        {
+        }
+
         public string Title { get; set; }
         public ObservableCollection<Description> Descriptions { get; set; }
         public BitmapImage PartImage { get; set; }
+
+        /// <summary>The fastener's model file, which also names its bodies in the part (file_L=length).</summary>
+        public string FileName { get; set; }
+
+        /// <summary>"Screw", "ScrewWithCap" or "Pin".</summary>
+        public string TypeName { get; set; }
+
+        /// <summary>The lengths the fastener comes in (mm).</summary>
+        public List<float> LengthMmList { get; set; } = new();
+
+        /// <summary>The catalogue's length (mm).</summary>
+        public float LengthMm { get; set; }
+
+        /// <summary>The length of this row's fastener (mm).</summary>
+        public float Length { get; set; }
+
+        public Description Description { get; set; } = new();
+
+        /// <summary>A copy of the fastener at the given length.</summary>
+        public FastenerInfo WithLength(float length)
+        {
+            var copy = (FastenerInfo)MemberwiseClone();
+            copy.Length = length;
+            return copy;
+        }
     }
 
     public class Description
@@ -35,8 +64,25 @@ namespace CatiaAider.Modules.BoltInsertModule.ViewModels
             Lengths = lengths;
         }
 
+        public Description()
+        {
+        }
+
         public string Title { get; set; }
         public List<float> Lengths { get; set; }
+
+        /// <summary>The part parameter that carries the fastener's length.</summary>
+        public string RelationName { get; set; }
+        public string Describe { get; set; }
+        public string StandardNumber { get; set; }
+        public string PinDiameterSize { get; set; }
+        public string PinBreakSize { get; set; }
+        public string DefaultDiameterSize { get; set; }
+        public string DefaultSurfaceTreatment { get; set; }
+        public string GasketThickness { get; set; }
+        public string MaximumGripLength { get; set; }
+
+        public override string ToString() => Describe ?? Title ?? "";
     }
 
     public class FasternerConfigModel
@@ -72,10 +118,31 @@ namespace CatiaAider.Modules.BoltInsertModule.ViewModels
         public string ProjectName { get; set; }
         public string BoltType { get; set; }
         public string Description { get; set; }
-        public string Length { get; set; }
+        public float Length { get; set; }
         public int Count { get; set; }
         public string Material { get; set; }
         public string SurfaceTreatment { get; set; }
+
+        /// <summary>The fastener of the row, at the row's length.</summary>
+        public FastenerInfo FastenerInfo { get; set; }
+        public string LengthWithoutWasher { get; set; }
+        public string HaflThreadLength { get; set; }
+
+        /// <summary>1 when the row's body was made new with the marker of a dynamic-hole point, else 0.</summary>
+        public int FreezeUpdateFlag { get; set; }
+
+        public BoltBomItem(FastenerInfo fastenerInfo, float length, string surfaceTreatment, int count,
+            string description, string lengthWithoutWasher, string halfThreadLength)
+        {
+            FastenerInfo = fastenerInfo.WithLength(length);
+            BoltType = fastenerInfo.TypeName;
+            Length = length;
+            SurfaceTreatment = surfaceTreatment;
+            Count = count;
+            Description = description;
+            LengthWithoutWasher = lengthWithoutWasher;
+            HaflThreadLength = halfThreadLength;
+        }
 
 
         public BoltBomItem(int id, string PojectName)
@@ -84,7 +151,7 @@ namespace CatiaAider.Modules.BoltInsertModule.ViewModels
             ProjectName = PojectName;
         }
         /// <summary>
-        /// Length is kept as text here, while Description.Lengths holds floats.
+        /// The length comes as text here and is kept as a number (0 when it is none).
         /// </summary>
         public BoltBomItem(int id, string projectName, 
             string boltType, string description, string length,
@@ -94,7 +161,7 @@ namespace CatiaAider.Modules.BoltInsertModule.ViewModels
             ProjectName = projectName;
             BoltType = boltType;
             Description = description;
-            Length = length;
+            Length = float.TryParse(length, out var value) ? value : 0;
             Count = count;
             Material = material;
             SurfaceTreatment = surfaceTreatment;

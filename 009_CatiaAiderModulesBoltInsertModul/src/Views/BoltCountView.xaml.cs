@@ -1,5 +1,6 @@
 using System.Windows;
 using System.Windows.Controls;
+using CatiaAider.Modules.BoltInsertModule.ViewModels;
 
 namespace CatiaAider.Modules.BoltInsertModule.Views
 {
@@ -19,7 +20,7 @@ namespace CatiaAider.Modules.BoltInsertModule.Views
         /// </summary>
         private void fastenersListCombox_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
-
+            ViewModel?.SelectedFastenerChangedCommand.Execute(fastenersListCombox.SelectedItem as FastenerInfo);
         }
 
         /// <summary>
@@ -27,12 +28,17 @@ namespace CatiaAider.Modules.BoltInsertModule.Views
         /// </summary>
         private void newProjectNameTbx_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
-
+            if (projectCombox.SelectedItem is string project && project != ViewModel?.SelectedProjectName)
+                ViewModel?.SelectedProjectChangedCommand.Execute(project);
         }
 
+        /// <summary>The edited value is written to the row after this event, so the table is kept once that is done.</summary>
         private void CellEditEnding(object sender, DataGridCellEditEndingEventArgs e)
         {
-
+            if (e.EditAction == DataGridEditAction.Commit)
+                Dispatcher.BeginInvoke(new System.Action(() => ViewModel?.GetContentForTable()), System.Windows.Threading.DispatcherPriority.Background);
         }
+
+        private BoltCountViewModel ViewModel => DataContext as BoltCountViewModel;
     }
 }

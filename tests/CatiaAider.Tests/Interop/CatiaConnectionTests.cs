@@ -9,6 +9,7 @@ using CatiaStandIn;
 using Microsoft.Extensions.DependencyInjection;
 using Xunit;
 
+[Collection("CatiaSession")]
 public class CatiaConnectionTests
 {
     [Fact]

@@ -51,6 +51,16 @@ namespace System.Windows.Xaml.Models
         /// <summary>The hole's axis direction, under the name the placing code uses.</summary>
         public Vector3 Normal { get => Direction; set => Direction = value; }
 
+        /// <summary>The hole's centre (COG under the name the shim-groove grouping reads).</summary>
+        public Vector3 Position { get => COG; set => COG = value; }
+        /// <summary>The hole's length (Height under the name the shim-groove grouping reads).</summary>
+        public double Depth { get => Height; set => Height = value; }
+        public string HoleName { get; set; }
+        /// <summary>Distance of the hole from the sketch plane, and to the two sides it lies between.</summary>
+        public double Distance { get; set; }
+        public double TwoSideDistanceForwardOrDownward { get; set; }
+        public double TwoSideDistanceReversedOrCeiling { get; set; }
+
 
         /// <summary>
         /// 将孔增高（沿着中心轴方向）

@@ -10,10 +10,6 @@ using Xunit;
 
 namespace CatiaAider.Tests.BoltInsert;
 
-// Tests that use the program's one CATIA session (Catia.Instance) or its settings file run one at a time.
-[CollectionDefinition("CatiaSession", DisableParallelization = true)]
-public class CatiaSessionCollection;
-
 /// <summary>
 /// An assembly in the CATIA stand-in with plates holding hole features, the bolt and nut/washer library workbooks
 /// and their model files in a temporary folder, and the bolt page's view model working on that assembly.

@@ -6,7 +6,7 @@ namespace CatiaAider.Tests.BoltInsert;
 
 // The count page's view model builds WPF commands and shows message boxes, so its table and export are followed
 // by reading; the row lengths and the project store it rests on are plain.
-[Collection("CatiaSession")]
+[Collection("CATIA session")]
 public class BoltCountTests
 {
     [Fact]

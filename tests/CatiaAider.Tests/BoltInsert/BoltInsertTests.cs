@@ -13,7 +13,7 @@ using Xunit;
 
 namespace CatiaAider.Tests.BoltInsert;
 
-[Collection("CatiaSession")]
+[Collection("CATIA session")]
 public class BoltInsertTests
 {
     private class FakeRegions : IRegionManager

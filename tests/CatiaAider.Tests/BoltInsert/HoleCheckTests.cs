@@ -8,7 +8,7 @@ using Xunit;
 
 namespace CatiaAider.Tests.BoltInsert;
 
-[Collection("CatiaSession")]
+[Collection("CATIA session")]
 public class HoleCheckTests
 {
     [Fact]

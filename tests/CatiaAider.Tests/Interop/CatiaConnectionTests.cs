@@ -9,7 +9,7 @@ using CatiaStandIn;
 using Microsoft.Extensions.DependencyInjection;
 using Xunit;
 
-[Collection("CatiaSession")]
+[Collection("CATIA session")] // Catia.Instance is one for the process
 public class CatiaConnectionTests
 {
     [Fact]

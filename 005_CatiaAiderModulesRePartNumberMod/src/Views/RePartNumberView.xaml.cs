@@ -1,4 +1,6 @@
 using Prism.Regions;
+using System.Windows.Xaml.Models.Demo;
+using CatiaAider.Modules.RePartNumberModule.ViewModels;
 using System.CodeDom.Compiler;
 using System.Windows;
 using System.Windows.Controls;
@@ -25,5 +27,13 @@ public partial class RePartNumberView : UserControl
     public RePartNumberView()
     {
         InitializeComponent();
+    }
+
+    /// <summary>The tree's selection becomes the view model's selected nodes and goes to its TreeViewSelectedItemChangedCommand.</summary>
+    private void Tree_SelectedItemChanged(object sender, RoutedPropertyChangedEventArgs<object> e)
+    {
+        if (DataContext is not RePartNumberViewModel viewModel || e.NewValue is not ProductInfoRePartNumberDTO node) return;
+        viewModel.SelectedTreeNodes = new System.Collections.ObjectModel.ObservableCollection<ProductInfoRePartNumberDTO> { node };
+        viewModel.TreeViewSelectedItemChangedCommand.Execute(node);
     }
 }

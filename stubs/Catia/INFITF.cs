@@ -84,6 +84,8 @@ public interface Window : AnyObject
     Viewer ActiveViewer { get; }
     void Activate();
     void Close();
+    /// <summary>Prints the window's document to a file with the current printer settings.</summary>
+    void PrintToFile(string iFileName);
 }
 
 public enum CatSpecsAndGeomWindowLayout
@@ -124,8 +126,15 @@ public interface Viewer3D : Viewer
     Viewpoint3D Viewpoint3D { get; set; }
 }
 
+public enum CatProjectionMode
+{
+    catProjectionConic,
+    catProjectionCylindric
+}
+
 public interface Viewpoint3D : AnyObject
 {
+    CatProjectionMode ProjectionMode { get; set; }
     double FocusDistance { get; set; }
     double FieldOfView { get; set; }
     void GetOrigin(ref object[] oOrigin);

@@ -159,6 +159,14 @@ public class Shapes
         List.Add(shape);
         return shape;
     }
+
+    /// <summary>An embedded file (an object made from the file's content); only the file name is kept.</summary>
+    public Shape AddOLEObject(object ClassType = null, string Filename = null)
+    {
+        var shape = new Shape { FileName = Filename };
+        List.Add(shape);
+        return shape;
+    }
 }
 
 public class Shape

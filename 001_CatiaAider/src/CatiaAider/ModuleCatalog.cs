@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using CatiaAider.Modules.AddProductModule;
 using CatiaAider.Modules.CreateHolesModule;
+using CatiaAider.Modules.DrawingModule;
 using CatiaAider.Modules.HomeModule;
 using CatiaAider.Modules.ModelingHelpModule;
 using CatiaAider.Modules.PrdOpModule;
@@ -30,6 +31,7 @@ public static class ModuleCatalog
         typeof(ToExcelModuleProfile),
         typeof(CreateHolesModuleProfile),
         typeof(VolumFormateModuleProfile),
+        typeof(DrawingModuleProfile),
     };
 
     /// <summary>

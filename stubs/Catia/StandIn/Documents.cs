@@ -118,12 +118,13 @@ public class StandInDrawingSheets : StandInCollection<DrawingSheet>, DrawingShee
 {
     public StandInDrawingSheets(StandInDrawingDocument owner) : base(owner, "Sheets") { }
 
-    public DrawingSheet ActiveSheet => List.FirstOrDefault();
+    /// <summary>The sheet last activated, else the first.</summary>
+    public DrawingSheet ActiveSheet => Active ?? List.FirstOrDefault();
+
+    public DrawingSheet Active { get; set; }
 
     public DrawingSheet Add(string iName) => Append(new StandInDrawingSheet { Name = iName });
 }
-
-public class StandInDrawingSheet : StandInObject, DrawingSheet { }
 
 public class StandInMaterialDocument : StandInDocument, MaterialDocument
 {

@@ -127,6 +127,13 @@ public class StandInWindow : StandInObject, SpecsAndGeomWindow
     public void Activate() => ((StandInWindows)Owner).Active = this;
 
     public void Close() => Document.Close();
+
+    /// <summary>Writes a placeholder file under the name (nothing is rendered); the files a test names are what it checks.</summary>
+    public void PrintToFile(string iFileName)
+    {
+        if (!Path.IsPathRooted(iFileName)) throw new COMException($"Cannot print to '{iFileName}'.");
+        File.WriteAllText(iFileName, $"CATIA stand-in print of {Document.Name}");
+    }
 }
 
 /// <summary>A viewer that draws nothing (no renderer): it records what it is asked to do.</summary>
@@ -157,6 +164,7 @@ public class StandInViewpoint3D : StandInObject, Viewpoint3D
     public double[] Origin { get; set; } = [0, 0, 1000];
     public double[] Sight { get; set; } = [0, 0, -1];
     public double[] Up { get; set; } = [0, 1, 0];
+    public CatProjectionMode ProjectionMode { get; set; } = CatProjectionMode.catProjectionCylindric;
     public double FocusDistance { get; set; } = 1000;
     public double FieldOfView { get; set; } = 30;
 

@@ -20,6 +20,15 @@ namespace System.Windows.Xaml.Models.Demo
             OnPropertyChanged(args);
         }
 
+        /// <summary>Stores the value and raises PropertyChanged when it differs from the stored one.</summary>
+        protected bool SetProperty<T>(ref T storage, T value, [CallerMemberName] string propertyName = null)
+        {
+            if (EqualityComparer<T>.Default.Equals(storage, value)) return false;
+            storage = value;
+            RaisePropertyChanged(propertyName);
+            return true;
+        }
+
         [MethodImplAttribute(MethodImplOptions.NoInlining)]
         protected virtual void OnPropertyChanged(PropertyChangedEventArgs args)
         {

@@ -1,17 +1,17 @@
 namespace CatiaAider.Modules.DrawingModule.Models
 {
    /// <summary>
-   /// Members take implicit values 0 to 7; reordering changes their integers.
+   /// The values are FrameModel's size rows, 1 (A4) to 5 (A0); A4H and the VW frames have no size row.
    /// </summary>
    public enum FrameType
     {
-        A0,
-        A1,
-        A2,
-        A3,
-        A4,
-        A4H,
-        VWAssy,
-        VWPart,
+        A0 = 5,
+        A1 = 4,
+        A2 = 3,
+        A3 = 2,
+        A4 = 1,
+        A4H = 6,
+        VWAssy = 7,
+        VWPart = 8,
     }
 }

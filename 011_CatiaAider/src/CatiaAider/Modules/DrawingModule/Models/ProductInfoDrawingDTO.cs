@@ -34,6 +34,39 @@ public class ProductInfoDrawingDTO : ProductInfoDTOBase,
 	private int _count;
 
 	/// <summary>
+	/// The display copy of a tree node; its children are added by the caller (DrawingViewModel.ConvertProductInfoToDTO).
+	/// </summary>
+	public ProductInfoDrawingDTO(ProductInfoBase productInfo)
+	{
+		Product = productInfo.Product;
+		FullName = productInfo.FullName;
+		_partNumber = productInfo.PartNumber;
+		_parentPartNumber = productInfo.ParentPartNumber;
+		ProductName = productInfo.InstanceName;
+		_count = productInfo.Count;
+		_quantity = productInfo.Count.ToString();
+		PropertyKeyValues = new(productInfo.PropertyKeyValues ?? []);
+		PropertyCount = PropertyKeyValues.Count;
+		_productInfoDTOs = new();
+	}
+
+	/// <summary>ParentProductInfo under the name the tree code reads.</summary>
+	public ProductInfoDrawingDTO Parent
+	{
+		get => (ProductInfoDrawingDTO)_parentProductInfo;
+		set => _parentProductInfo = value;
+	}
+
+	/// <summary>ProductInfoDTOs under the name the tree code reads.</summary>
+	public ObservableCollection<ProductInfoDrawingDTO> Children => _productInfoDTOs;
+
+	/// <summary>The node's number in the tree: "" for the root, ".2.1" for the root's second child's first child.</summary>
+	public string Prefix { get; set; }
+
+	/// <summary>The instance name of the product.</summary>
+	public string ProductName { get; set; }
+
+	/// <summary>
 	/// Only IsDrawSub, IsMirror, MirrorCount, PartNumber, IsItemSelected and Quantity raise change
 	/// notification; the other setters write the field directly, so bindings do not refresh when
 	/// those change.

@@ -89,7 +89,7 @@ namespace CatiaAider.Modules.DrawingModule.Models
         {
             foreach (var item in properties)
             {
-                userProperties.Add( item.PropertyName, item.PropertyValue);
+                userProperties.Add( item.Key, item.Value);
             }
         }
 
@@ -238,21 +238,21 @@ namespace CatiaAider.Modules.DrawingModule.Models
                 foreach (var item in selectedProductInfos)
                 {
                     // Skips any product whose name starts with "v" or "V".
-                    if (item.Model.product.Name.ToLower().StartsWith("v"))
+                    if (item.Product.Name.ToLower().StartsWith("v"))
                     {
                         continue;
                     }
-                    var result = new ProjectModel(item.Model.product, nV2, nV3, item.Quantity, vm.IsUserSelectDirection);
+                    var result = new ProjectModel(item.Product, nV2, nV3, item.Quantity, vm.IsUserSelectDirection);
                     // Add throws on duplicate keys. A property named "Quantity" in Infos would
                     // produce "Quantity 实例附加" and collide with the entry above, and a repeated
                     // Property also throws.
                     result.UserProperties.Add("Quantity", item.Quantity);
                     result.UserProperties.Add("Quantity 实例附加", item.Quantity);
-                    result.UserProperties.Add("名称(实例附加)", item.Model.product.Name);
+                    result.UserProperties.Add("名称(实例附加)", item.Product.Name);
 
-                    foreach (PartInfoHasPropertyDTO info in item.Infos)
+                    foreach (PropertyKeyValue info in item.PropertyKeyValues)
                     {
-                        result.UserProperties.Add(info.Property + " 实例附加", info.Value + "");
+                        result.UserProperties.Add(info.Key + " 实例附加", info.Value + "");
                     }
                     result.IsometricUpDir = IsoUpDirection;
                     result.IsometricRightDir = IsoRightDirection;
@@ -279,10 +279,10 @@ namespace CatiaAider.Modules.DrawingModule.Models
 
             // dir 是 z + -y 方向
             var dir = eventArg.SaveDirection;
-            // Rounds each component to two decimals before normalizing, e.g. (0.123, -0.004,
-            // 0.992) becomes (0.12, 0, 0.99) and then about (0.120, 0, 0.993). A zero direction
-            // normalizes to NaN, every comparison below is false, and the zero pair is returned.
-            var copyDir = Vector3.Normalize(new Vector3(MathF.Round(dir.X, 2), MathF.Round(dir.Y, 2), MathF.Round(dir.Z, 2)));
+            // Rounds each component to two decimals, e.g. (0.123, -0.004, 1.992) becomes (0.12, 0,
+            // 1.99). It is not normalized: the dominant axis must exceed 0.9 and the second one 0.5,
+            // as in the sum of two unit axes (z + -y). A zero direction gives the zero pair.
+            var copyDir = new Vector3(MathF.Round(dir.X, 2), MathF.Round(dir.Y, 2), MathF.Round(dir.Z, 2));
             // UnitZ。方向下 Z
             var z = copyDir.Z;
             // The dominant axis is tested in the order Z, then Y, then X, and the first one whose
@@ -463,19 +463,19 @@ namespace CatiaAider.Modules.DrawingModule.Models
                 var myProjectModels = new List<ProjectModel>();
                 foreach (var item in selectedProductInfos)
                 {
-                    if (item.Model.product.Name.ToLower().StartsWith("v"))
+                    if (item.Product.Name.ToLower().StartsWith("v"))
                     {
                         continue;
                     }
-                    var result = new ProjectModel(item.Model.product, nV2, nV3, item.Quantity, vm.IsUserSelectDirection);
+                    var result = new ProjectModel(item.Product, nV2, nV3, item.Quantity, vm.IsUserSelectDirection);
                     result.UserProperties.Add("Quantity", item.Quantity);
                     result.UserProperties.Add("Quantity 实例附加", item.Quantity);
                     // Unlike the per-product builder, the name entry comes from item.ProductName,
                     // not product.Name.
                     result.UserProperties.Add("名称(实例附加)", item.ProductName);
-                    foreach (PartInfoHasPropertyDTO info in item.Infos)
+                    foreach (PropertyKeyValue info in item.PropertyKeyValues)
                     {
-                        result.UserProperties.Add(info.Property + " 实例附加", info.Value + "");
+                        result.UserProperties.Add(info.Key + " 实例附加", info.Value + "");
                     }
 
                     result.IsometricUpDir = IsoUpDirection;
@@ -489,9 +489,9 @@ namespace CatiaAider.Modules.DrawingModule.Models
         /// <summary>
         /// 通過比較兩個的邊線來獲取正確的剖視圖
         /// </summary>
-        public static void GetCorrectDirection(PartEdgeModel partEdgeModel1, PartEdgeModel partEdgeModel2)
+        public static void GetCorrectDirection(CatiaInterop.Shared.Models.PartEdgeModel partEdgeModel1, CatiaInterop.Shared.Models.PartEdgeModel partEdgeModel2)
         {
-            float nLength = partEdgeModel1.Length;
+            double nLength = partEdgeModel1.Length;
             Vector3 reTrigleV31 = Vector3.Zero;
             Vector3 reTrigleV32 = Vector3.Zero;
 

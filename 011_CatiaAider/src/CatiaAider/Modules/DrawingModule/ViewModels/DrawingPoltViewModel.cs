@@ -1,4 +1,5 @@
 using CatiaAider.Extensions;
+using CatiaAider.Modules.DrawingModule.Models;
 using DRAFTINGITF;
 using INFITF;
 using MECMOD;
@@ -14,11 +15,12 @@ using System.Threading;
 using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Xaml.Mvvm;
+using System.Windows.Xaml.ProgramConfig;
 using File = System.IO.File;
 
 namespace CatiaAider.Modules.DrawingModule.ViewModels;
 
-public class DrawingPoltViewModel : MyBindableBase
+public partial class DrawingPoltViewModel : MyBindableBase
 {
 	#region Command
 
@@ -44,11 +46,11 @@ public class DrawingPoltViewModel : MyBindableBase
 
 	#region Property
 
-	public string SubProgressBarTitle { get; set; }
+	public string SubProgressBarTitle { get => GetProperty<string>(); set => SetProperty(value); }
 
-	public int SubProgressBarMax { get; set; }
+	public int SubProgressBarMax { get => GetProperty<int>(); set => SetProperty(value); }
 
-	public int SubProgressBarValue { get; set; }
+	public int SubProgressBarValue { get => GetProperty<int>(); set => SetProperty(value); }
 
 	public bool IsMergePdf { get; set; } = true;//是否合并成pdf
 
@@ -97,7 +99,7 @@ public class DrawingPoltViewModel : MyBindableBase
 	/// </summary>
 	private void LoadExcel()
 	{
-		var path = this.App.GetConfig("ExportPdf");//EXCEL路径
+		var path = this.App.GetValue("ExportPdf");//EXCEL路径
 
 		if (!File.Exists(path))
 		{
@@ -125,8 +127,9 @@ public class DrawingPoltViewModel : MyBindableBase
 
 			#region 具体属性赋值
 
-			// An empty File cell gives null. File.Exists(null) is false, so that row is skipped.
-			string file = pdfFile.File?.ToString();
+			// Header-less rows name their columns A, B, …; the file is in column A. An empty cell gives
+			// null. File.Exists(null) is false, so that row is skipped.
+			string file = pdfFile.A?.ToString();
 
 			if (!File.Exists(file))
 			{
@@ -488,7 +491,7 @@ public class DrawingPoltViewModel : MyBindableBase
 				var DwgSheets = documents.Sheets;
 
 				//当前活动的视图
-				var view = documents.Application.ActiveWindow.ActiveViewer.ActiveView;
+				var view = documents.Sheets.ActiveSheet.Views.ActiveView;
 
 				// This counts every sheet of every opened drawing. When IsMergePdf is off nothing
 				// is printed, so _donePageCount stays 0 while this total still grows.
@@ -529,6 +532,10 @@ public class DrawingPoltViewModel : MyBindableBase
 					{
 						// 当前图纸打印成pdf
 						printDatas.PrintInFile();
+
+						// Into the folder that is merged below, one file per sheet.
+						Directory.CreateDirectory($@"{printDatas.DestinationFile}\不要删");
+						File.Move($@"{printDatas.DestinationFile}.pdf", $@"{printDatas.DestinationFile}\不要删\{model.FileName}_{j}.pdf", true);
 
 						_donePageCount++;
 
@@ -637,14 +644,14 @@ public class DrawingPoltViewModel : MyBindableBase
 	#endregion 命令
 
 	/// <summary>
-	/// 切换标签时,清理"订单机生成的工程图及pdf"目录
+	/// 切换标签时,清理桌面上"订单机生成的工程图及pdf"目录
 	/// </summary>
 	public override void FinalAction()
 	{
 		Task.Factory.StartNew(() =>
 			{
 				// Subfolders are deleted first, then the files that remain.
-				var dddDirs = Directory.EnumerateDirectories(@"C:\Users\DemoUser\Desktop\订单机生成的工程图及pdf", "*", SearchOption.AllDirectories);
+				var dddDirs = Directory.EnumerateDirectories(OrderDrawingFolder, "*", SearchOption.AllDirectories);
 
 				Parallel.ForEach(dddDirs, file =>
 				{
@@ -655,7 +662,7 @@ public class DrawingPoltViewModel : MyBindableBase
 			{
 				// This continuation runs after the folder task even if that task faulted. Files
 				// whose path contains the bat name are kept.
-				var dddFiles = Directory.EnumerateFiles(@"C:\Users\DemoUser\Desktop\订单机生成的工程图及pdf", "*.*", SearchOption.AllDirectories).
+				var dddFiles = Directory.EnumerateFiles(OrderDrawingFolder, "*.*", SearchOption.AllDirectories).
 						Where(f => f.NotContainsAny("订单机生成的工程图及zipcopy.bat")).
 						Where(f => f.NotContains("订单机生成的工程图及pdf/订单机生成的工程图及pdf"));
 
@@ -670,8 +677,10 @@ public class DrawingPoltViewModel : MyBindableBase
 
 	#region 构造器
 
-	public DrawingPoltViewModel()
+	public DrawingPoltViewModel(IAppConfig app)
 	{
+		App = app;
+
 		#region 命令
 
 		//添加文件到列表命令
@@ -712,6 +721,8 @@ public class DrawingPoltViewModel : MyBindableBase
 		#region 加载配置文件的列表
 
 		PoltDrawings = new ObservableCollection<PoltModel>();
+
+		PoltDrawings.CollectionChanged += KeepSortInOrder;
 
 		// The spreadsheet loads on a background thread, so the list can still be filling after the
 		// constructor returns.

@@ -1,6 +1,7 @@
 using System.Runtime.CompilerServices;
 using System.Windows.Xaml.Mvvm;
 using System.Windows.Xaml.Mvvm.ValidatesOnDataErrors;
+using System.Windows.Xaml.ProgramConfig;
 
 namespace CatiaAider.Modules.DrawingModule.ViewModels;
 
@@ -11,6 +12,11 @@ namespace CatiaAider.Modules.DrawingModule.ViewModels;
 /// </summary>
 public class DrawingSettingViewModel : MyBindableBase
 {
+    /// <summary>The settings store; each setting is kept under its property's name.</summary>
+    private IAppConfig App { get; }
+
+    public DrawingSettingViewModel(IAppConfig appConfig) => App = appConfig;
+
     /// <summary>
     /// One of two part-number naming flags; the second follows. IsUseTotalPartNumber and
     /// NumberOfDivideCharOfPartNumber further down also bear on how part numbers are used in names.
@@ -20,11 +26,12 @@ public class DrawingSettingViewModel : MyBindableBase
         [MethodImpl]
         get
         {
-            return true;
+            return App.GetProperty<bool>();
         }
         [MethodImpl]
         set
         {
+            App.SaveProperty(value);
         }
     }
 
@@ -33,11 +40,12 @@ public class DrawingSettingViewModel : MyBindableBase
         [MethodImpl]
         get
         {
-            return true;
+            return App.GetProperty<bool>();
         }
         [MethodImpl]
         set
         {
+            App.SaveProperty(value);
         }
     }
 
@@ -46,11 +54,12 @@ public class DrawingSettingViewModel : MyBindableBase
         [MethodImpl]
         get
         {
-            return 0;
+            return App.GetProperty<int>();
         }
         [MethodImpl]
         set
         {
+            App.SaveProperty(value);
         }
     }
 
@@ -59,11 +68,12 @@ public class DrawingSettingViewModel : MyBindableBase
         [MethodImpl]
         get
         {
-            return 0;
+            return App.GetProperty<int>();
         }
         [MethodImpl]
         set
         {
+            App.SaveProperty(value);
         }
     }
 
@@ -72,11 +82,12 @@ public class DrawingSettingViewModel : MyBindableBase
         [MethodImpl]
         get
         {
-            return true;
+            return App.GetProperty<bool>();
         }
         [MethodImpl]
         set
         {
+            App.SaveProperty(value);
         }
     }
 
@@ -85,11 +96,12 @@ public class DrawingSettingViewModel : MyBindableBase
         [MethodImpl]
         get
         {
-            return true;
+            return App.GetProperty<bool>();
         }
         [MethodImpl]
         set
         {
+            App.SaveProperty(value);
         }
     }
 
@@ -98,11 +110,12 @@ public class DrawingSettingViewModel : MyBindableBase
         [MethodImpl]
         get
         {
-            return 0;
+            return App.GetProperty<int>();
         }
         [MethodImpl]
         set
         {
+            App.SaveProperty(value);
         }
     }
 
@@ -115,11 +128,12 @@ public class DrawingSettingViewModel : MyBindableBase
         [MethodImpl]
         get
         {
-            return null;
+            return App.GetProperty<string>();
         }
         [MethodImpl]
         set
         {
+            App.SaveProperty(value);
         }
     }
 
@@ -128,11 +142,12 @@ public class DrawingSettingViewModel : MyBindableBase
         [MethodImpl]
         get
         {
-            return null;
+            return App.GetProperty<string>();
         }
         [MethodImpl]
         set
         {
+            App.SaveProperty(value);
         }
     }
 
@@ -141,11 +156,12 @@ public class DrawingSettingViewModel : MyBindableBase
         [MethodImpl]
         get
         {
-            return null;
+            return App.GetProperty<string>();
         }
         [MethodImpl]
         set
         {
+            App.SaveProperty(value);
         }
     }
 
@@ -154,11 +170,12 @@ public class DrawingSettingViewModel : MyBindableBase
         [MethodImpl]
         get
         {
-            return null;
+            return App.GetProperty<string>();
         }
         [MethodImpl]
         set
         {
+            App.SaveProperty(value);
         }
     }
 
@@ -170,11 +187,12 @@ public class DrawingSettingViewModel : MyBindableBase
         [MethodImpl]
         get
         {
-            return null;
+            return App.GetProperty<string>();
         }
         [MethodImpl]
         set
         {
+            App.SaveProperty(value);
         }
     }
 
@@ -183,11 +201,12 @@ public class DrawingSettingViewModel : MyBindableBase
         [MethodImpl]
         get
         {
-            return null;
+            return App.GetProperty<string>();
         }
         [MethodImpl]
         set
         {
+            App.SaveProperty(value);
         }
     }
 
@@ -200,11 +219,12 @@ public class DrawingSettingViewModel : MyBindableBase
         [MethodImpl]
         get
         {
-            return null;
+            return App.GetProperty<string>();
         }
         [MethodImpl]
         set
         {
+            App.SaveProperty(value);
         }
     }
 
@@ -213,11 +233,12 @@ public class DrawingSettingViewModel : MyBindableBase
         [MethodImpl]
         get
         {
-            return null;
+            return App.GetProperty<string>();
         }
         [MethodImpl]
         set
         {
+            App.SaveProperty(value);
         }
     }
 
@@ -226,11 +247,12 @@ public class DrawingSettingViewModel : MyBindableBase
         [MethodImpl]
         get
         {
-            return null;
+            return App.GetProperty<string>();
         }
         [MethodImpl]
         set
         {
+            App.SaveProperty(value);
         }
     }
 
@@ -239,11 +261,12 @@ public class DrawingSettingViewModel : MyBindableBase
         [MethodImpl]
         get
         {
-            return null;
+            return App.GetProperty<string>();
         }
         [MethodImpl]
         set
         {
+            App.SaveProperty(value);
         }
     }
 
@@ -252,11 +275,12 @@ public class DrawingSettingViewModel : MyBindableBase
         [MethodImpl]
         get
         {
-            return null;
+            return App.GetProperty<string>();
         }
         [MethodImpl]
         set
         {
+            App.SaveProperty(value);
         }
     }
 
@@ -265,11 +289,12 @@ public class DrawingSettingViewModel : MyBindableBase
         [MethodImpl]
         get
         {
-            return null;
+            return App.GetProperty<string>();
         }
         [MethodImpl]
         set
         {
+            App.SaveProperty(value);
         }
     }
 
@@ -278,11 +303,12 @@ public class DrawingSettingViewModel : MyBindableBase
         [MethodImpl]
         get
         {
-            return null;
+            return App.GetProperty<string>();
         }
         [MethodImpl]
         set
         {
+            App.SaveProperty(value);
         }
     }
 
@@ -291,11 +317,12 @@ public class DrawingSettingViewModel : MyBindableBase
         [MethodImpl]
         get
         {
-            return null;
+            return App.GetProperty<string>();
         }
         [MethodImpl]
         set
         {
+            App.SaveProperty(value);
         }
     }
 
@@ -304,11 +331,12 @@ public class DrawingSettingViewModel : MyBindableBase
         [MethodImpl]
         get
         {
-            return null;
+            return App.GetProperty<string>();
         }
         [MethodImpl]
         set
         {
+            App.SaveProperty(value);
         }
     }
 
@@ -317,11 +345,12 @@ public class DrawingSettingViewModel : MyBindableBase
         [MethodImpl]
         get
         {
-            return null;
+            return App.GetProperty<string>();
         }
         [MethodImpl]
         set
         {
+            App.SaveProperty(value);
         }
     }
 
@@ -330,11 +359,12 @@ public class DrawingSettingViewModel : MyBindableBase
         [MethodImpl]
         get
         {
-            return null;
+            return App.GetProperty<string>();
         }
         [MethodImpl]
         set
         {
+            App.SaveProperty(value);
         }
     }
 
@@ -343,11 +373,12 @@ public class DrawingSettingViewModel : MyBindableBase
         [MethodImpl]
         get
         {
-            return null;
+            return App.GetProperty<string>();
         }
         [MethodImpl]
         set
         {
+            App.SaveProperty(value);
         }
     }
 
@@ -356,11 +387,12 @@ public class DrawingSettingViewModel : MyBindableBase
         [MethodImpl]
         get
         {
-            return null;
+            return App.GetProperty<string>();
         }
         [MethodImpl]
         set
         {
+            App.SaveProperty(value);
         }
     }
 
@@ -369,11 +401,12 @@ public class DrawingSettingViewModel : MyBindableBase
         [MethodImpl]
         get
         {
-            return null;
+            return App.GetProperty<string>();
         }
         [MethodImpl]
         set
         {
+            App.SaveProperty(value);
         }
     }
 
@@ -382,11 +415,12 @@ public class DrawingSettingViewModel : MyBindableBase
         [MethodImpl]
         get
         {
-            return null;
+            return App.GetProperty<string>();
         }
         [MethodImpl]
         set
         {
+            App.SaveProperty(value);
         }
     }
 
@@ -395,11 +429,12 @@ public class DrawingSettingViewModel : MyBindableBase
         [MethodImpl]
         get
         {
-            return null;
+            return App.GetProperty<string>();
         }
         [MethodImpl]
         set
         {
+            App.SaveProperty(value);
         }
     }
 
@@ -408,11 +443,12 @@ public class DrawingSettingViewModel : MyBindableBase
         [MethodImpl]
         get
         {
-            return null;
+            return App.GetProperty<string>();
         }
         [MethodImpl]
         set
         {
+            App.SaveProperty(value);
         }
     }
 
@@ -421,11 +457,12 @@ public class DrawingSettingViewModel : MyBindableBase
         [MethodImpl]
         get
         {
-            return null;
+            return App.GetProperty<string>();
         }
         [MethodImpl]
         set
         {
+            App.SaveProperty(value);
         }
     }
 
@@ -434,11 +471,12 @@ public class DrawingSettingViewModel : MyBindableBase
         [MethodImpl]
         get
         {
-            return null;
+            return App.GetProperty<string>();
         }
         [MethodImpl]
         set
         {
+            App.SaveProperty(value);
         }
     }
 
@@ -447,11 +485,12 @@ public class DrawingSettingViewModel : MyBindableBase
         [MethodImpl]
         get
         {
-            return null;
+            return App.GetProperty<string>();
         }
         [MethodImpl]
         set
         {
+            App.SaveProperty(value);
         }
     }
 
@@ -460,11 +499,12 @@ public class DrawingSettingViewModel : MyBindableBase
         [MethodImpl]
         get
         {
-            return null;
+            return App.GetProperty<string>();
         }
         [MethodImpl]
         set
         {
+            App.SaveProperty(value);
         }
     }
 
@@ -473,11 +513,12 @@ public class DrawingSettingViewModel : MyBindableBase
         [MethodImpl]
         get
         {
-            return null;
+            return App.GetProperty<string>();
         }
         [MethodImpl]
         set
         {
+            App.SaveProperty(value);
         }
     }
 
@@ -486,11 +527,12 @@ public class DrawingSettingViewModel : MyBindableBase
         [MethodImpl]
         get
         {
-            return null;
+            return App.GetProperty<string>();
         }
         [MethodImpl]
         set
         {
+            App.SaveProperty(value);
         }
     }
 
@@ -499,11 +541,12 @@ public class DrawingSettingViewModel : MyBindableBase
         [MethodImpl]
         get
         {
-            return null;
+            return App.GetProperty<string>();
         }
         [MethodImpl]
         set
         {
+            App.SaveProperty(value);
         }
     }
 
@@ -512,11 +555,12 @@ public class DrawingSettingViewModel : MyBindableBase
         [MethodImpl]
         get
         {
-            return null;
+            return App.GetProperty<string>();
         }
         [MethodImpl]
         set
         {
+            App.SaveProperty(value);
         }
     }
 
@@ -525,11 +569,12 @@ public class DrawingSettingViewModel : MyBindableBase
         [MethodImpl]
         get
         {
-            return null;
+            return App.GetProperty<string>();
         }
         [MethodImpl]
         set
         {
+            App.SaveProperty(value);
         }
     }
 
@@ -538,11 +583,12 @@ public class DrawingSettingViewModel : MyBindableBase
         [MethodImpl]
         get
         {
-            return null;
+            return App.GetProperty<string>();
         }
         [MethodImpl]
         set
         {
+            App.SaveProperty(value);
         }
     }
 
@@ -551,11 +597,12 @@ public class DrawingSettingViewModel : MyBindableBase
         [MethodImpl]
         get
         {
-            return null;
+            return App.GetProperty<string>();
         }
         [MethodImpl]
         set
         {
+            App.SaveProperty(value);
         }
     }
 
@@ -564,11 +611,12 @@ public class DrawingSettingViewModel : MyBindableBase
         [MethodImpl]
         get
         {
-            return null;
+            return App.GetProperty<string>();
         }
         [MethodImpl]
         set
         {
+            App.SaveProperty(value);
         }
     }
 
@@ -577,11 +625,12 @@ public class DrawingSettingViewModel : MyBindableBase
         [MethodImpl]
         get
         {
-            return null;
+            return App.GetProperty<string>();
         }
         [MethodImpl]
         set
         {
+            App.SaveProperty(value);
         }
     }
 
@@ -594,11 +643,12 @@ public class DrawingSettingViewModel : MyBindableBase
         [MethodImpl]
         get
         {
-            return null;
+            return App.GetProperty<string>();
         }
         [MethodImpl]
         set
         {
+            App.SaveProperty(value);
         }
     }
 
@@ -607,11 +657,12 @@ public class DrawingSettingViewModel : MyBindableBase
         [MethodImpl]
         get
         {
-            return null;
+            return App.GetProperty<string>();
         }
         [MethodImpl]
         set
         {
+            App.SaveProperty(value);
         }
     }
 
@@ -620,11 +671,12 @@ public class DrawingSettingViewModel : MyBindableBase
         [MethodImpl]
         get
         {
-            return null;
+            return App.GetProperty<string>();
         }
         [MethodImpl]
         set
         {
+            App.SaveProperty(value);
         }
     }
 
@@ -633,11 +685,12 @@ public class DrawingSettingViewModel : MyBindableBase
         [MethodImpl]
         get
         {
-            return null;
+            return App.GetProperty<string>();
         }
         [MethodImpl]
         set
         {
+            App.SaveProperty(value);
         }
     }
 
@@ -646,11 +699,12 @@ public class DrawingSettingViewModel : MyBindableBase
         [MethodImpl]
         get
         {
-            return null;
+            return App.GetProperty<string>();
         }
         [MethodImpl]
         set
         {
+            App.SaveProperty(value);
         }
     }
 
@@ -659,11 +713,12 @@ public class DrawingSettingViewModel : MyBindableBase
         [MethodImpl]
         get
         {
-            return null;
+            return App.GetProperty<string>();
         }
         [MethodImpl]
         set
         {
+            App.SaveProperty(value);
         }
     }
 
@@ -672,11 +727,12 @@ public class DrawingSettingViewModel : MyBindableBase
         [MethodImpl]
         get
         {
-            return null;
+            return App.GetProperty<string>();
         }
         [MethodImpl]
         set
         {
+            App.SaveProperty(value);
         }
     }
 
@@ -685,11 +741,12 @@ public class DrawingSettingViewModel : MyBindableBase
         [MethodImpl]
         get
         {
-            return null;
+            return App.GetProperty<string>();
         }
         [MethodImpl]
         set
         {
+            App.SaveProperty(value);
         }
     }
 
@@ -698,11 +755,12 @@ public class DrawingSettingViewModel : MyBindableBase
         [MethodImpl]
         get
         {
-            return null;
+            return App.GetProperty<string>();
         }
         [MethodImpl]
         set
         {
+            App.SaveProperty(value);
         }
     }
 
@@ -711,11 +769,12 @@ public class DrawingSettingViewModel : MyBindableBase
         [MethodImpl]
         get
         {
-            return null;
+            return App.GetProperty<string>();
         }
         [MethodImpl]
         set
         {
+            App.SaveProperty(value);
         }
     }
 
@@ -728,11 +787,12 @@ public class DrawingSettingViewModel : MyBindableBase
         [MethodImpl]
         get
         {
-            return null;
+            return App.GetProperty<string>();
         }
         [MethodImpl]
         set
         {
+            App.SaveProperty(value);
         }
     }
 
@@ -741,11 +801,12 @@ public class DrawingSettingViewModel : MyBindableBase
         [MethodImpl]
         get
         {
-            return null;
+            return App.GetProperty<string>();
         }
         [MethodImpl]
         set
         {
+            App.SaveProperty(value);
         }
     }
 
@@ -754,11 +815,12 @@ public class DrawingSettingViewModel : MyBindableBase
         [MethodImpl]
         get
         {
-            return null;
+            return App.GetProperty<string>();
         }
         [MethodImpl]
         set
         {
+            App.SaveProperty(value);
         }
     }
 
@@ -767,11 +829,12 @@ public class DrawingSettingViewModel : MyBindableBase
         [MethodImpl]
         get
         {
-            return null;
+            return App.GetProperty<string>();
         }
         [MethodImpl]
         set
         {
+            App.SaveProperty(value);
         }
     }
 
@@ -780,11 +843,12 @@ public class DrawingSettingViewModel : MyBindableBase
         [MethodImpl]
         get
         {
-            return null;
+            return App.GetProperty<string>();
         }
         [MethodImpl]
         set
         {
+            App.SaveProperty(value);
         }
     }
 
@@ -793,11 +857,12 @@ public class DrawingSettingViewModel : MyBindableBase
         [MethodImpl]
         get
         {
-            return null;
+            return App.GetProperty<string>();
         }
         [MethodImpl]
         set
         {
+            App.SaveProperty(value);
         }
     }
 
@@ -806,11 +871,12 @@ public class DrawingSettingViewModel : MyBindableBase
         [MethodImpl]
         get
         {
-            return null;
+            return App.GetProperty<string>();
         }
         [MethodImpl]
         set
         {
+            App.SaveProperty(value);
         }
     }
 
@@ -819,11 +885,12 @@ public class DrawingSettingViewModel : MyBindableBase
         [MethodImpl]
         get
         {
-            return null;
+            return App.GetProperty<string>();
         }
         [MethodImpl]
         set
         {
+            App.SaveProperty(value);
         }
     }
 
@@ -832,11 +899,12 @@ public class DrawingSettingViewModel : MyBindableBase
         [MethodImpl]
         get
         {
-            return null;
+            return App.GetProperty<string>();
         }
         [MethodImpl]
         set
         {
+            App.SaveProperty(value);
         }
     }
 
@@ -845,11 +913,12 @@ public class DrawingSettingViewModel : MyBindableBase
         [MethodImpl]
         get
         {
-            return null;
+            return App.GetProperty<string>();
         }
         [MethodImpl]
         set
         {
+            App.SaveProperty(value);
         }
     }
 
@@ -861,11 +930,12 @@ public class DrawingSettingViewModel : MyBindableBase
         [MethodImpl]
         get
         {
-            return null;
+            return App.GetProperty<string>();
         }
         [MethodImpl]
         set
         {
+            App.SaveProperty(value);
         }
     }
 
@@ -874,11 +944,12 @@ public class DrawingSettingViewModel : MyBindableBase
         [MethodImpl]
         get
         {
-            return null;
+            return App.GetProperty<string>();
         }
         [MethodImpl]
         set
         {
+            App.SaveProperty(value);
         }
     }
 
@@ -887,11 +958,12 @@ public class DrawingSettingViewModel : MyBindableBase
         [MethodImpl]
         get
         {
-            return null;
+            return App.GetProperty<string>();
         }
         [MethodImpl]
         set
         {
+            App.SaveProperty(value);
         }
     }
 
@@ -900,11 +972,12 @@ public class DrawingSettingViewModel : MyBindableBase
         [MethodImpl]
         get
         {
-            return true;
+            return App.GetProperty<bool>();
         }
         [MethodImpl]
         set
         {
+            App.SaveProperty(value);
         }
     }
 
@@ -919,11 +992,12 @@ public class DrawingSettingViewModel : MyBindableBase
         [MethodImpl]
         get
         {
-            return null;
+            return App.GetProperty<string>();
         }
         [MethodImpl]
         set
         {
+            App.SaveProperty(value);
         }
     }
 
@@ -932,11 +1006,12 @@ public class DrawingSettingViewModel : MyBindableBase
         [MethodImpl]
         get
         {
-            return 0;
+            return App.GetProperty<int>();
         }
         [MethodImpl]
         set
         {
+            App.SaveProperty(value);
         }
     }
 
@@ -945,11 +1020,12 @@ public class DrawingSettingViewModel : MyBindableBase
         [MethodImpl]
         get
         {
-            return null;
+            return App.GetProperty<string>();
         }
         [MethodImpl]
         set
         {
+            App.SaveProperty(value);
         }
     }
 
@@ -958,11 +1034,12 @@ public class DrawingSettingViewModel : MyBindableBase
         [MethodImpl]
         get
         {
-            return 0;
+            return App.GetProperty<int>();
         }
         [MethodImpl]
         set
         {
+            App.SaveProperty(value);
         }
     }
 
@@ -971,11 +1048,12 @@ public class DrawingSettingViewModel : MyBindableBase
         [MethodImpl]
         get
         {
-            return true;
+            return App.GetProperty<bool>();
         }
         [MethodImpl]
         set
         {
+            App.SaveProperty(value);
         }
     }
 
@@ -987,11 +1065,12 @@ public class DrawingSettingViewModel : MyBindableBase
         [MethodImpl]
         get
         {
-            return 0;
+            return App.GetProperty<int>();
         }
         [MethodImpl]
         set
         {
+            App.SaveProperty(value);
         }
     }
 
@@ -1000,11 +1079,12 @@ public class DrawingSettingViewModel : MyBindableBase
         [MethodImpl]
         get
         {
-            return true;
+            return App.GetProperty<bool>();
         }
         [MethodImpl]
         set
         {
+            App.SaveProperty(value);
         }
     }
 
@@ -1013,11 +1093,12 @@ public class DrawingSettingViewModel : MyBindableBase
         [MethodImpl]
         get
         {
-            return true;
+            return App.GetProperty<bool>();
         }
         [MethodImpl]
         set
         {
+            App.SaveProperty(value);
         }
     }
 
@@ -1030,11 +1111,12 @@ public class DrawingSettingViewModel : MyBindableBase
         [MethodImpl]
         get
         {
-            return null;
+            return App.GetProperty<string>();
         }
         [MethodImpl]
         set
         {
+            App.SaveProperty(value);
         }
     }
 
@@ -1048,11 +1130,12 @@ public class DrawingSettingViewModel : MyBindableBase
         [MethodImpl]
         get
         {
-            return null;
+            return App.GetProperty<string>();
         }
         [MethodImpl]
         set
         {
+            App.SaveProperty(value);
         }
     }
 
@@ -1061,11 +1144,12 @@ public class DrawingSettingViewModel : MyBindableBase
         [MethodImpl]
         get
         {
-            return null;
+            return App.GetProperty<string>();
         }
         [MethodImpl]
         set
         {
+            App.SaveProperty(value);
         }
     }
 

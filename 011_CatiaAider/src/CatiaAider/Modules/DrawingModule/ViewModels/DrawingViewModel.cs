@@ -598,7 +598,7 @@ public partial class DrawingViewModel : MyBindableBase
 
     public void GetTreeAction()
     {
-        Execute(() =>
+        ExcuteAction(() =>
         {
             // Blocks on the result until the tree items of the active document are available.
             var productInfoTrees = catia.ActiveDocument.PackageExtGetTreeItems().Result;
@@ -615,5 +615,6 @@ public partial class DrawingViewModel : MyBindableBase
 
     public override void FinalAction()
     {
+        CreateGridCommands();
     }
 }

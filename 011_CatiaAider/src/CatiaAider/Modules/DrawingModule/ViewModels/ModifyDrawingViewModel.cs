@@ -11,7 +11,7 @@ namespace CatiaAider.Modules.DrawingModule.ViewModels
     /// Holds the panel's balloon, parts-list and parts-table settings, plus the commands its
     /// buttons bind to.
     /// </summary>
-    public class  ModifyDrawingViewModel : MyBindableBase
+    public partial class  ModifyDrawingViewModel : MyBindableBase
     {
         public DelegateCommand CreateCADBalloonCommand { get; set; }
         public DelegateCommand OpenBallonTemplateCommand { get; set; }
@@ -309,6 +309,7 @@ namespace CatiaAider.Modules.DrawingModule.ViewModels
 
         public override void FinalAction()
         {
+            CreateGridCommands();
             base.FinalAction();
         }
 

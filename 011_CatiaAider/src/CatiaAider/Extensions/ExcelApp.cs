@@ -1,0 +1,34 @@
+using System.IO;
+using System.Linq;
+using Microsoft.Office.Interop.Excel;
+
+namespace CatiaAider.Extensions;
+
+/// <summary>Excel, driven through its automation library.</summary>
+public class ExcelApp
+{
+    private ExcelApp() { }
+
+    public Application Application { get; } = new();
+
+    public static ExcelApp New() => new();
+
+    /// <summary>
+    /// One new workbook holding every PDF of the folder, one sheet each (named after the file, in name order), and
+    /// shows Excel. A folder without PDFs gives no workbook.
+    /// </summary>
+    public Workbook AddPdfSheets(string folder)
+    {
+        var files = Directory.EnumerateFiles(folder, "*.pdf").Order().ToList();
+        if (files.Count == 0) return null;
+        var workbook = Application.Workbooks.Add();
+        for (int i = 0; i < files.Count; i++)
+        {
+            var sheet = i == 0 ? workbook.Worksheets[1] : workbook.Worksheets.Add();
+            sheet.Name = Path.GetFileNameWithoutExtension(files[i]);
+            sheet.Shapes.AddOLEObject(Filename: files[i]);
+        }
+        Application.Visible = true;
+        return workbook;
+    }
+}

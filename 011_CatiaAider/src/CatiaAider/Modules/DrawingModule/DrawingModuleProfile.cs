@@ -1,0 +1,18 @@
+using CatiaAider.Modules.DrawingModule.Views;
+using Prism.Ioc;
+using Prism.Modularity;
+
+namespace CatiaAider.Modules.DrawingModule;
+
+public class DrawingModuleProfile : IModule
+{
+    public void OnInitialized(IContainerProvider containerProvider)
+    {
+    }
+
+    public void RegisterTypes(IContainerRegistry containerRegistry)
+    {
+        // The side menu navigates to "DrawingView".
+        containerRegistry.RegisterForNavigation<DrawingView>();
+    }
+}

@@ -1,0 +1,44 @@
+using System.Collections.Generic;
+using System.Runtime.CompilerServices;
+using System.Threading.Tasks;
+using System.Windows.Xaml.ProgramConfig;
+using CatiaAider.Modules.DrawingModule.ViewModels;
+using CatiaInterop.Shared.Connection;
+using CatiaStandIn;
+using INFITF;
+using Prism.Events;
+using ProductStructureTypeLib;
+
+namespace CatiaAider.Tests.Drawing;
+
+/// <summary>The settings store, in memory.</summary>
+sealed class MemoryConfig : IAppConfig
+{
+    public readonly Dictionary<string, string> Values = new();
+    public bool IsAlready => true;
+    public string GetValue(string propName) => Values.GetValueOrDefault(propName, "");
+    public void SetValue(object value, [CallerMemberName] string propName = null) => Values[propName] = value.ToString();
+    public Task SaveToFileAsync() => Task.CompletedTask;
+}
+
+/// <summary>A stand-in session with the product Asm → [P1, P1, Sub → [P2]] and the drawing page on it.</summary>
+sealed class DrawingSession
+{
+    public readonly StandInApplication App = new();
+    public readonly MemoryConfig Config = new();
+    public readonly EventAggregator Events = new();
+    public readonly Product Root;
+    public readonly DrawingViewModel Vm;
+
+    public DrawingSession()
+    {
+        Root = ((ProductDocument)App.Documents.Add("Product")).Product;
+        Root.PartNumber = "Asm";
+        var p1 = Root.Products.AddNewComponent("Part", "P1");
+        Root.Products.AddExternalComponent((Document)((StandInProduct)p1).Reference.Owner);
+        var sub = Root.Products.AddNewComponent("Product", "Sub");
+        sub.Products.AddNewComponent("Part", "P2");
+        p1.ReferenceProduct.UserRefProperties.CreateString("材料", "Q235");
+        Vm = new DrawingViewModel(new Catia { App = App }, Events, new DrawingSettingViewModel(Config));
+    }
+}

@@ -7,6 +7,7 @@ using CatiaAider.Modules.DrawingModule;
 using CatiaAider.Modules.HomeModule;
 using CatiaAider.Modules.ModelingHelpModule;
 using CatiaAider.Modules.PrdOpModule;
+using CatiaAider.Modules.RePartNumberModule;
 using CatiaAider.Modules.TextSketchModule;
 using CatiaAider.Modules.ToExcelModule;
 using CatiaAider.Modules.VolumFormateModule;
@@ -31,6 +32,7 @@ public static class ModuleCatalog
         typeof(ToExcelModuleProfile),
         typeof(CreateHolesModuleProfile),
         typeof(VolumFormateModuleProfile),
+        typeof(RePartNumberModuleProfile),
         typeof(DrawingModuleProfile),
     };
 

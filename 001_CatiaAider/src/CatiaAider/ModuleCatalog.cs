@@ -4,6 +4,7 @@ using System.Linq;
 using CatiaAider.Modules.AddProductModule;
 using CatiaAider.Modules.BoltInsertModule;
 using CatiaAider.Modules.CreateHolesModule;
+using CatiaAider.Modules.DrawingModule;
 using CatiaAider.Modules.HomeModule;
 using CatiaAider.Modules.ModelingHelpModule;
 using CatiaAider.Modules.PrdOpModule;
@@ -33,6 +34,7 @@ public static class ModuleCatalog
         typeof(CreateHolesModuleProfile),
         typeof(VolumFormateModuleProfile),
         typeof(RePartNumberModuleProfile),
+        typeof(DrawingModuleProfile),
         typeof(BoltInsertModuleProfile),
         typeof(HoleCheckModuleProfile),
     };

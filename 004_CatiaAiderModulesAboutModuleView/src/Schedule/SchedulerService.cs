@@ -29,6 +29,8 @@ namespace CatiaAider.Modules.Infrastructure.Schedule
             _log = log;
             _config = File.Exists(ConfigPath) ? JsonConvert.DeserializeObject<SchedulerConfigurationDto>(File.ReadAllText(ConfigPath)) : new();
             _config.LoginInfo.MachineCode = MacAddressHelper.GetMacByNetworkAdapter() ?? "";
+            // The About page reads the file itself (Authorize, RefreshAuthorize).
+            Save();
         }
 
         public static string ConfigPath => Path.Combine(AssemblyHelper.ExecutableAssemblyLocation, $"{SchedulerConst.SchedulerConfigFileName}.json");

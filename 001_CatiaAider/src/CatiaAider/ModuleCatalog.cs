@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using CatiaAider.Modules.AddProductModule;
 using CatiaAider.Modules.CreateHolesModule;
+using CatiaAider.Modules.DrawingModule;
 using CatiaAider.Modules.HomeModule;
 using CatiaAider.Modules.ModelingHelpModule;
 using CatiaAider.Modules.PrdOpModule;
@@ -32,6 +33,7 @@ public static class ModuleCatalog
         typeof(CreateHolesModuleProfile),
         typeof(VolumFormateModuleProfile),
         typeof(RePartNumberModuleProfile),
+        typeof(DrawingModuleProfile),
     };
 
     /// <summary>

@@ -1,3 +1,4 @@
+using CatiaAider.Modules.DrawingModule.ViewModels;
 using CatiaAider.Modules.DrawingModule.Views;
 using Prism.Ioc;
 using Prism.Modularity;
@@ -14,5 +15,7 @@ public class DrawingModuleProfile : IModule
     {
         // The side menu navigates to "DrawingView".
         containerRegistry.RegisterForNavigation<DrawingView>();
+        // The drawing page's view model takes its settings page.
+        containerRegistry.Register<DrawingSettingViewModel>();
     }
 }

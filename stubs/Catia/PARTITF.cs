@@ -62,6 +62,7 @@ public interface Hole : MECMOD.Shape
     Length HeadDiameter { get; }
     Length HeadDepth { get; }
     void GetOrigin(System.Array oOrigin);
+    void GetDirection(System.Array oDirection);
 }
 
 public interface Limit : AnyObject

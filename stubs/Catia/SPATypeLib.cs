@@ -21,4 +21,6 @@ public interface Measurable : AnyObject
     void GetPlane(Array oComponents);
     /// <summary>The axis direction of a cylinder or cone (3 values).</summary>
     void GetAxis(Array oAxisVector);
+    /// <summary>The radius of a circle, arc or cylinder.</summary>
+    double Radius { get; }
 }

@@ -49,6 +49,8 @@ public class MeasureData
     public double[] Plane { get; set; }
     /// <summary>A cylindrical or conical face: its axis direction.</summary>
     public double[] Axis { get; set; }
+    /// <summary>A circle, arc or cylinder: its radius.</summary>
+    public double Radius { get; set; }
 }
 
 internal interface IStandInCollection

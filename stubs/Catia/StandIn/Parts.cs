@@ -411,10 +411,14 @@ public class StandInHole(string name = "Hole") : StandInObject(name), PARTITF.Ho
     /// <summary>Where the hole starts, in the part's coordinates.</summary>
     public double[] Origin { get; set; } = [0, 0, 0];
 
+    /// <summary>The drilling direction, in the part's coordinates.</summary>
+    public double[] Direction { get; set; } = [0, 0, -1];
+
     /// <summary>The face the hole was made on.</summary>
     public Reference Support { get; set; }
 
     public void GetOrigin(Array oOrigin) => StandInViewpoint3D.Fill(Origin, oOrigin);
+    public void GetDirection(Array oDirection) => StandInViewpoint3D.Fill(Direction, oDirection);
 }
 
 public class StandInLimit : StandInObject, PARTITF.Limit

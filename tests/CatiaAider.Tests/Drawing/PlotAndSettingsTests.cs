@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Threading;
@@ -41,8 +40,8 @@ public sealed class PlotAndSettingsTests : IDisposable
         config.Values["ExportPdf"] = list;
 
         var vm = new DrawingPoltViewModel(config);
-        var watch = Stopwatch.StartNew();
-        while (vm.PoltDrawings.Count < 2 && watch.Elapsed < TimeSpan.FromSeconds(10)) Thread.Sleep(20);
+        // The list fills on a background thread; a row's order number is set just after the row is added.
+        SpinWait.SpinUntil(() => vm.PoltDrawings.Count >= 2 && vm.PoltDrawings[^1].Sort == 1, TimeSpan.FromSeconds(10));
 
         Assert.Equal(new[] { ("a", true, 0), ("b", false, 1) }, vm.PoltDrawings.Select(p => (p.FileName, p.IsSelected, p.Sort)));
         var second = vm.PoltDrawings[1];

@@ -4,6 +4,7 @@ using System.Linq;
 using CatiaAider.General.ExtensionClass;
 using CatiaAider.Modules.RePartNumberModule.Exceptions;
 using CatiaInterop.Shared;
+using CatiaInterop.Shared.Helpers;
 using INFITF;
 using MECMOD;
 using ProductStructureTypeLib;
@@ -16,11 +17,7 @@ public static class UserCatia
     private static Application App => CatiaApp.Application;
 
     /// <summary>The products picked in the active document, in the order picked.</summary>
-    private static List<Product> SelectedProducts()
-    {
-        var selection = App.ActiveDocument.Selection;
-        return Enumerable.Range(1, selection.Count).Select(i => selection.Item(i).Value).OfType<Product>().ToList();
-    }
+    private static List<Product> SelectedProducts() => App.ActiveDocument.Selection.Elements1.OfType<Product>().ToList();
 
     public static class CommonProcess
     {
@@ -96,15 +93,7 @@ public class CatAssembly
         if (newDocument is null) throw new ReferenceLostException($"{oldProduct.PartNumber}的新文档不存在");
         if (File.Exists(targetFileName)) throw new AlreadyExistsException($"文件{targetFileName}已存在");
         newDocument.SaveAs(targetFileName);
-
-        var parentProducts = (Products)oldProduct.Parent;
-        var components = new object[12];
-        oldProduct.Position.GetComponents(components);
-        string name = oldProduct.Name;
-        parentProducts.Remove(name);
-        var instance = parentProducts.AddExternalComponent(newDocument);
-        instance.Position.SetComponents(components);
-        instance.Name = name;
+        oldProduct.ReplaceWith(newDocument);
     }
 
     /// <summary>As ReplaceAssemblyDoc, then saves the assembly document that holds the old product.</summary>

@@ -33,14 +33,7 @@ public class ReSortModel : IDisposable
     public void MoveToEndOfParent()
     {
         if (Product?.ParentDocument is not { } document) return;
-        var parent = (Products)Product.Parent;
-        var components = new object[12];
-        Product.Position.GetComponents(components);
-        string name = Product.Name;
-        parent.Remove(name);
-        Product = parent.AddExternalComponent(document);
-        Product.Name = name;
-        Product.Position.SetComponents(components);
+        Product = Product.ReplaceWith(document);
     }
 
     /// <summary>Lets go of the CATIA product.</summary>

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using CatiaAider.Modules.RePartNumberModule.Exceptions;
+using CatiaInterop.Shared.Helpers;
 using INFITF;
 using ProductStructureTypeLib;
 
@@ -34,6 +35,23 @@ public static class CatiaProductExtensions
         }
 
         /// <summary>
+        /// Puts an instance of the document where this instance sits (same parent, name and position) and
+        /// takes this one out; the new instance is returned.
+        /// </summary>
+        public Product ReplaceWith(Document document)
+        {
+            var parent = (Products)product.Parent;
+            var components = new object[12];
+            product.Position.GetComponents(components);
+            string name = product.Name;
+            parent.Remove(name);
+            var instance = parent.AddExternalComponent(document);
+            instance.Position.SetComponents(components);
+            instance.Name = name;
+            return instance;
+        }
+
+        /// <summary>
         /// Places the copy of this instance just added to newParent (its last child) where this instance
         /// sits in its own parent, the translation scaled from the parent's units to the root's.
         /// </summary>
@@ -62,8 +80,7 @@ public static class CatiaProductExtensions
             var active = app.ActiveDocument;
             var type = Path.GetExtension(fileName).Equals(".CATPart", StringComparison.OrdinalIgnoreCase) ? "Part" : "Product";
             var newDocument = app.Documents.Add(type);
-            var root = newDocument is ProductDocument productDocument ? productDocument.Product : ((MECMOD.PartDocument)newDocument).Product;
-            root.PartNumber = product.PartNumber;
+            newDocument.Product.PartNumber = product.PartNumber;
             newDocument.SaveAs(fileName);
             newDocument.Close();
             active?.Activate();
@@ -108,10 +125,6 @@ public static class CatiaProductExtensions
     {
         /// <summary>Makes new product documents in the session.</summary>
         public SessionProducts Products => new(app);
-
-        public Window Win => app.ActiveWindow;
-
-        public Selection Selection => app.ActiveDocument.Selection;
     }
 }
 

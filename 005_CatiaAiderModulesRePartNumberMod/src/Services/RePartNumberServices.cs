@@ -219,14 +219,6 @@ public static class RePartNumberCatiaExtensions
 {
     extension(Document document)
     {
-        /// <summary>The root product of a part or product document; null for other documents.</summary>
-        public Product Product => document switch
-        {
-            ProductDocument productDocument => productDocument.Product,
-            PartDocument partDocument => partDocument.Product,
-            _ => null
-        };
-
         public CatDocumentType DocumentType => document switch
         {
             ProductDocument => CatDocumentType.catProduct,

@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.Linq;
 using CatiaAider.Services;
 using CatiaInterop.Shared;
+using CatiaInterop.Shared.Helpers;
 using ProductStructureTypeLib;
 
 namespace CatiaAider.Modules.RePartNumberModule.ViewModels
@@ -18,8 +19,7 @@ namespace CatiaAider.Modules.RePartNumberModule.ViewModels
         {
             get
             {
-                var selection = DocContainer.ActiveDocument.Selection;
-                var products = Enumerable.Range(1, selection.Count).Select(i => selection.Item(i).Value).OfType<Product>().ToArray();
+                var products = DocContainer.ActiveDocument.Selection.Elements1.OfType<Product>().ToArray();
                 return products.Length == 0 ? null : products;
             }
         }

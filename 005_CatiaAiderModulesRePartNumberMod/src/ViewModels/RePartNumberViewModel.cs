@@ -12,6 +12,7 @@ using System.Windows.Xaml.Mvvm.ValidatesOnDataErrors;
 using CatiaAider.Modules.RePartNumberModule.Models;
 using CatiaAider.Modules.RePartNumberModule.Services;
 using CatiaInterop.Shared.CatiaInvokers;
+using CatiaInterop.Shared.Helpers;
 using INFITF;
 using MECMOD;
 using Prism.Commands;

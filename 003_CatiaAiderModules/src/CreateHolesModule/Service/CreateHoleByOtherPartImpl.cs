@@ -72,7 +72,7 @@ public class CreateHoleByOtherPartImpl
         return definitions;
     }
 
-    private static List<SelectedElement> GetSelectedElements(Selection selection)
+    internal static List<SelectedElement> GetSelectedElements(Selection selection)
     {
         return selection == null
             ? new List<SelectedElement>()
@@ -208,7 +208,7 @@ public class CreateHoleByOtherPartImpl
         return new PlanInfo(x, Vector3.Cross(z, x), z, Vector3.Transform(center, toWorld));
     }
 
-    private static Matrix4x4 Invert(Matrix4x4 matrix) => Matrix4x4.Invert(matrix, out var inverse) ? inverse : Matrix4x4.Identity;
+    internal static Matrix4x4 Invert(Matrix4x4 matrix) => Matrix4x4.Invert(matrix, out var inverse) ? inverse : Matrix4x4.Identity;
 
     private static void Record(IHoleCreatePageContext viewModel, Part part, List<Hole> holes, List<System.Drawing.Color> colours)
     {

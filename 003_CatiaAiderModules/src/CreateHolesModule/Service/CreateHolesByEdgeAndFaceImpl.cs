@@ -26,8 +26,7 @@ namespace CatiaAider.Modules.CreateHolesModule.Service
         internal static void ProcessHoleSet(string holeType, IHoleSetContext context)
         {
             var selection = CatiaAppManager.Acd?.Selection;
-            var picked = selection == null ? new List<SelectedElement>()
-                : selection.Elements().Select(e => (SelectedElement)e.Value).ToList();
+            var picked = CreateHoleByOtherPartImpl.GetSelectedElements(selection);
             var edge = picked.FirstOrDefault(e => e.Value is Edge);
             var faces = picked.Where(e => e.Value is Face).ToList();
             if (edge == null || faces.Count == 0 || context.IsTwoPartMode && faces.Count < 2)
@@ -53,7 +52,7 @@ namespace CatiaAider.Modules.CreateHolesModule.Service
 
                 // The mates go in at the same places in the second part, as that part sees them.
                 var secondPart = CatiaAppManager.GetPart(faces[1]);
-                var toSecond = faces[0].GetMatrixToRoot() * Invert(faces[1].GetMatrixToRoot());
+                var toSecond = faces[0].GetMatrixToRoot() * CreateHoleByOtherPartImpl.Invert(faces[1].GetMatrixToRoot());
                 var pairs = placements.Select((p, i) => new HolePair(firstHoles[i], CreateHoleAt(context, faces[1], secondPart,
                     Vector3.Transform(PointOf(context.RectPatten, p.X, p.Y), toSecond), p.Kind, true))).ToList();
                 AddOwner(context, secondPart);
@@ -138,8 +137,6 @@ namespace CatiaAider.Modules.CreateHolesModule.Service
 
         private static Vector3 PointOf(RectPatternModel frame, double x, double y) =>
             frame.Origin + frame.XDir * (float)x + frame.YDir * (float)y;
-
-        private static Matrix4x4 Invert(Matrix4x4 matrix) => Matrix4x4.Invert(matrix, out var inverse) ? inverse : Matrix4x4.Identity;
 
         private static void AddOwner(IHoleSetContext context, Part part)
         {

@@ -1,5 +1,6 @@
 using System.Drawing;
 using CatiaInterop.Shared.Base;
+using CatiaInterop.Shared.Helpers;
 using INFITF;
 using MECMOD;
 using PARTITF;
@@ -23,8 +24,7 @@ namespace CatiaAider.Modules.CreateHolesModule.Service
         public static void ModifyHoleMain(string holeType, IHoleModifyContext viewModel)
         {
             var selection = CatiaAppManager.Acd?.Selection;
-            var holes = selection == null ? new List<Hole>()
-                : selection.Elements().Select(e => ((SelectedElement)e.Value).Value).OfType<Hole>().ToList();
+            var holes = selection?.Elements1.OfType<Hole>().ToList() ?? new List<Hole>();
             if (holes.Count == 0)
             {
                 MessageBoxHelper.TipMessage("请先选择要修改的孔");

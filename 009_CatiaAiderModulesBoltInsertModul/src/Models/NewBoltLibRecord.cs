@@ -1,5 +1,4 @@
-using System.Globalization;
-using System.Linq;
+using CatiaAider.Modules.BoltInsertModule.ViewModels;
 
 namespace CatiaAider.Modules.BoltInsertModule.Models
 {
@@ -22,14 +21,7 @@ namespace CatiaAider.Modules.BoltInsertModule.Models
         public string ModelPath => (RootPath ?? "") + (Suffix ?? "");
 
         /// <summary>The nominal diameter read from the specification ("M8" → 8); 0 when it has none.</summary>
-        public double NominalDiameter
-        {
-            get
-            {
-                var digits = new string((Specification ?? "").SkipWhile(c => !char.IsDigit(c)).TakeWhile(c => char.IsDigit(c) || c == '.').ToArray());
-                return double.TryParse(digits, NumberStyles.Float, CultureInfo.InvariantCulture, out var d) ? d : 0;
-            }
-        }
+        public double NominalDiameter => DataUtils.Number(Specification);
     }
 
     /// <summary>What is placed on a bolt besides it.</summary>

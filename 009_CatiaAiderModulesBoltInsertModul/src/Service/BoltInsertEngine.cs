@@ -150,10 +150,7 @@ public class BoltInsertAndShim : IProcessOperation
         var document = parent.Application.Documents.Read(Path.GetFullPath(record.ModelPath));
         var instance = parent.Products.AddExternalComponent(document);
         var z = Vector3.Normalize(hole.Direction);
-        var x = Vector3.Normalize(Vector3.Cross(Math.Abs(z.X) < 0.9f ? Vector3.UnitX : Vector3.UnitY, z));
-        var y = Vector3.Cross(z, x);
-        instance.Position.SetComponents(new[] { x.X, x.Y, x.Z, y.X, y.Y, y.Z, z.X, z.Y, z.Z, hole.Pt1.X, hole.Pt1.Y, hole.Pt1.Z }
-            .Select(v => (object)(double)v).ToArray());
+        instance.Position.SetComponents(ComponentPlacement.AlongAxis(hole.Pt1, z));
         hole.MatchState = HoleInfo.MatchStates.Matched;
         var bolt = new BoltInfo(hole, null, record.Specification)
         {

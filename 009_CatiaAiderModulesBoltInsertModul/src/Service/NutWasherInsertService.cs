@@ -276,10 +276,7 @@ public static class NutWasherInsertService
         var onPlane = Math.Abs(along) < 1e-6
             ? hole.Pt1 - Vector3.Dot(hole.Pt1 - plan.Point, normal) * normal
             : hole.Pt1 + axis * (Vector3.Dot(plan.Point - hole.Pt1, normal) / along);
-        var origin = onPlane + z * (float)distance;
-        var x = Vector.Normalize(Vector3.Cross(Math.Abs(z.X) < 0.9f ? Vector3.UnitX : Vector3.UnitY, z));
-        var y = Vector3.Cross(z, x);
-        return ComponentPlacement.ToObjectArray(new double[] { x.X, x.Y, x.Z, y.X, y.Y, y.Z, z.X, z.Y, z.Z, origin.X, origin.Y, origin.Z });
+        return ComponentPlacement.AlongAxis(onPlane + z * (float)distance, z);
     }
     #endregion
 

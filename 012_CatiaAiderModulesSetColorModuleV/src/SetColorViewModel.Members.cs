@@ -18,6 +18,7 @@ using CatiaAider.Modules.SetColorModule.Adapters;
 using CatiaAider.Modules.SetColorModule.Constants;
 using CatiaAider.Modules.SetColorModule.Models;
 using CatiaAider.Modules.SetColorModule.Services;
+using CatiaAider.UserControls.Common;
 using CatiaInterop.Shared.Interfaces;
 using PARTITF;
 using Prism.Events;
@@ -119,8 +120,8 @@ namespace CatiaAider.Modules.SetColorModule.ViewModels
 
         private static void SetRealColor(INFITF.Selection selection, string hex, int inheritance)
         {
-            var (red, green, blue) = HoleColoring.ParseHex(hex);
-            selection.VisProperties.SetRealColor(red, green, blue, inheritance);
+            var color = CommonColors.ConvertFromWindowColorToSystemColor(hex.Trim());
+            selection.VisProperties.SetRealColor(color.R, color.G, color.B, inheritance);
         }
 
         /// <summary>The preset's button shows its colour and caption: ColorN and ColorNName of the row RowN.</summary>

@@ -3,6 +3,9 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
 using System.Numerics;
+using AfrCommandHelper.Utils;
+using CatiaAider.UserControls.Common;
+using DataFormatFunHubLib;
 using INFITF;
 using MECMOD;
 using PARTITF;
@@ -40,7 +43,7 @@ namespace CatiaAider.Modules.SetColorModule.Services
         {
             foreach (Product child in product.Products)
             {
-                var childPlacement = Placement(child.Position) * placement;
+                var childPlacement = FunctionHubHelper.GetMatrixByVectors(child.Position.GetValue()) * placement;
                 var holes = (object)child.ReferenceProduct.Parent is PartDocument document
                     ? HolesOf(document.Part, childPlacement)
                     : HolesUnder(child, childPlacement);
@@ -75,27 +78,12 @@ namespace CatiaAider.Modules.SetColorModule.Services
         /// </summary>
         public static void SetColor(Selection selection, IEnumerable<AnyObject> items, string hex, int inheritance = 1)
         {
-            if (string.IsNullOrWhiteSpace(hex) || hex.Trim().TrimStart('#') is { Length: 8 } argb && argb.StartsWith("00")) return;
-            var (red, green, blue) = ParseHex(hex);
+            var color = CommonColors.ConvertFromWindowColorToSystemColor(hex?.Trim());
+            if (color.A == 0) return;
             selection.Clear();
             foreach (var item in items) selection.Add(item);
-            if (selection.Count > 0) selection.VisProperties.SetRealColor(red, green, blue, inheritance);
+            if (selection.Count > 0) selection.VisProperties.SetRealColor(color.R, color.G, color.B, inheritance);
             selection.Clear();
-        }
-
-        /// <summary>"#RRGGBB" or "#AARRGGBB" (the alpha is not used).</summary>
-        public static (int Red, int Green, int Blue) ParseHex(string hex)
-        {
-            var rgb = int.Parse(hex.Trim().TrimStart('#')[^6..], NumberStyles.HexNumber, CultureInfo.InvariantCulture);
-            return ((rgb >> 16) & 255, (rgb >> 8) & 255, rgb & 255);
-        }
-
-        private static Matrix4x4 Placement(Position position)
-        {
-            var c = new object[12];
-            position.GetComponents(c);
-            var f = Array.ConvertAll(c, v => Convert.ToSingle(v, CultureInfo.InvariantCulture));
-            return new Matrix4x4(f[0], f[1], f[2], 0, f[3], f[4], f[5], 0, f[6], f[7], f[8], 0, f[9], f[10], f[11], 1);
         }
 
         private static Vector3 ToVector(object[] v) =>

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Windows;
 using System.Windows.Media;
+using CatiaAider.Modules.TextSketchModule.ViewModels;
 
 namespace CatiaAider.Modules.TextSketchModule.Models;
 
@@ -55,7 +56,7 @@ public sealed record BaseGridLayoutResult(BaseGridFrame Frame, IReadOnlyList<Bas
             ? Math.Max(BBox.Width / width, BBox.Height / height)
             : Math.Max(BBox.Width, BBox.Height) / 500;
         BaseGridPreviewVisual Visual(BaseGridPreviewVisualKind kind, GridRect rect, Brush fill, Brush stroke, int? id = null, DashStyle? dash = null) =>
-            new(kind, new RectangleGeometry(new Rect(rect.MinU, rect.MinV, Math.Max(rect.Width, 0), Math.Max(rect.Height, 0))), id)
+            new(kind, rect.ToRectangleGeometry(), id)
             {
                 Fill = fill,
                 Pen = new Pen(stroke, pixel) { DashStyle = dash ?? DashStyles.Solid }

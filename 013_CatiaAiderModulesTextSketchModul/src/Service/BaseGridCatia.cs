@@ -1,5 +1,4 @@
 using System.Linq;
-using System.Windows;
 using CatiaAider.Modules.TextSketchModule.Models;
 using INFITF;
 using MECMOD;
@@ -58,14 +57,8 @@ namespace CatiaAider.Modules.TextSketchModule.Service
             foreach (var label in plan.Labels)
             {
                 var text = texts.First(t => t.Id == label.Id);
-                double dx = label.Bounds.MinU - label.SourceMinU, dy = label.Bounds.MinV - label.SourceMinV;
-                foreach (var element in text.Elements)
-                {
-                    var pts = element.Points;
-                    for (var i = 0; i < pts.Length; i++)
-                        pts[i] = new System.Windows.Point(pts[i].X + dx, pts[i].Y + dy);
-                    elements.Add(element);
-                }
+                TextLayoutService.Translate(text.Elements, label.Bounds.MinU - label.SourceMinU, label.Bounds.MinV - label.SourceMinV);
+                elements.AddRange(text.Elements);
             }
 
             var u = GridVector3.FromAxis(frame.UAxis);

@@ -98,11 +98,7 @@ namespace CatiaAider.Modules.TextSketchModule.Service
                     result.Add(new PolyLine(current, figure.StartPoint));
             }
             // x moves by offset, so glyphs built one by one can be set side by side.
-            foreach (var element in result)
-            {
-                for (var i = 0; i < element.Points.Length; i++)
-                    element.Points[i].X += offset;
-            }
+            TextLayoutService.Translate(result, offset, 0);
             return result;
         }
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]

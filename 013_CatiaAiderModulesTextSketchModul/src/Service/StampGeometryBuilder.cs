@@ -125,13 +125,7 @@ namespace CatiaAider.Modules.TextSketchModule.Service
         {
             if (text.Count == 0)
                 return text;
-            var dx = x - GeomTranslator.GetLeftBound(text);
-            foreach (var element in text)
-            {
-                var pts = element.Points;
-                for (var i = 0; i < pts.Length; i++)
-                    pts[i] = new Point(pts[i].X + dx, pts[i].Y + y);
-            }
+            TextLayoutService.Translate(text, x - GeomTranslator.GetLeftBound(text), y);
             return text;
         }
     }

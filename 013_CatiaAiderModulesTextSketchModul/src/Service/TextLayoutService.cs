@@ -143,16 +143,7 @@ namespace CatiaAider.Modules.TextSketchModule.Service
 			{
 				if (glyphs[i].Count == 0) continue;
 				var rect = GetRect(glyphs[i]);
-				double dx = samples[i].X - (rect.Left + rect.Right) / 2, dy = samples[i].Y - foot;
-				foreach (var geom in glyphs[i])
-				{
-					var pts = geom.Points;
-					for (int q = 0; q < pts.Length; q++)
-					{
-						pts[q].X += dx;
-						pts[q].Y += dy;
-					}
-				}
+				Translate(glyphs[i], samples[i].X - (rect.Left + rect.Right) / 2, samples[i].Y - foot);
 				ApplyRotation(new Queue<List<IGeomElement>>(new[] { glyphs[i] }), samples[i].AngleDeg + turn, new Point(samples[i].X, samples[i].Y));
 			}
 		}
@@ -276,13 +267,22 @@ namespace CatiaAider.Modules.TextSketchModule.Service
 				double dx = alignment == TextLineAlignment.Center
 					? (left + right) / 2 - (line.Rect.Left + line.Rect.Right) / 2
 					: right - line.Rect.Right;
-				foreach (var geom in line.Glyphs.SelectMany(g => g))
+				Translate(line.Glyphs.SelectMany(g => g), dx, 0);
+			}
+		}
+
+		/// <summary>
+		/// Moves every point of the elements by (dx, dy).
+		/// </summary>
+		internal static void Translate(IEnumerable<IGeomElement> elements, double dx, double dy)
+		{
+			foreach (var geom in elements)
+			{
+				var pts = geom.Points;
+				for (int i = 0; i < pts.Length; i++)
 				{
-					var pts = geom.Points;
-					for (int q = 0; q < pts.Length; q++)
-					{
-						pts[q].X += dx;
-					}
+					pts[i].X += dx;
+					pts[i].Y += dy;
 				}
 			}
 		}

@@ -1,6 +1,7 @@
 using BomTitles;
 using CatiaAider.Modules.ToExcelModule.Models;
 using CatiaAider.Modules.ToExcelModule.Services.Excel;
+using CatiaInterop.Shared.Helpers;
 using DocumentExport;
 using EmptyExports;
 using INFITF;
@@ -31,16 +32,8 @@ public static class BomService
     public static readonly List<string> WriterKinds = ["Plain", "Workbook", "Empty"];
 
     /// <summary>The root product of the active part or product document.</summary>
-    public static ProductInfoExcelDTO ReadActiveDocument(Application app)
-    {
-        var product = app?.ActiveDocument switch
-        {
-            ProductDocument d => d.Product,
-            MECMOD.PartDocument d => d.Product,
-            _ => throw new InvalidOperationException("CATIA中没有打开的零件或装配文档")
-        };
-        return ReadTree(product);
-    }
+    public static ProductInfoExcelDTO ReadActiveDocument(Application app) =>
+        ReadTree(app?.ActiveDocument?.Product ?? throw new InvalidOperationException("CATIA中没有打开的零件或装配文档"));
 
     /// <summary>
     /// The product and everything below it. A node's Count (and Quantity) is how many of its siblings, itself

@@ -1,7 +1,3 @@
-using System.Collections.Generic;
-using System.Runtime.CompilerServices;
-using System.Threading.Tasks;
-using System.Windows.Xaml.ProgramConfig;
 using CatiaAider.Modules.DrawingModule.ViewModels;
 using CatiaInterop.Shared.Connection;
 using CatiaStandIn;
@@ -10,16 +6,6 @@ using Prism.Events;
 using ProductStructureTypeLib;
 
 namespace CatiaAider.Tests.Drawing;
-
-/// <summary>The settings store, in memory.</summary>
-sealed class MemoryConfig : IAppConfig
-{
-    public readonly Dictionary<string, string> Values = new();
-    public bool IsAlready => true;
-    public string GetValue(string propName) => Values.GetValueOrDefault(propName, "");
-    public void SetValue(object value, [CallerMemberName] string propName = null) => Values[propName] = value.ToString();
-    public Task SaveToFileAsync() => Task.CompletedTask;
-}
 
 /// <summary>A stand-in session with the product Asm → [P1, P1, Sub → [P2]] and the drawing page on it.</summary>
 sealed class DrawingSession

@@ -1,10 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using System.Runtime.CompilerServices;
 using System.Threading;
-using System.Threading.Tasks;
-using System.Windows.Xaml.ProgramConfig;
 using CatiaAider.Modules.RePartNumberModule.ViewModels;
 using CatiaInterop.Shared.Connection;
 using CatiaStandIn;
@@ -27,7 +24,7 @@ public sealed class RePartNumberSession : IDisposable
     public readonly StandInApplication App = new();
     public readonly StandInProductDocument Asm;
     public readonly StandInProductDocument B;
-    public readonly Dictionary<string, string> Settings = new();
+    private readonly MemoryConfig _config = new();
     public readonly List<(string Name, object Parameters)> Dialogs = new();
 
     public RePartNumberSession()
@@ -43,18 +40,12 @@ public sealed class RePartNumberSession : IDisposable
         Asm.Product.Products.AddExternalComponent(App.Documents.Item("A.CATPart"));
     }
 
+    public Dictionary<string, string> Settings => _config.Values;
+
     public RePartNumberViewModel NewViewModel() =>
-        new(new Catia { App = App }, new FakeConfig(Settings), new FakeDialogs(Dialogs));
+        new(new Catia { App = App }, _config, new FakeDialogs(Dialogs));
 
     public void Dispose() => Directory.Delete(Folder, true);
-
-    private sealed class FakeConfig(Dictionary<string, string> values) : IAppConfig
-    {
-        public bool IsAlready => true;
-        public string GetValue(string propName) => values.GetValueOrDefault(propName, "");
-        public void SetValue(object value, [CallerMemberName] string propName = null) => values[propName] = value.ToString();
-        public Task SaveToFileAsync() => Task.CompletedTask;
-    }
 
     private sealed class FakeDialogs(List<(string, object)> shown) : IDialogService
     {

@@ -1,15 +1,12 @@
 using System;
-using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Threading.Tasks;
 using CatiaAider.Domain.Dtos;
 using CatiaAider.Domain.Service;
 using CatiaAider.Modules.ToExcelModule.Services;
 using CatiaAider.Modules.ToExcelModule.ViewModels;
 using CatiaAider.Tests.Domain;
 using CatiaInterop.Shared.Connection;
-using System.Windows.Xaml.ProgramConfig;
 using Xunit;
 
 namespace CatiaAider.Tests.ToExcel;
@@ -18,17 +15,8 @@ namespace CatiaAider.Tests.ToExcel;
 [Collection("CATIA session")]
 public class PropertyTemplateTests
 {
-    private sealed class Settings : IAppConfig
-    {
-        private readonly Dictionary<string, string> _values = new();
-        public bool IsAlready => true;
-        public string GetValue(string propName) => _values.GetValueOrDefault(propName, "");
-        public void SetValue(object value, string propName = null) => _values[propName] = value.ToString();
-        public Task SaveToFileAsync() => Task.CompletedTask;
-    }
-
     private static AssignPropertyTemplateViewModel Page(TempDb db) =>
-        new(new ConfigService(new Settings()), new PropertyModelService(db.Open(), TempDb.Mapper));
+        new(new ConfigService(new MemoryConfig()), new PropertyModelService(db.Open(), TempDb.Mapper));
 
     [Fact]
     public void Template_AppliedSavedToCatiaAndStored_IsThereForTheNextPage()

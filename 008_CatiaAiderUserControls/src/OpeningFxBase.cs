@@ -58,23 +58,6 @@ public abstract class OpeningFxBase : Canvas
     public Point Center { get; set; }
     public double Radius { get; set; }
 
-    /// <summary>全部开场特效（每项新建一个实例），宿主从中随机选一个放进遮罩层后调用 Play。</summary>
-    public static readonly Func<OpeningFxBase>[] Factories =
-    {
-        () => new BeamSweepFx(),
-        () => new CircuitPulseFx(),
-        () => new CometOrbitFx(),
-        () => new EqualizerBurstFx(),
-        () => new GravityCollapseFx(),
-        () => new LightningCrackFx(),
-        () => new MeteorRainFx(),
-        () => new PixelGatherReveal(),
-        () => new PixelRocketLaunchFx(),
-        () => new RadarSweepFx(),
-        () => new ShockwaveRingsFx(),
-        () => new TileCascadeFx()
-    };
-
     /// <summary>渐显触发时刻（ms，自播放起计），到达时触发 RevealStarted。</summary>
     protected abstract int RevealStartMs { get; }
     public event Action RevealStarted;

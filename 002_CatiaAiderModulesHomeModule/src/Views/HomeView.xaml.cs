@@ -11,7 +11,21 @@ public partial class HomeView : UserControl
 {
     private OpeningFxBase _selectedFxControl;
 
-    private static readonly Func<OpeningFxBase>[] _overlayFxFactories = OpeningFxBase.Factories;
+    private static readonly Func<OpeningFxBase>[] _overlayFxFactories = new Func<OpeningFxBase>[]
+    {
+        () => new BeamSweepFx(),
+        () => new CircuitPulseFx(),
+        () => new CometOrbitFx(),
+        () => new EqualizerBurstFx(),
+        () => new GravityCollapseFx(),
+        () => new LightningCrackFx(),
+        () => new MeteorRainFx(),
+        () => new PixelGatherReveal(),
+        () => new PixelRocketLaunchFx(),
+        () => new RadarSweepFx(),
+        () => new ShockwaveRingsFx(),
+        () => new TileCascadeFx()
+    };
 
     public HomeView()
     {

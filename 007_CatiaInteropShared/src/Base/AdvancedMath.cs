@@ -3,6 +3,7 @@ namespace CatiaInterop.Shared.Base;
 using System;
 using System.Numerics;
 using MECMOD;
+using Vector = CatiaInterop.Shared.Service.Vector;
 
 /// <summary>A 3×3 matrix of three row vectors; a row vector v is carried by v × M.</summary>
 public readonly struct Matrix3x3
@@ -17,12 +18,10 @@ public readonly struct Matrix3x3
     public Vector3 Row3 { get; }
 
     /// <summary>The matrix with each row made unit length (a zero row stays zero).</summary>
-    public Matrix3x3 Determined() => new(Unit(Row1), Unit(Row2), Unit(Row3));
+    public Matrix3x3 Determined() => new(Vector.Normalize(Row1), Vector.Normalize(Row2), Vector.Normalize(Row3));
 
     public Matrix3x3 Transposed() => new(
         new Vector3(Row1.X, Row2.X, Row3.X), new Vector3(Row1.Y, Row2.Y, Row3.Y), new Vector3(Row1.Z, Row2.Z, Row3.Z));
-
-    internal static Vector3 Unit(Vector3 v) => v == Vector3.Zero ? v : Vector3.Normalize(v);
 }
 
 /// <summary>The world axes and vector helpers for sketch frames.</summary>
@@ -37,7 +36,7 @@ public static class AdvancedMath
     {
         var data = new object[9];
         ((Sketch)axis.Parent).GetAbsoluteAxisData(data);
-        return new Vector3(Convert.ToSingle(data[0]), Convert.ToSingle(data[1]), Convert.ToSingle(data[2]));
+        return Helpers.CATIAObjectEx.VectorFromObject(data);
     }
 
     /// <summary>v × M, or v × Mᵀ when transposed.</summary>
@@ -49,10 +48,10 @@ public static class AdvancedMath
 
     /// <summary>The point length away from this one along the direction.</summary>
     public static Vector3 GetVector(this Vector3 from, double length, Vector3 direction) =>
-        from + Matrix3x3.Unit(direction) * (float)length;
+        from + Vector.Normalize(direction) * (float)length;
 
     /// <summary>This direction at the given length.</summary>
-    public static Vector3 GetVector(this Vector3 direction, double length) => Matrix3x3.Unit(direction) * (float)length;
+    public static Vector3 GetVector(this Vector3 direction, double length) => Vector.Normalize(direction) * (float)length;
 
     /// <summary>
     /// The frame at origin whose X runs from center toward target and whose Y is yDirection made square to X
@@ -61,8 +60,8 @@ public static class AdvancedMath
     public static Matrix4x4 NewWorld(this Matrix4x4 matrix, Vector3 origin, Vector3 target, Vector3 center,
         Vector3 xDirection, Vector3 yDirection)
     {
-        var x = Matrix3x3.Unit(target == center ? xDirection : target - center);
-        var y = Matrix3x3.Unit(yDirection - Vector3.Dot(yDirection, x) * x);
+        var x = Vector.Normalize(target == center ? xDirection : target - center);
+        var y = Vector.Normalize(yDirection - Vector3.Dot(yDirection, x) * x);
         var z = Vector3.Cross(x, y);
         return new Matrix4x4(x.X, x.Y, x.Z, 0, y.X, y.Y, y.Z, 0, z.X, z.Y, z.Z, 0, origin.X, origin.Y, origin.Z, 1);
     }

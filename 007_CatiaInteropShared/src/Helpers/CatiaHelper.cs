@@ -68,7 +68,7 @@ public static partial class CatiaHelper
         {
             var values = new object[9];
             measurable.GetPlane(values);
-            plane = [ToVector(values, 0), ToVector(values, 3), ToVector(values, 6)];
+            plane = [CATIAObjectEx.VectorFromObject(values), CATIAObjectEx.VectorFromObject(values, 3), CATIAObjectEx.VectorFromObject(values, 6)];
             return true;
         }
         catch (Exception)
@@ -82,9 +82,6 @@ public static partial class CatiaHelper
     {
         var values = new object[3];
         get(values);
-        return ToVector(values, 0);
+        return CATIAObjectEx.VectorFromObject(values);
     }
-
-    private static Vector3 ToVector(object[] values, int start) =>
-        new(Convert.ToSingle(values[start]), Convert.ToSingle(values[start + 1]), Convert.ToSingle(values[start + 2]));
 }

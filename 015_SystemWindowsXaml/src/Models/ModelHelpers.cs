@@ -1,5 +1,6 @@
 using System.Diagnostics;
 using System.Numerics;
+using CatiaInterop.Shared;
 
 namespace CATIAHelper
 {
@@ -16,7 +17,7 @@ namespace CATIAHelper
         {
             var coordinates = new double[3];
             point.GetCoordinates(coordinates);
-            return a.IsAlmostSame(new Vector3((float)coordinates[0], (float)coordinates[1], (float)coordinates[2]), tolerance);
+            return a.IsAlmostSame(coordinates.ToVector3f(), tolerance);
         }
 
         /// <summary>Whether point lies on the segment from p to end, within the tolerance.</summary>
@@ -32,7 +33,7 @@ namespace CATIAHelper
         /// <summary>The segment shrunk to p: point within the tolerance of p.</summary>
         public static bool IsInLine_s(this Vector3 p, Vector3 point, double tolerance) => p.IsInLine_s(point, tolerance, p);
 
-        public static Vector3 Normalized_s(this Vector3 v) => v == Vector3.Zero ? v : Vector3.Normalize(v);
+        public static Vector3 Normalized_s(this Vector3 v) => CatiaInterop.Shared.Service.Vector.Normalize(v);
 
         public static double Distance2point(this Vector3 a, Vector3 b) => Vector3.Distance(a, b);
 

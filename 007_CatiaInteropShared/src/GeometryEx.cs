@@ -1,7 +1,8 @@
 namespace CatiaInterop.Shared;
 
-using System;
 using System.Numerics;
+using AfrCommandHelper.Utils;
+using DataFormatFunHubLib;
 using INFITF;
 using ProductStructureTypeLib;
 
@@ -36,10 +37,7 @@ public static class GeometryEx
         // the root product's parent is its document, which ends the walk.
         while (product != null && (object)product.Parent is Products siblings)
         {
-            var c = new object[12];
-            product.Position.GetComponents(c);
-            var d = Array.ConvertAll(c, Convert.ToSingle);
-            matrix *= new Matrix4x4(d[0], d[1], d[2], 0, d[3], d[4], d[5], 0, d[6], d[7], d[8], 0, d[9], d[10], d[11], 1);
+            matrix *= FunctionHubHelper.GetMatrixByVectors(product.Position.GetValue());
             product = (object)siblings.Parent as Product;
         }
 

@@ -60,33 +60,10 @@ namespace DataFormatFunHubLib
             return text;
         }
 
-        /// <summary>The 12 placement values of a position (the three axes, then the origin).</summary>
-        public static double[] GetValue(this ProductStructureTypeLib.Position position)
-        {
-            var components = new object[12];
-            position.GetComponents(components);
-            return Array.ConvertAll(components, Convert.ToDouble);
-        }
-
         extension(object parameter)
         {
             /// <summary>The value of a string parameter, or "" when it is none.</summary>
             public string StringValueSilently => (parameter as KnowledgewareTypeLib.StrParam)?.Value ?? "";
         }
-    }
-}
-
-namespace AfrCommandHelper.Utils
-{
-    public static class FunctionHubHelper
-    {
-        /// <summary>
-        /// The placement matrix of a CATIA position (12 values: the three axes, then the origin).
-        /// </summary>
-        public static Matrix4x4 GetMatrixByVectors(double[] position) => new(
-            (float)position[0], (float)position[1], (float)position[2], 0,
-            (float)position[3], (float)position[4], (float)position[5], 0,
-            (float)position[6], (float)position[7], (float)position[8], 0,
-            (float)position[9], (float)position[10], (float)position[11], 1);
     }
 }

@@ -4,7 +4,7 @@ namespace MECMOD;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using CatiaInterop.Shared;
+using CatiaInterop.Shared.Helpers;
 using DRAFTINGITF;
 using INFITF;
 using ProductStructureTypeLib;
@@ -17,12 +17,7 @@ public static partial class CatiaHelper
     /// </summary>
     public static IEnumerable<string> GetActiveProductFiles()
     {
-        var root = CatiaApp.Application?.ActiveDocument switch
-        {
-            ProductDocument d => d.Product,
-            PartDocument d => d.Product,
-            _ => null,
-        };
+        var root = ActiveDocument?.Product;
         if (root == null) return [];
         var files = new List<string>();
         Collect(root, files);

@@ -35,6 +35,6 @@ public class ProviderContainer
     {
         var services = Global.CurrentServiceProvider;
         if (services == null) return Activator.CreateInstance(type);
-        return services.GetService(type) ?? ActivatorUtilities.CreateInstance(services, type);
+        return ActivatorUtilities.GetServiceOrCreateInstance(services, type);
     }
 }

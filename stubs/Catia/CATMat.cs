@@ -34,5 +34,4 @@ public interface MaterialManager : AnyObject
     void ApplyMaterialOnPart(MECMOD.Part iPart, Material iMaterial, int iLinkMode);
     void ApplyMaterialOnBody(MECMOD.Body iBody, Material iMaterial, int iLinkMode);
     void GetMaterialOnPart(MECMOD.Part iPart, out Material oMaterial);
-    void GetMaterialOnBody(MECMOD.Body iBody, out Material oMaterial);
 }

@@ -28,8 +28,6 @@ public interface DrawingSheet : AnyObject
     DrawingViews Views { get; }
     double Scale { get; set; }
     CatSheetProjectionMethod ProjectionMethod { get; set; }
-    double GetPaperWidth();
-    double GetPaperHeight();
     void SetPaperWidth(double iPaperWidth);
     void SetPaperHeight(double iPaperHeight);
     void Activate();
@@ -84,12 +82,9 @@ public interface DrawingTables : Collection
 
 public interface DrawingTable : AnyObject
 {
-    int NumberOfRows { get; }
-    int NumberOfColumns { get; }
     void SetCellString(int iRow, int iCol, string iString);
     string GetCellString(int iRow, int iCol);
     void SetColumnSize(int iCol, double iSize);
-    void SetRowSize(int iRow, double iSize);
 }
 
 /// <summary>The 2D components (details such as frames and title blocks) placed in a view.</summary>

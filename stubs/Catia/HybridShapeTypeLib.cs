@@ -11,7 +11,6 @@ public interface HybridShapeFactory : Factory
 {
     HybridShapePointCoord AddNewPointCoord(double iX, double iY, double iZ);
     HybridShapeLinePtPt AddNewLinePtPt(Reference iPtOrigine, Reference iPtExtremity);
-    HybridShapeDirection AddNewDirectionByCoord(double iX, double iY, double iZ);
     HybridShapePointOnCurve AddNewPointOnCurveFromDistance(Reference iCurve, double iLongitude, bool iOrientation);
     HybridShapePlane3Points AddNewPlane3Points(Reference iPoint1, Reference iPoint2, Reference iPoint3);
 }
@@ -23,11 +22,7 @@ public interface HybridShapePointCoord : Point
     Length Z { get; }
 }
 
-public interface HybridShapeLinePtPt : Line
-{
-    Reference PtOrigine { get; set; }
-    Reference PtExtremity { get; set; }
-}
+public interface HybridShapeLinePtPt : Line;
 
 public interface HybridShapeDirection : HybridShape
 {

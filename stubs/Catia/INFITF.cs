@@ -62,7 +62,6 @@ public interface Document : AnyObject
 {
     string FullName { get; }
     string Path { get; }
-    bool Saved { get; }
     bool ReadOnly { get; }
     Selection Selection { get; }
     void Activate();
@@ -140,7 +139,6 @@ public interface Viewpoint3D : AnyObject
     void GetOrigin(ref object[] oOrigin);
     void GetSightDirection(ref object[] oSight);
     void GetUpDirection(ref object[] oUp);
-    void PutOrigin(object[] iOrigin);
     void PutSightDirection(object[] iSight);
     void PutUpDirection(object[] iUp);
 }
@@ -148,7 +146,6 @@ public interface Viewpoint3D : AnyObject
 public interface Selection : AnyObject
 {
     int Count { get; }
-    int Count2 { get; }
     VisPropertySet VisProperties { get; }
     void Add(AnyObject iObject);
     void Clear();

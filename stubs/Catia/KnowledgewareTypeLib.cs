@@ -8,16 +8,11 @@ public interface Parameters : Collection
 {
     Parameter Item(object iIndex);
     StrParam CreateString(string iName, string iValue);
-    RealParam CreateReal(string iName, double iValue);
-    IntParam CreateInteger(string iName, int iValue);
-    BoolParam CreateBoolean(string iName, bool iValue);
-    Dimension CreateDimension(string iName, string iMagnitude, double iValue);
     void Remove(object iIndex);
 }
 
 public interface Parameter : AnyObject
 {
-    string Comment { get; set; }
     bool Hidden { get; set; }
     void ValuateFromString(string iValue);
     string ValueAsString();
@@ -36,13 +31,3 @@ public interface RealParam : Parameter
 public interface Dimension : RealParam { }
 
 public interface Length : Dimension { }
-
-public interface IntParam : Parameter
-{
-    int Value { get; set; }
-}
-
-public interface BoolParam : Parameter
-{
-    bool Value { get; set; }
-}

@@ -105,7 +105,6 @@ public interface Face : Boundary { }
 public interface Point : HybridShape
 {
     void GetCoordinates(Array oCoordinates);
-    void SetCoordinates(Array iCoordinates);
 }
 
 public interface Line : HybridShape { }
@@ -152,7 +151,6 @@ public interface Spline2D : AnyObject { }
 public interface Point2D : AnyObject
 {
     void GetCoordinates(Array oCoordinates);
-    void SetData(double iX, double iY);
 }
 
 public interface Line2D : AnyObject

@@ -162,11 +162,6 @@ namespace CatiaAider.Modules.TextSketchModule.Service
         }
 
         /// <summary>
-        /// Passed by ref so the callee can swap in a new list. Other references to the old list do
-        /// not see that change.
-        /// </summary>
-        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-        /// <summary>
         /// Flips the elements from y down to y up, moves them up by offset and drops duplicates.
         /// </summary>
         private static List<IGeomElement> Finalize(List<IGeomElement> elements, double offset)
@@ -208,6 +203,11 @@ namespace CatiaAider.Modules.TextSketchModule.Service
             }
         }
 
+        /// <summary>
+        /// Passed by ref so the callee can swap in a new list. Other references to the old list do
+        /// not see that change.
+        /// </summary>
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         static void RemoveDuplicates(ref List<IGeomElement> a)
         {
             // Keeps the first of elements that match, and drops elements that have shrunk to a point.

@@ -33,7 +33,6 @@ public abstract class StandInDocument : StandInObject, Document
 
     public string FullName { get; private set; }
     public string Path => System.IO.Path.GetDirectoryName(FullName) ?? "";
-    public bool Saved { get; set; } = true;
     public bool ReadOnly { get; set; }
     public StandInSelection Selection { get; }
     Selection Document.Selection => Selection;
@@ -71,7 +70,6 @@ public abstract class StandInDocument : StandInObject, Document
         if (!System.IO.Path.IsPathRooted(iFileName)) throw new COMException($"Cannot save to '{iFileName}'.");
         File.WriteAllText(iFileName, $"CATIA stand-in document {Name}");
         SetFullName(iFileName);
-        Saved = true;
     }
 
     public Workbench GetWorkbench(string iWorkbenchName) => iWorkbenchName == "SPAWorkbench"

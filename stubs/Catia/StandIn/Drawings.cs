@@ -24,8 +24,6 @@ public class StandInDrawingSheet : StandInObject, DrawingSheet
     public CatSheetProjectionMethod ProjectionMethod { get; set; }
     public double PaperWidth { get; set; } = 297;
     public double PaperHeight { get; set; } = 210;
-    public double GetPaperWidth() => PaperWidth;
-    public double GetPaperHeight() => PaperHeight;
     public void SetPaperWidth(double iPaperWidth) => PaperWidth = iPaperWidth;
     public void SetPaperHeight(double iPaperHeight) => PaperHeight = iPaperHeight;
     public void Activate() => ((StandInDrawingSheets)Owner).Active = this;
@@ -114,12 +112,9 @@ public class StandInDrawingTable : StandInObject, DrawingTable
     public double[] RowSizes { get; }
     public double[] ColumnSizes { get; }
     public Dictionary<(int Row, int Column), string> Cells { get; } = new();
-    public int NumberOfRows => RowSizes.Length;
-    public int NumberOfColumns => ColumnSizes.Length;
     public void SetCellString(int iRow, int iCol, string iString) => Cells[(iRow, iCol)] = iString;
     public string GetCellString(int iRow, int iCol) => Cells.GetValueOrDefault((iRow, iCol), "");
     public void SetColumnSize(int iCol, double iSize) => ColumnSizes[iCol - 1] = iSize;
-    public void SetRowSize(int iRow, double iSize) => RowSizes[iRow - 1] = iSize;
 }
 
 public class StandInDrawingComponents(StandInDrawingView owner) : StandInCollection<DrawingComponent>(owner, "Components"), DrawingComponents

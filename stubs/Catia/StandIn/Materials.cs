@@ -36,5 +36,4 @@ public class StandInMaterialManager : StandInObject, MaterialManager
     public void ApplyMaterialOnPart(Part iPart, Material iMaterial, int iLinkMode) => Applied[iPart] = iMaterial;
     public void ApplyMaterialOnBody(Body iBody, Material iMaterial, int iLinkMode) => Applied[iBody] = iMaterial;
     public void GetMaterialOnPart(Part iPart, out Material oMaterial) => Applied.TryGetValue(iPart, out oMaterial);
-    public void GetMaterialOnBody(Body iBody, out Material oMaterial) => Applied.TryGetValue(iBody, out oMaterial);
 }

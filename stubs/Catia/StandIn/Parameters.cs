@@ -10,13 +10,6 @@ using KnowledgewareTypeLib;
 public class StandInParameters(object owner, string name) : StandInCollection<Parameter>(owner, name), Parameters
 {
     public StrParam CreateString(string iName, string iValue) => Add(new StandInStrParam(iName) { Value = iValue });
-    public RealParam CreateReal(string iName, double iValue) => Add(new StandInRealParam(iName) { Value = iValue });
-    public IntParam CreateInteger(string iName, int iValue) => Add(new StandInIntParam(iName) { Value = iValue });
-    public BoolParam CreateBoolean(string iName, bool iValue) => Add(new StandInBoolParam(iName) { Value = iValue });
-
-    /// <summary>Magnitude "LENGTH" makes a Length (mm); "ANGLE" (deg), "MASS" (kg) and others a plain Dimension.</summary>
-    public Dimension CreateDimension(string iName, string iMagnitude, double iValue) =>
-        Add(iMagnitude == "LENGTH" ? new StandInLength(iName, iValue) : new StandInDimension(iName, iMagnitude, iValue));
 
     /// <summary>A parameter is found by its full name or by its last segment ("Part1\Length.1" by "Length.1").</summary>
     protected override bool Matches(AnyObject item, string name) => item.Name == name || item.Name.EndsWith("\\" + name);
@@ -26,7 +19,6 @@ public class StandInParameters(object owner, string name) : StandInCollection<Pa
 
 public abstract class StandInParameter(string name) : StandInObject(name), Parameter
 {
-    public string Comment { get; set; } = "";
     public bool Hidden { get; set; }
     public abstract void ValuateFromString(string iValue);
     public abstract string ValueAsString();
@@ -73,17 +65,3 @@ public class StandInDimension : StandInRealParam, Dimension
 }
 
 public class StandInLength(string name, double value) : StandInDimension(name, "LENGTH", value), Length;
-
-public class StandInIntParam(string name) : StandInParameter(name), IntParam
-{
-    public int Value { get; set; }
-    public override void ValuateFromString(string iValue) => Value = (int)ParseNumber(iValue);
-    public override string ValueAsString() => Value.ToString(CultureInfo.InvariantCulture);
-}
-
-public class StandInBoolParam(string name) : StandInParameter(name), BoolParam
-{
-    public bool Value { get; set; }
-    public override void ValuateFromString(string iValue) => Value = bool.Parse(iValue);
-    public override string ValueAsString() => Value ? "true" : "false";
-}

@@ -179,12 +179,11 @@ public class StandInCircle2D() : StandInObject("Circle"), Circle2D
 
 public class StandInPoint2D(double x, double y) : StandInObject("Point"), Point2D
 {
-    public double X { get; private set; } = x;
-    public double Y { get; private set; } = y;
+    public double X { get; } = x;
+    public double Y { get; } = y;
 
     public void GetCoordinates(Array oCoordinates) => StandInViewpoint3D.Fill([X, Y], oCoordinates);
 
-    public void SetData(double iX, double iY) => (X, Y) = (iX, iY);
 }
 
 public class StandInControlPoint2D(double x, double y) : StandInPoint2D(x, y), ControlPoint2D;
@@ -279,8 +278,6 @@ public class StandInHybridShapeFactory : StandInObject, HybridShapeFactory
     public HybridShapeLinePtPt AddNewLinePtPt(Reference iPtOrigine, Reference iPtExtremity) =>
         Made(new StandInLinePtPt { PtOrigine = iPtOrigine, PtExtremity = iPtExtremity });
 
-    public HybridShapeDirection AddNewDirectionByCoord(double iX, double iY, double iZ) => Made(new StandInDirection(iX, iY, iZ));
-
     /// <summary>
     /// Answers where the point at a distance along a curve lies (x, y, z); the stand-in has no curve geometry of its
     /// own. Without it a point on a curve cannot be made.
@@ -339,11 +336,6 @@ public class StandInPoint(string name = "Point") : StandInObject(name), Point
     public double[] Coordinates { get; set; } = [0, 0, 0];
 
     public virtual void GetCoordinates(Array oCoordinates) => StandInViewpoint3D.Fill(Coordinates, oCoordinates);
-
-    public virtual void SetCoordinates(Array iCoordinates)
-    {
-        for (var i = 0; i < 3; i++) Coordinates[i] = Convert.ToDouble(iCoordinates.GetValue(i));
-    }
 }
 
 public class StandInPointCoord : StandInPoint, HybridShapePointCoord
@@ -360,13 +352,6 @@ public class StandInPointCoord : StandInPoint, HybridShapePointCoord
     public Length Z { get; }
 
     public override void GetCoordinates(Array oCoordinates) => StandInViewpoint3D.Fill([X.Value, Y.Value, Z.Value], oCoordinates);
-
-    public override void SetCoordinates(Array iCoordinates)
-    {
-        X.Value = Convert.ToDouble(iCoordinates.GetValue(0));
-        Y.Value = Convert.ToDouble(iCoordinates.GetValue(1));
-        Z.Value = Convert.ToDouble(iCoordinates.GetValue(2));
-    }
 }
 
 /// <summary>A plane through three points, as the factory was asked for it.</summary>
@@ -387,13 +372,6 @@ public class StandInLinePtPt() : StandInObject("Line"), HybridShapeLinePtPt
 {
     public Reference PtOrigine { get; set; }
     public Reference PtExtremity { get; set; }
-}
-
-public class StandInDirection(double x, double y, double z) : StandInObject("Direction"), HybridShapeDirection
-{
-    public double[] Components { get; } = [x, y, z];
-
-    public void GetComponents(Array oComponents) => StandInViewpoint3D.Fill(Components, oComponents);
 }
 
 public class StandInHole(string name = "Hole") : StandInObject(name), PARTITF.Hole

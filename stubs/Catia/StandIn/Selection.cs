@@ -21,7 +21,6 @@ public class StandInSelection : StandInObject, Selection
     public Func<string, IEnumerable<AnyObject>> SearchResolver { get; set; }
 
     public int Count => Elements.Count;
-    public int Count2 => Elements.Count;
     public VisPropertySet VisProperties => new StandInVisPropertySet(this);
 
     public void Add(AnyObject iObject) => Add(iObject, iObject as Product);

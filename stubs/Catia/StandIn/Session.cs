@@ -171,7 +171,6 @@ public class StandInViewpoint3D : StandInObject, Viewpoint3D
     public void GetOrigin(ref object[] oOrigin) => Fill(Origin, oOrigin);
     public void GetSightDirection(ref object[] oSight) => Fill(Sight, oSight);
     public void GetUpDirection(ref object[] oUp) => Fill(Up, oUp);
-    public void PutOrigin(object[] iOrigin) => Origin = ToDoubles(iOrigin);
     public void PutSightDirection(object[] iSight) => Sight = ToDoubles(iSight);
     public void PutUpDirection(object[] iUp) => Up = ToDoubles(iUp);
 

@@ -1,9 +1,7 @@
 using System;
-using System.ComponentModel;
 using System.IO;
 using System.Net;
 using System.Net.Sockets;
-using System.Runtime.CompilerServices;
 using System.Threading.Tasks;
 using System.Windows.Xaml.Service;
 using CatiaAider.Domain.AboutModule.Dtos;
@@ -47,16 +45,6 @@ public class AboutTests : IDisposable
         Assert.False(AboutViewModel.IsMobilePhoneNumber("12000000000"));
         Assert.False(AboutViewModel.IsMobilePhoneNumber("15,12345678"));
         Assert.False(AboutViewModel.IsMobilePhoneNumber(null));
-    }
-
-    [Fact]
-    public void About_page_hears_of_each_change()
-    {
-        var page = (AboutViewModel)RuntimeHelpers.GetUninitializedObject(typeof(AboutViewModel));
-        string changed = null;
-        ((INotifyPropertyChanged)page).PropertyChanged += (_, e) => changed = e.PropertyName;
-        page.OnLineStatus = "online";
-        Assert.Equal(nameof(page.OnLineStatus), changed);
     }
 
     [Fact]

@@ -22,11 +22,7 @@ public interface HybridShapePointCoord : Point
     Length Z { get; }
 }
 
-public interface HybridShapeLinePtPt : Line
-{
-    Reference PtOrigine { get; set; }
-    Reference PtExtremity { get; set; }
-}
+public interface HybridShapeLinePtPt : Line;
 
 public interface HybridShapeDirection : HybridShape
 {

@@ -41,7 +41,7 @@ namespace Prism.Events
         }
     }
 
-    public class SubscriptionToken : IDisposable
+    public class SubscriptionToken
     {
         private Action<SubscriptionToken> _unsubscribe;
 
@@ -52,8 +52,6 @@ namespace Prism.Events
             _unsubscribe?.Invoke(this);
             _unsubscribe = null;
         }
-
-        public void Dispose() => Unsubscribe();
     }
 
     public abstract class EventBase
@@ -93,11 +91,6 @@ namespace Prism.Events
         public void Unsubscribe(SubscriptionToken token)
         {
             lock (_subscriptions) _subscriptions.RemoveAll(s => s.Token == token);
-        }
-
-        public bool Contains(SubscriptionToken token)
-        {
-            lock (_subscriptions) return _subscriptions.Exists(s => s.Token == token);
         }
     }
 

@@ -3,7 +3,6 @@
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
-using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Controls;
 using Prism.Ioc;
@@ -13,8 +12,6 @@ namespace Prism.Regions
 {
     public interface IRegion
     {
-        string Name { get; }
-
         void RequestNavigate(string target);
     }
 
@@ -23,8 +20,6 @@ namespace Prism.Regions
         IDictionary<string, IRegion> Regions { get; }
 
         void RequestNavigate(string regionName, string target);
-
-        Task RequestNavigateAsync(string regionName, string target);
     }
 
     public class RegionManager : IRegionManager
@@ -38,12 +33,6 @@ namespace Prism.Regions
         public IDictionary<string, IRegion> Regions => AllRegions;
 
         public void RequestNavigate(string regionName, string target) => Regions[regionName].RequestNavigate(target);
-
-        public Task RequestNavigateAsync(string regionName, string target)
-        {
-            RequestNavigate(regionName, target);
-            return Task.CompletedTask;
-        }
 
         public static readonly DependencyProperty RegionNameProperty = DependencyProperty.RegisterAttached(
             "RegionName", typeof(string), typeof(RegionManager),
@@ -60,8 +49,6 @@ namespace Prism.Regions
         private sealed class ContentControlRegion(string name, ContentControl host) : IRegion
         {
             private readonly Dictionary<string, object> _views = new();
-
-            public string Name => name;
 
             public void RequestNavigate(string target) => host.Dispatcher.Invoke(() =>
             {

@@ -21,7 +21,6 @@ public class BoltInsertTests
         public readonly List<(string Region, string View)> Navigated = new();
         public IDictionary<string, IRegion> Regions { get; } = new Dictionary<string, IRegion>();
         public void RequestNavigate(string regionName, string target) => Navigated.Add((regionName, target));
-        public Task RequestNavigateAsync(string regionName, string target) => Task.CompletedTask;
     }
 
     [Fact]

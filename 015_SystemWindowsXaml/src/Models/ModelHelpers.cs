@@ -1,5 +1,6 @@
 using System.Diagnostics;
 using System.Numerics;
+using CatiaInterop.Shared;
 
 namespace CATIAHelper
 {
@@ -16,7 +17,7 @@ namespace CATIAHelper
         {
             var coordinates = new double[3];
             point.GetCoordinates(coordinates);
-            return a.IsAlmostSame(new Vector3((float)coordinates[0], (float)coordinates[1], (float)coordinates[2]), tolerance);
+            return a.IsAlmostSame(coordinates.ToVector3f(), tolerance);
         }
 
         /// <summary>Whether point lies on the segment from p to end, within the tolerance.</summary>
@@ -32,7 +33,7 @@ namespace CATIAHelper
         /// <summary>The segment shrunk to p: point within the tolerance of p.</summary>
         public static bool IsInLine_s(this Vector3 p, Vector3 point, double tolerance) => p.IsInLine_s(point, tolerance, p);
 
-        public static Vector3 Normalized_s(this Vector3 v) => v == Vector3.Zero ? v : Vector3.Normalize(v);
+        public static Vector3 Normalized_s(this Vector3 v) => CatiaInterop.Shared.Service.Vector.Normalize(v);
 
         public static double Distance2point(this Vector3 a, Vector3 b) => Vector3.Distance(a, b);
 
@@ -59,33 +60,10 @@ namespace DataFormatFunHubLib
             return text;
         }
 
-        /// <summary>The 12 placement values of a position (the three axes, then the origin).</summary>
-        public static double[] GetValue(this ProductStructureTypeLib.Position position)
-        {
-            var components = new object[12];
-            position.GetComponents(components);
-            return Array.ConvertAll(components, Convert.ToDouble);
-        }
-
         extension(object parameter)
         {
             /// <summary>The value of a string parameter, or "" when it is none.</summary>
             public string StringValueSilently => (parameter as KnowledgewareTypeLib.StrParam)?.Value ?? "";
         }
-    }
-}
-
-namespace AfrCommandHelper.Utils
-{
-    public static class FunctionHubHelper
-    {
-        /// <summary>
-        /// The placement matrix of a CATIA position (12 values: the three axes, then the origin).
-        /// </summary>
-        public static Matrix4x4 GetMatrixByVectors(double[] position) => new(
-            (float)position[0], (float)position[1], (float)position[2], 0,
-            (float)position[3], (float)position[4], (float)position[5], 0,
-            (float)position[6], (float)position[7], (float)position[8], 0,
-            (float)position[9], (float)position[10], (float)position[11], 1);
     }
 }

@@ -1,13 +1,7 @@
 using System;
-using System.Diagnostics;
 using System.IO;
-using System.Net;
-using System.Net.Sockets;
-using System.Threading;
 using System.Threading.Tasks;
-using System.Windows.Xaml.ProgramConfig;
 using CatiaAider.Modules.ModelingHelpModule.ViewModels;
-using CatiaAider.Servers;
 using CatiaAider.Shared;
 using CatiaStandIn;
 using CatiaInterop.Shared.Connection;
@@ -17,32 +11,11 @@ namespace CatiaAider.Tests.ModelingHelp;
 
 // The plan-design options: kept in the user's settings (config API stand-in) under their own names.
 [Collection("Servers")]
-public sealed class PlanDesignOptionsTests : IDisposable
+public sealed class PlanDesignOptionsTests : ServerStandInTests
 {
-    private readonly ServerStandIn _server;
-
     public PlanDesignOptionsTests()
     {
-        var probe = new TcpListener(IPAddress.Loopback, 0);
-        probe.Start();
-        int port = ((IPEndPoint)probe.LocalEndpoint).Port;
-        probe.Stop();
-        _server = new ServerStandIn(port);
         WpfStaticConstants.MY_CONFIG_API_URL = _server.BaseUrl + "/api/MyConfig";
-    }
-
-    public void Dispose() => _server.Dispose();
-
-    private static AppConfig Loaded()
-    {
-        var config = new AppConfig();
-        var watch = Stopwatch.StartNew();
-        while (!config.IsAlready)
-        {
-            Assert.True(watch.Elapsed < TimeSpan.FromSeconds(10), "settings never loaded");
-            Thread.Sleep(20);
-        }
-        return config;
     }
 
     [Fact]

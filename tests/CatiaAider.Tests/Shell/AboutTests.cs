@@ -1,14 +1,11 @@
 using System;
 using System.IO;
-using System.Net;
-using System.Net.Sockets;
 using System.Threading.Tasks;
 using System.Windows.Xaml.Service;
 using CatiaAider.Domain.AboutModule.Dtos;
 using CatiaAider.Modules.AboutModule.ViewModels;
 using CatiaAider.Modules.Infrastructure.Schedule;
 using CatiaAider.Modules.Infrastructure.Schedule.Dto;
-using CatiaAider.Servers;
 using CatiaAider.Shared;
 using Newtonsoft.Json;
 using Xunit;
@@ -17,24 +14,17 @@ namespace CatiaAider.Tests.Shell;
 
 /// <summary>The About page's account and licence requests, against the refusing server stand-in.</summary>
 [Collection("Servers")]
-public class AboutTests : IDisposable
+public class AboutTests : ServerStandInTests
 {
-    private readonly ServerStandIn _server;
-
     public AboutTests()
     {
-        var probe = new TcpListener(IPAddress.Loopback, 0);
-        probe.Start();
-        int port = ((IPEndPoint)probe.LocalEndpoint).Port;
-        probe.Stop();
-        _server = new ServerStandIn(port);
         WpfStaticConstants.AUTHORIZE_API_URL = _server.BaseUrl + "/api/Authorize";
         File.Delete(SchedulerService.ConfigPath);
     }
 
-    public void Dispose()
+    public override void Dispose()
     {
-        _server.Dispose();
+        base.Dispose();
         File.Delete(SchedulerService.ConfigPath);
     }
 

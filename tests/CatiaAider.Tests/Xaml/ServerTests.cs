@@ -1,54 +1,25 @@
 using System;
 using System.Collections.Generic;
-using System.Diagnostics;
 using System.IO;
 using System.Linq;
-using System.Net;
-using System.Net.Sockets;
 using System.Threading;
 using System.Threading.Tasks;
 using System.Windows.Xaml.Authorize;
-using System.Windows.Xaml.ProgramConfig;
 using System.Windows.Xaml.Service;
 using CatiaAider.Domain.Dtos;
-using CatiaAider.Servers;
 using CatiaAider.Shared;
 using Xunit;
 
 namespace CatiaAider.Tests.Xaml;
 
-/// <summary>
-/// The jobs that talk to the outside servers, against their stand-ins on this machine. The server
-/// addresses are process-wide settings, so every test class that sets them joins this collection.
-/// </summary>
+/// <summary>The jobs that talk to the outside servers, against their stand-ins on this machine.</summary>
 [Collection("Servers")]
-public class ServerTests : IDisposable
+public class ServerTests : ServerStandInTests
 {
-    private readonly ServerStandIn _server;
-
     public ServerTests()
     {
-        var probe = new TcpListener(IPAddress.Loopback, 0);
-        probe.Start();
-        int port = ((IPEndPoint)probe.LocalEndpoint).Port;
-        probe.Stop();
-        _server = new ServerStandIn(port);
         WpfStaticConstants.MY_CONFIG_API_URL = _server.BaseUrl + "/api/MyConfig";
         WpfStaticConstants.AUTHORIZE_API_URL = _server.BaseUrl + "/api/Authorize";
-    }
-
-    public void Dispose() => _server.Dispose();
-
-    private static AppConfig Loaded()
-    {
-        var config = new AppConfig();
-        var watch = Stopwatch.StartNew();
-        while (!config.IsAlready)
-        {
-            Assert.True(watch.Elapsed < TimeSpan.FromSeconds(10), "settings never loaded");
-            Thread.Sleep(20);
-        }
-        return config;
     }
 
     [Fact]

@@ -82,8 +82,7 @@ namespace CatiaAider.Modules.PrdOpModule.Views
             bool nm = KeyRow == null;
             _key = KeyRow ?? SunkKeyModel.Catalog[6];
             double width = ActualWidth > 0 ? ActualWidth : 320, height = ActualHeight > 0 ? ActualHeight : 260;
-            double radius = (_key.DMin + _key.DMax) / 4.0;
-            _scale = Math.Min(width, height) * 0.3 / radius;
+            _scale = Math.Min(width, height) * 0.3 / R;
             _cx = width / 2;
             _cy = height * 0.62;
             RenderSilhouette(nm);

@@ -23,4 +23,6 @@ public interface Measurable : AnyObject
     void GetAxis(Array oAxisVector);
     /// <summary>The radius of a circle, arc or cylinder.</summary>
     double Radius { get; }
+    /// <summary>The perimeter of a surface.</summary>
+    double Perimeter { get; }
 }

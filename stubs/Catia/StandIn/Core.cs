@@ -51,6 +51,7 @@ public class MeasureData
     public double[] Axis { get; set; }
     /// <summary>A circle, arc or cylinder: its radius.</summary>
     public double Radius { get; set; }
+    public double Perimeter { get; set; }
 }
 
 internal interface IStandInCollection

@@ -35,4 +35,5 @@ public class StandInMeasurable(MeasureData data) : StandInObject("Measurable"), 
     public void GetAxis(Array oAxisVector) => StandInViewpoint3D.Fill(data.Axis ?? throw new COMException("Not a revolution surface."), oAxisVector);
 
     public double Radius => data.Radius;
+    public double Perimeter => data.Perimeter;
 }

@@ -45,9 +45,9 @@ public static class ModuleCatalog
     /// Loads the modules as Prism does: RegisterTypes on each, then the container is built, then
     /// OnInitialized on each.
     /// </summary>
-    public static void Load(PrismContainer container, Action build, IEnumerable<Type> modules = null)
+    public static void Load(PrismContainer container, Action build)
     {
-        var loaded = (modules ?? Modules).Select(type => (IModule)Activator.CreateInstance(type)).ToList();
+        var loaded = Modules.Select(type => (IModule)Activator.CreateInstance(type)).ToList();
         loaded.ForEach(module => module.RegisterTypes(container));
         build();
         loaded.ForEach(module => module.OnInitialized(container));

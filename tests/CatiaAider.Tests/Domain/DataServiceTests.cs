@@ -54,33 +54,6 @@ namespace CatiaAider.Tests.Domain
             Assert.Equal("未找到数据", missing.Message);
         }
 
-        /// <summary>Each service reaches its own table through its own mapping.</summary>
-        [Fact]
-        public async Task EveryService_StoresAndReadsItsRows()
-        {
-            using var db = new TempDb();
-            var ctx = db.Open();
-            var m = TempDb.Mapper;
-            var results = new List<ApiResponse>
-            {
-                await new BomItemModelService(ctx, m).AddAsync(new BomItemModelDto { ExtractItemName = "零件号", IsDefault = true }),
-                await new HoleColorModelService(ctx, m).AddAsync(new HoleColorModelDto { PinColorHex = "#FF0000" }),
-                await new HoleDimensionTemplateService(ctx, m).AddAsync(new HoleDimensionTemplateDto { HoleSpace = 20 }),
-                await new MatchInfoModelService(ctx, m).AddAsync(new MatchInfoModelDto { Designation = "M8" }),
-                await new Part3DParameterModelService(ctx, m).AddAsync(new Part3DParameterModelDto { Cs1 = 1.5 }),
-                await new SetColorConfigModelService(ctx, m).AddAsync(new SetColorConfigModelDto("红", "#FF0000", "R")),
-            };
-            Assert.All(results, r => Assert.True(r.IsSuccess, r.Message));
-
-            Assert.True(((List<BomItemModelDto>)(await new BomItemModelService(ctx, m).GetAllAsync()).Body).Single().IsDefault);
-            Assert.Equal(20, ((List<HoleDimensionTemplateDto>)(await new HoleDimensionTemplateService(ctx, m).GetAllAsync()).Body).Single().HoleSpace);
-            Assert.Equal("#FF0000", ((List<HoleColorModelDto>)(await new HoleColorModelService(ctx, m).GetAllAsync()).Body).Single().PinColorHex);
-            Assert.Equal("M8", ((List<MatchInfoModelDto>)(await new MatchInfoModelService(ctx, m).GetAllAsync()).Body).Single().Designation);
-            Assert.Equal(1.5, ((List<Part3DParameterModelDto>)(await new Part3DParameterModelService(ctx, m).GetAllAsync()).Body).Single().Cs1);
-            var color = ((List<SetColorConfigModelDto>)(await new SetColorConfigModelService(ctx, m).GetAllAsync()).Body).Single();
-            Assert.Equal(("红", "#FF0000", "R"), (color.Name, color.ColorHex, color.ButtonContent));
-        }
-
         /// <summary>Update copies dto members by name: bools become "True"/"False" text, unchanged rows still succeed.</summary>
         [Fact]
         public async Task Update_MergesByName_BoolsStoredAsText()

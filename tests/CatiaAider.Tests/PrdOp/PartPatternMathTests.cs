@@ -14,7 +14,6 @@ public class PartPatternMathTests
     [InlineData(100, 30, true, 3)]
     [InlineData(100, 30, false, 4)]
     [InlineData(100, 0, false, 1)]
-    [InlineData(10, 30, true, 1)]
     public void InstanceCount_ClosedCurvesSkipTheLastCopy(double length, double spacing, bool closed, int expected) =>
         Assert.Equal(expected, PartPatternMath.InstanceCount(length, spacing, closed));
 

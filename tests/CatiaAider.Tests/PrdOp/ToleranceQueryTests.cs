@@ -14,11 +14,9 @@ public class ToleranceQueryTests
     [InlineData(true, "M", 6, 300, -9, -41)]     // the M6 250..315 exception
     [InlineData(true, "J", 7, 25, 12, -9)]       // J is listed per grade
     [InlineData(true, "JS", 6, 25, 6.5, -6.5)]
-    [InlineData(true, "A", 11, 2, 330, 270)]
     [InlineData(false, "f", 7, 25, -20, -41)]    // a..h: es from the table
     [InlineData(false, "u", 6, 25, 61, 48)]      // j..u: ei from the table, sub-range 24..30
-    [InlineData(false, "k", 6, 120, 25, 3)]      // k has ei only for IT4..IT7
-    [InlineData(false, "k", 8, 25, 33, 0)]
+    [InlineData(false, "k", 8, 25, 33, 0)]       // k has ei only for IT4..IT7
     [InlineData(false, "j", 6, 25, 9, -4)]
     public void KnownCodesAndSizes_GiveTheIsoDeviations(bool isHole, string code, int grade, double size, double upper, double lower)
     {

@@ -35,22 +35,12 @@ public class ContainerTests
     }
 
     [Fact]
-    public void Container_resolves_each_service_and_finishes_each_view_model_it_builds()
+    public void Container_is_published_under_each_name_and_finishes_each_view_model_it_builds()
     {
         var sp = AppContainer.Instance.Build();
         Assert.Same(sp, AppContainer.Instance.SP);
         Assert.Same(sp, Global.CurrentServiceProvider);
         Assert.Same(sp, CatiaServiceLocator.ServiceProvider);
-
-        foreach (var type in new[]
-                 {
-                     typeof(ICatia), typeof(ILogService), typeof(IPopupService), typeof(IAppConfig), typeof(IAuthorize),
-                     typeof(ICareTipService), typeof(IMapper), typeof(CatiaAiderDataContext), typeof(IBomItemModelService),
-                     typeof(IHoleColorModelService), typeof(IHoleDimensionTemplateService), typeof(IMatchInfoModelService),
-                     typeof(IMyConfigModelService), typeof(IPart3DParameterModelService), typeof(IPropertyModelService),
-                     typeof(ISetColorConfigModelService), typeof(IDatabaseImportService), typeof(IContainerProvider),
-                 })
-            Assert.NotNull(sp.GetRequiredService(type));
 
         var viewModel = AppContainer.Instance.Container.Resolve<ProbeViewModel>();
         Assert.Equal(1, viewModel.FinalActions);

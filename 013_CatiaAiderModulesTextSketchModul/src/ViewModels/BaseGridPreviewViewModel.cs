@@ -33,7 +33,7 @@ namespace CatiaAider.Modules.TextSketchModule.ViewModels
         private double _lastViewportWidth;
         private double _lastViewportHeight;
         /// <summary>
-        /// Set once from the candidate count. CanCreate and IsFailure read it and never raise
+        /// Set once from the plan's success. CanCreate and IsFailure read it and never raise
         /// change notifications.
         /// </summary>
         private bool _createEnabled;
@@ -68,12 +68,12 @@ namespace CatiaAider.Modules.TextSketchModule.ViewModels
             _visuals = new ObservableCollection<BaseGridPreviewVisual>();
             _candidates = new ObservableCollection<BaseGridPreviewCandidateItem>();
             _viewport = new BaseGridPreviewViewport();
-            // Frame text, summary, create state and pending message depend only on the candidate
-            // count and are never recomputed.
+            // Frame text, summary and pending message depend only on the candidate count, the
+            // create state on the plan's success; none is recomputed.
             _frameText = BuildFrameText(result.Candidates.Count);
             _summary = BuildSummary(result.Candidates.Count);
             _scaleText = string.Empty;
-            _createEnabled = result.Candidates.Count > 0;
+            _createEnabled = result.Success;
             // Text gets no args here, so the message is returned as written without formatting.
             _pendingMessage = result.Candidates.Count == 0 ? Text(".Pending", "方案生成完成后，才能选择版本并创建图纸。", "Preview plan first, then create sheet.") : string.Empty;
 

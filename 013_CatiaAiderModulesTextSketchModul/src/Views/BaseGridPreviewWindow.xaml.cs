@@ -15,8 +15,8 @@ namespace CatiaAider.Modules.TextSketchModule.Views
 #pragma warning disable IDE0060
         private void OnPrimaryClick(object sender, RoutedEventArgs e)
         {
-            // Closes as accepted only when CanCreate is true, so a true result means at least one
-            // candidate existed.
+            // Closes as accepted only when CanCreate is true, so a true result means the plan
+            // succeeded.
             if (ViewModel is null || !ViewModel.CanCreate)
                 return;
 

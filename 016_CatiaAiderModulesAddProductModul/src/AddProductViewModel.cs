@@ -39,11 +39,11 @@ public class AddProductViewModel : MyBindableBase
 		var father = SelectedProduct();
 		var head = IsWithFatherProductName ? FatherPartNumber(father, DeleteCharNumber_AddProduct_RapidAddProduct) + LinkChar_AddProduct_RapidAddProduct : "";
 		int count = Number(ProductCount_AddProduct_RapidAddProduct), start = Number(InitialIndex_AddProduct_RapidAddProduct);
+		int parts = IsAddPartInEachProduct ? Number(PartCountInSubPrd_AddProduct_RapidAddProduct) : 0,
+			subStart = IsAddPartInEachProduct ? Number(InitialIndexSubPart_AddProduct_RapidAddProduct) : 0;
 		for (int i = 0; i < count; i++)
 		{
 			var product = father.Products.AddNewComponent("Product", head + Prefix_AddProduct_RapidAddProduct + (start + i) + Suffix_AddProduct_RapidAddProduct);
-			if (!IsAddPartInEachProduct) continue;
-			int parts = Number(PartCountInSubPrd_AddProduct_RapidAddProduct), subStart = Number(InitialIndexSubPart_AddProduct_RapidAddProduct);
 			for (int j = 0; j < parts; j++)
 				product.Products.AddNewComponent("Part", product.PartNumber + LinkChar_AddProduct_RapidAddProduct + (subStart + j) + SuffixSubPart_AddProduct_RapidAddProduct);
 		}

@@ -47,6 +47,20 @@ public class AddProductViewModelTests
     }
 
     [Fact]
+    public void AddProduct_WithPartsInEachOn_AndNoPartCount_AddsNothing()
+    {
+        _vm.DeleteCharNumber_AddProduct_RapidAddProduct = "0";
+        _vm.ProductCount_AddProduct_RapidAddProduct = "2";
+        _vm.InitialIndex_AddProduct_RapidAddProduct = "1";
+        _vm.InitialIndexSubPart_AddProduct_RapidAddProduct = "1";
+
+        // The error goes to the popup (or escapes where no popup service is registered).
+        Record.Exception(() => _vm.AddProductCommand.Execute());
+
+        Assert.Empty(PartNumbers(_root));
+    }
+
+    [Fact]
     public void AddPart_GoesUnderTheSelectedProduct_WithoutFatherName()
     {
         var selected = _root.Products.AddNewProduct("Sub");

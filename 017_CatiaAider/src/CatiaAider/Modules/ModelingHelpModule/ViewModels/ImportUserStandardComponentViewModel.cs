@@ -105,53 +105,47 @@ namespace CatiaAider.Modules.ModelingHelpModule.ViewModels
         public bool IsBreakMatchedProductNodeOnly { get; set; } = true;
         /// <summary>
         /// Copies the dictionary keys, in enumeration order, into ParameterName1 through
-        /// ParameterName8. Any exception is swallowed, so a failure leaves some names updated and
-        /// others not.
+        /// ParameterName8; the slots past the last key are cleared. Any exception is swallowed, so a
+        /// failure leaves some names updated and others not.
         /// </summary>
         void UpdateParameterNames()
         {
             try
             {
-                // Names are assigned only when the dictionary holds at least eight entries. With
-                // fewer, every ParameterName keeps its previous value, including names from an
-                // earlier component.
-                if (UserPartParametersDictionary.Count >= 8)
+                int i = 1;
+                foreach (var key in UserPartParametersDictionary.Keys.Concat(new string[8]))
                 {
-                    int i = 1;
-                    foreach (var vp in UserPartParametersDictionary)
+                    switch (i)
                     {
-                        switch (i)
-                        {
-                            case 1:
-                                ParameterName1 = vp.Key;
-                                break;
-                            case 2:
-                                ParameterName2 = vp.Key;
-                                break;
-                            case 3:
-                                ParameterName3 = vp.Key;
-                                break;
-                            case 4:
-                                ParameterName4 = vp.Key;
-                                break;
-                            case 5:
-                                ParameterName5 = vp.Key;
-                                break;
-                            case 6:
-                                ParameterName6 = vp.Key;
-                                break;
-                            case 7:
-                                ParameterName7 = vp.Key;
-                                break;
-                            case 8:
-                                ParameterName8 = vp.Key;
-                                break;
-                            // Entries after the eighth have no name slot and are ignored.
-                            default:
-                                break;
-                        }
-                        i++;
+                        case 1:
+                            ParameterName1 = key;
+                            break;
+                        case 2:
+                            ParameterName2 = key;
+                            break;
+                        case 3:
+                            ParameterName3 = key;
+                            break;
+                        case 4:
+                            ParameterName4 = key;
+                            break;
+                        case 5:
+                            ParameterName5 = key;
+                            break;
+                        case 6:
+                            ParameterName6 = key;
+                            break;
+                        case 7:
+                            ParameterName7 = key;
+                            break;
+                        case 8:
+                            ParameterName8 = key;
+                            break;
+                        // Entries after the eighth have no name slot and are ignored.
+                        default:
+                            break;
                     }
+                    i++;
                 }
             }
             catch (System.Exception)
@@ -311,6 +305,13 @@ namespace CatiaAider.Modules.ModelingHelpModule.ViewModels
         /// </summary>
         void ReadUserParameters(Product rootProduct)
         {
+            // A real parameter (a length "40mm" too) gives its number; any other its text parsed.
+            static bool number(Parameter p, out double value)
+            {
+                value = (p as RealParam)?.Value ?? 0;
+                return p is RealParam || double.TryParse(p.ValueAsString(), out value);
+            }
+
             void handleProduct(Product product, bool isTopLevel)
             {
                 // 遍历产品的参数
@@ -331,7 +332,7 @@ namespace CatiaAider.Modules.ModelingHelpModule.ViewModels
                             if (valueopt != null)
                             {
                                 double value;
-                                if (double.TryParse(valueopt.ValueAsString(), out value))
+                                if (number(valueopt, out value))
                                 {
                                     UserPartParametersDictionary[param.Name] = value;
                                 }
@@ -350,12 +351,12 @@ namespace CatiaAider.Modules.ModelingHelpModule.ViewModels
                         }
                         else
                         {
-                            // A parameter seen for the first time is added only if its text parses
-                            // as a double, using the current culture. A value of "abc" is never
-                            // added.
+                            // A parameter seen for the first time is added only if it is a number
+                            // (a real parameter's value, else its text parsed in the current
+                            // culture). A value of "abc" is never added.
                             double value;
                             // 如果字典中没有，添加到字典
-                            if (double.TryParse(param.ValueAsString(), out value))
+                            if (number(param, out value))
                             {
                                 UserPartParametersDictionary[param.Name] = value;
                             }

@@ -57,8 +57,8 @@ public class PlanDesignViewModel : MyBindableBase
     }
 
     /// <summary>
-    /// None of these commands is created in this class, so each is null until something assigns it.
-    /// A binding read before that gets no command.
+    /// FinalAction creates the file and folder commands (select, open, open the weld-gun model); each
+    /// other command is null until something assigns it. A binding read before that gets no command.
     /// </summary>
     public DelegateCommand<string> OpenSpotSampleFileCommand { get; set => Set(ref field, value); }
     public DelegateCommand ExtractItemCogInHybridBodyCommand { get; set => Set(ref field, value); }

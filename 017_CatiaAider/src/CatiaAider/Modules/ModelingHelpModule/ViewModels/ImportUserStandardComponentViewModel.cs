@@ -112,40 +112,42 @@ namespace CatiaAider.Modules.ModelingHelpModule.ViewModels
         {
             try
             {
-                int i = 1;
-                foreach (var key in UserPartParametersDictionary.Keys.Concat(new string[8]))
                 {
-                    switch (i)
+                    int i = 1;
+                    foreach (var vp in UserPartParametersDictionary.Concat(new KeyValuePair<string, double>[8]))
                     {
-                        case 1:
-                            ParameterName1 = key;
-                            break;
-                        case 2:
-                            ParameterName2 = key;
-                            break;
-                        case 3:
-                            ParameterName3 = key;
-                            break;
-                        case 4:
-                            ParameterName4 = key;
-                            break;
-                        case 5:
-                            ParameterName5 = key;
-                            break;
-                        case 6:
-                            ParameterName6 = key;
-                            break;
-                        case 7:
-                            ParameterName7 = key;
-                            break;
-                        case 8:
-                            ParameterName8 = key;
-                            break;
-                        // Entries after the eighth have no name slot and are ignored.
-                        default:
-                            break;
+                        switch (i)
+                        {
+                            case 1:
+                                ParameterName1 = vp.Key;
+                                break;
+                            case 2:
+                                ParameterName2 = vp.Key;
+                                break;
+                            case 3:
+                                ParameterName3 = vp.Key;
+                                break;
+                            case 4:
+                                ParameterName4 = vp.Key;
+                                break;
+                            case 5:
+                                ParameterName5 = vp.Key;
+                                break;
+                            case 6:
+                                ParameterName6 = vp.Key;
+                                break;
+                            case 7:
+                                ParameterName7 = vp.Key;
+                                break;
+                            case 8:
+                                ParameterName8 = vp.Key;
+                                break;
+                            // Entries after the eighth have no name slot and are ignored.
+                            default:
+                                break;
+                        }
+                        i++;
                     }
-                    i++;
                 }
             }
             catch (System.Exception)

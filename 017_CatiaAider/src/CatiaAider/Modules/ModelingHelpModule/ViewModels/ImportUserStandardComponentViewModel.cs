@@ -105,20 +105,16 @@ namespace CatiaAider.Modules.ModelingHelpModule.ViewModels
         public bool IsBreakMatchedProductNodeOnly { get; set; } = true;
         /// <summary>
         /// Copies the dictionary keys, in enumeration order, into ParameterName1 through
-        /// ParameterName8. Any exception is swallowed, so a failure leaves some names updated and
-        /// others not.
+        /// ParameterName8; the slots past the last key are cleared. Any exception is swallowed, so a
+        /// failure leaves some names updated and others not.
         /// </summary>
         void UpdateParameterNames()
         {
             try
             {
-                // Names are assigned only when the dictionary holds at least eight entries. With
-                // fewer, every ParameterName keeps its previous value, including names from an
-                // earlier component.
-                if (UserPartParametersDictionary.Count >= 8)
                 {
                     int i = 1;
-                    foreach (var vp in UserPartParametersDictionary)
+                    foreach (var vp in UserPartParametersDictionary.Concat(new KeyValuePair<string, double>[8]))
                     {
                         switch (i)
                         {
@@ -311,6 +307,13 @@ namespace CatiaAider.Modules.ModelingHelpModule.ViewModels
         /// </summary>
         void ReadUserParameters(Product rootProduct)
         {
+            // A real parameter (a length "40mm" too) gives its number; any other its text parsed.
+            static bool number(Parameter p, out double value)
+            {
+                value = (p as RealParam)?.Value ?? 0;
+                return p is RealParam || double.TryParse(p.ValueAsString(), out value);
+            }
+
             void handleProduct(Product product, bool isTopLevel)
             {
                 // 遍历产品的参数
@@ -331,7 +334,7 @@ namespace CatiaAider.Modules.ModelingHelpModule.ViewModels
                             if (valueopt != null)
                             {
                                 double value;
-                                if (double.TryParse(valueopt.ValueAsString(), out value))
+                                if (number(valueopt, out value))
                                 {
                                     UserPartParametersDictionary[param.Name] = value;
                                 }
@@ -350,12 +353,12 @@ namespace CatiaAider.Modules.ModelingHelpModule.ViewModels
                         }
                         else
                         {
-                            // A parameter seen for the first time is added only if its text parses
-                            // as a double, using the current culture. A value of "abc" is never
-                            // added.
+                            // A parameter seen for the first time is added only if it is a number
+                            // (a real parameter's value, else its text parsed in the current
+                            // culture). A value of "abc" is never added.
                             double value;
                             // 如果字典中没有，添加到字典
-                            if (double.TryParse(param.ValueAsString(), out value))
+                            if (number(param, out value))
                             {
                                 UserPartParametersDictionary[param.Name] = value;
                             }

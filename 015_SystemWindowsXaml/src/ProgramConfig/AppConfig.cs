@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
 using System.Runtime.CompilerServices;
+using System.Threading;
 using System.Threading.Tasks;
 using CatiaAider.Domain;
 using CatiaAider.Domain.Dtos;
@@ -18,6 +19,7 @@ public class AppConfig : IAppConfig
     private List<MyConfigModelDto> Configs;
     private bool _IsAlready = false;
     private bool _isLoading;
+    private readonly SemaphoreSlim _saving = new(1, 1);
 
 
     public List<MyConfigModelDto> AppConfigs { get; set; }
@@ -120,7 +122,7 @@ public class AppConfig : IAppConfig
         // thus db also initialized previously
         var matchedElements = AppConfigs.Where(x => x.PropName == propName).ToList();
 
-        var selectedElement = matchedElements.FirstOrDefault(x => x.IsSelected == true);
+        var selectedElement = matchedElements.FirstOrDefault(x => x.IsSelected == true) ?? matchedElements.FirstOrDefault();
         // 1. front end
         if (selectedElement is not null)
         {
@@ -141,20 +143,18 @@ public class AppConfig : IAppConfig
 
     public async Task SaveToFileAsync()
     {
-        var list = AppConfigs;
-        var requestPath = $"{WpfStaticConstants.MY_CONFIG_API_URL}/Creates";
-
-        // If any record already has an id, only those go to Updates. Only when none has an id is
-        // the whole list posted to Creates.
-        var updateList = AppConfigs.FindAll(x => x.Id != 0);
-        if (updateList.Count != 0)
+        // One save at a time, so a new record (Id 0) is created once and has its id before the next save.
+        await _saving.WaitAsync();
+        try
         {
-            list = updateList;
-            requestPath = $"{WpfStaticConstants.MY_CONFIG_API_URL}/Updates";
+            var response = await MyHttpHelperService.Instance.PostAsync(AppConfigs.FindAll(x => x.Id == 0),
+                $"{WpfStaticConstants.MY_CONFIG_API_URL}/Creates");
+            var updateList = AppConfigs.FindAll(x => x.Id != 0);
+            if (response.IsSuccess && updateList.Count != 0)
+                response = await MyHttpHelperService.Instance.PostAsync(updateList, $"{WpfStaticConstants.MY_CONFIG_API_URL}/Updates");
+            if (response.IsSuccess) await ReloadAsync();
         }
-
-        var response = await MyHttpHelperService.Instance.PostAsync(list, requestPath);
-        if (response.IsSuccess) await ReloadAsync();
+        finally { _saving.Release(); }
     }
 
 

@@ -23,23 +23,18 @@ public class ServerTests : ServerStandInTests
     }
 
     [Fact]
-    public async Task Settings_load_change_and_save_round_trip()
+    public async Task Settings_keep_one_record_per_name_through_new_and_changed_values()
     {
-        var seed = new List<MyConfigModelDto>
-        {
-            new() { PropName = "Theme", PropValue = "Dark" },
-            new() { PropName = "Theme", PropValue = "Light", IsSelected = true },
-        };
-        Assert.True((await MyHttpHelperService.Instance.PostAsync(seed, WpfStaticConstants.MY_CONFIG_API_URL + "/Creates")).IsSuccess);
-
         var config = Loaded();
-        Assert.Equal("Light", config.GetValue("Theme"));
-        Assert.Equal("", config.GetValue("Missing"));
-
-        config.SetValue("Blue", "Theme");
+        config.SetValue("DarkRed", "Colour");
+        config.SetValue(12, "DrvSheetCount");
+        config.SetValue("SteelBlue", "Colour");
         await config.SaveToFileAsync();
 
-        Assert.Equal("Blue", Loaded().GetValue("Theme"));
+        var reloaded = Loaded();
+        Assert.Equal(("SteelBlue", "12", ""), (reloaded.GetValue("Colour"), reloaded.GetValue("DrvSheetCount"), reloaded.GetValue("Missing")));
+        var stored = (List<MyConfigModelDto>)(await MyHttpHelperService.Instance.GetAsync<List<MyConfigModelDto>>(WpfStaticConstants.MY_CONFIG_API_URL + "/Gets")).Body;
+        Assert.Equal(new[] { "Colour", "DrvSheetCount" }, stored.Select(s => s.PropName).Order());
     }
 
     [Fact]

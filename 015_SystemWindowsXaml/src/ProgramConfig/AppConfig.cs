@@ -147,12 +147,14 @@ public class AppConfig : IAppConfig
         await _saving.WaitAsync();
         try
         {
-            var response = await MyHttpHelperService.Instance.PostAsync(AppConfigs.FindAll(x => x.Id == 0),
-                $"{WpfStaticConstants.MY_CONFIG_API_URL}/Creates");
+            // New records go to Creates, the others to Updates; an empty list is not posted.
+            var createList = AppConfigs.FindAll(x => x.Id == 0);
             var updateList = AppConfigs.FindAll(x => x.Id != 0);
-            if (response.IsSuccess && updateList.Count != 0)
+            var response = createList.Count == 0 ? null
+                : await MyHttpHelperService.Instance.PostAsync(createList, $"{WpfStaticConstants.MY_CONFIG_API_URL}/Creates");
+            if (response?.IsSuccess != false && updateList.Count != 0)
                 response = await MyHttpHelperService.Instance.PostAsync(updateList, $"{WpfStaticConstants.MY_CONFIG_API_URL}/Updates");
-            if (response.IsSuccess) await ReloadAsync();
+            if (response?.IsSuccess == true) await ReloadAsync();
         }
         finally { _saving.Release(); }
     }

@@ -794,11 +794,12 @@ public partial class RePartNumberViewModel : MyBindableBase
                     // ToList takes a snapshot because new parent nodes are added to
                     // ProductInfoList inside the loop, and changing an ObservableCollection while
                     // enumerating it throws. Nodes added here are not visited by this loop, so
-                    // their own parents are not resolved.
-                    foreach (ProductInfoRePartNumberDTO productInfoList in ProductInfoList.Where(a => !a.IsVisited).ToList())
+                    // their own parents are not resolved. A root (a path with no '/') has no
+                    // parent to look for.
+                    foreach (ProductInfoRePartNumberDTO productInfoList in ProductInfoList.Where(a => !a.IsVisited && a.ProductInfoInstancePath.Contains('/')).ToList())
                     {
                         // The parent path is everything before the last '/', e.g. "Root/Sub/Part1"
-                        // gives "Root/Sub". A path with no '/' makes the range end -1 and throws.
+                        // gives "Root/Sub".
                         string parentName = productInfoList.ProductInfoInstancePath[..productInfoList.ProductInfoInstancePath.LastIndexOf('/')];
                         ProductInfoRePartNumberDTO allPathName = ProductInfoList.FirstOrDefault(a => a.ProductInfoInstancePath == parentName);
                         switch (allPathName)

@@ -49,6 +49,21 @@ public class RePartNumberViewModelTests
     }
 
     [Fact]
+    public void GetTree_WithAPartPicked_ReadsAsWithNothingPicked()
+    {
+        using var s = new RePartNumberSession();
+        s.Asm.Product.Products.Remove("B.1");
+        s.Asm.Selection.Add(s.Asm.Product.Products.Item(1));
+        var vm = s.NewViewModel();
+
+        vm.GetTreeCommand.Execute();
+
+        Assert.Equal(new[] { "Asm", "A", "A" }, Nodes(vm).Select(n => n.PartNumber));
+        Assert.Equal(10, vm.ProductInfoList[0].InitialIndex);
+        Assert.False(vm.IsNotUnitMode);
+    }
+
+    [Fact]
     public void PreviewThenWrite_GivesEachReferenceOneNewNumberInCatia_AndSavesTheSettings()
     {
         using var s = new RePartNumberSession();

@@ -132,10 +132,10 @@ namespace CatiaAider.Modules.RePartNumberModule.ViewModels
                 try
                 {
                     // The product to replace comes from FC.ConvertNextLeaf, not from the loop
-                    // variable. The path always ends up in the old document's folder, named after
-                    // the new part number with .CATProduct.
+                    // variable. The path is in the user's folder when saving there, else in the old
+                    // document's folder, named after the new part number with .CATProduct.
                     Product oldProduct = FC.ConvertNextLeaf.oldProduct;
-                    targetFilePath = System.IO.Path.Combine(System.IO.Directory.GetParent(oldProduct.ReferenceProduct.ParentDocument.FullName).FullName, $"{newProduct.PartNumber}.CATProduct");
+                    targetFilePath = System.IO.Path.Combine(IsSaveInUserFolder ? UserFolder_ConvertToPart : System.IO.Directory.GetParent(oldProduct.ReferenceProduct.ParentDocument.FullName).FullName, $"{newProduct.PartNumber}.CATProduct");
 
                     Logger.InfoLineTimeStampToLogFile("  文件写入：");
                     ((OthreRePartNumberViewModel)FC.ConvertNextLeaf.mvm).ShowInformation($"{oldProduct.PartNumber}成功替换成{newProduct.PartNumber}！");
@@ -198,6 +198,7 @@ namespace CatiaAider.Modules.RePartNumberModule.ViewModels
 
                     var child = oldProduct._Children();
                     newProduct.Products.AddComponentsFromReferences(child.OfType<Reference>().ToArray(), null);
+                    foreach (var product in child.OfType<Product>()) newProduct.Products.AddProductInstance(product.ReferenceProduct, product.PartNumber);
 
                     // The CATPart is saved beside the old product's document and named after its
                     // part number.

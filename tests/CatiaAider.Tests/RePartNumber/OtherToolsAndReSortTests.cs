@@ -58,7 +58,7 @@ public sealed class OtherToolsAndReSortTests : IDisposable
     }
 
     [Fact]
-    public void ReplacePartByProduct_PutsANewProductWithTheSameChildrenWhereTheOldOneWas()
+    public void ReplacePartByProduct_PutsANewProductWithTheSameChildrenWhereTheOldOneWas_SavedInTheUserFolder()
     {
         var vm = Tools(Child(1));
         vm.UserFolder_ConvertToPart = Path.Combine(_folder, "out");
@@ -69,7 +69,7 @@ public sealed class OtherToolsAndReSortTests : IDisposable
         Assert.Equal(("Sub.1", "Product2"), (replaced.Name, replaced.PartNumber));
         Assert.Equal(new[] { 5.0, 6, 7 }, replaced.Position.Components[9..]);
         Assert.Equal(new[] { "A", "B" }, replaced.Products.List.Select(p => p.PartNumber));
-        Assert.True(File.Exists(Path.Combine(_folder, "Product2.CATProduct")));
+        Assert.True(File.Exists(Path.Combine(_folder, "out", "Product2.CATProduct")));
         Assert.Equal("Sub成功替换成Product2！", vm.Information);
         Assert.True(vm.PartReplaceProductAnimation);
     }
@@ -85,13 +85,15 @@ public sealed class OtherToolsAndReSortTests : IDisposable
     }
 
     [Fact]
-    public void ConvertProductToPart_SavesAPartOfItsNumberBesideIt_AndTakesTheProductOut()
+    public void ConvertProductToPart_SavesAPartOfItsNumberWithItsComponentsBesideIt_AndTakesTheProductOut()
     {
         var vm = Tools(Child(1));
 
         vm.PrdConvertToPartCommand.Execute();
 
         Assert.True(File.Exists(Path.Combine(_folder, "Sub.CATPart")));
+        var part = (StandInProductDocument)_app.Documents.Item("Sub.CATPart");
+        Assert.Equal(new[] { "A", "B" }, part.Product.Products.List.Select(p => p.PartNumber));
         Assert.Equal(new[] { "Z" }, _top.Product.Products.List.Select(p => p.PartNumber));
         Assert.DoesNotContain(_sub, _app.Documents.List);
         Assert.True(vm.PrdConvertToPartAnimation);

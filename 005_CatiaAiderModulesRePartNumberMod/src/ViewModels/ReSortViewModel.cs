@@ -114,7 +114,7 @@ public class ReSortViewModel : MyBindableBase
 	private void GroupBy(ObservableCollection<ReSortModel> models)
 	{
 	    var groups = models
-	        .Where(x => x.ArrangeGroup + x.MouldingUpper != null)
+	        .Where(x => !string.IsNullOrEmpty(x.ArrangeGroup + x.MouldingUpper))
 	        .GroupBy(x => x.ArrangeGroup + x.MouldingUpper)
 	        .ToList();
 	    foreach (var group in groups)
@@ -175,8 +175,9 @@ public class ReSortViewModel : MyBindableBase
 	        _ = Task.Factory.StartNew(() =>
 	        {
 	            GetCatAttributesValueToNew(reSortModels);
-	            // Reloads the list on the same worker thread, after the progress loop ends.
-	            ExecuteGetReSortModelsCommand();
+	            // Reloads the list on the UI thread, which owns the bound collection, after the
+	            // progress loop ends.
+	            Application.Current.Dispatcher.Invoke(ExecuteGetReSortModelsCommand);
 	        });
 	    }
 

@@ -139,10 +139,13 @@ public sealed class OtherToolsAndReSortTests : IDisposable
 
         var vm = new ReSortViewModel();
         vm.UpSortCommand.Execute(models);
-        Assert.Equal(new[] { "Z", "Sub", "B", "A" }, models.Select(m => m.Content));
+        Assert.Equal(new[] { "Sub", "Z", "A", "B" }, models.Select(m => m.Content));
+        vm.UpSortCommand.Execute(models);
+        Assert.Equal(new[] { "Sub", "Z", "A", "B" }, models.Select(m => m.Content));
+        models.Move(0, 1);
         foreach (var model in models) model.MoveToEndOfParent();
         Assert.Equal(new[] { "Z", "Sub" }, _top.Product.Products.List.Select(p => p.PartNumber));
-        Assert.Equal(new[] { "B", "A" }, _sub.Product.Products.List.Select(p => p.PartNumber));
+        Assert.Equal(new[] { "A", "B" }, _sub.Product.Products.List.Select(p => p.PartNumber));
         Assert.Equal(new[] { 5.0, 6, 7 }, ((StandInProduct)Child(2)).Position.Components[9..]);
 
         vm.IsIgnoreSymmetry = false;

@@ -228,6 +228,7 @@ public partial class RePartNumberViewModel
     {
         if (target is "SaveToSelectFolder")
         {
+            _selectedFolderForSaveNodes = null;
             SelectSaveFolder(target);
         }
         else

@@ -602,7 +602,7 @@ namespace CatiaAider.Modules.SetColorModule.ViewModels
             OpenColorInputDialogCommand = new DelegateCommand<string>(ColorInputDialogAction);
             SetPairedHoleColorCommand = new DelegateCommand(() => System.Threading.Tasks.Task.Run(SetPairedHoleColorAction));
             DeletePairedHoleCommand = new DelegateCommand(() => System.Threading.Tasks.Task.Run(DeletePairedHoleAction));
-            SetHoleColorByDiameterCommand = new DelegateCommand(() => InitConfig(ProgressBar.Constants.HoleColorByDiameter));
+            SetHoleColorByDiameterCommand = new DelegateCommand(ValidateHoleDiameterColorConfigs);
             DeleteHoleByDiameterCommand = new DelegateCommand(() => System.Threading.Tasks.Task.Run(DeleteHoleByDiameterAction));
             AddHoleDiameterColorRowCommand = new DelegateCommand(AddHoleDiameterColorRowAction);
             DeleteHoleDiameterColorRowCommand =

@@ -160,12 +160,12 @@ public sealed class SetColorViewModelTests : IDisposable
         Assert.Equal([8.0], vm.HoleDiameterColorConfigs.Select(r => r.Diameter));
 
         vm.HoleDiameterColorConfigs.Add(new HoleDiameterColorConfigItem { Diameter = 8 });
-        vm.ValidateHoleDiameterColorConfigs();
+        vm.SetHoleColorByDiameterCommand.Execute();
         Assert.Contains(Messages.HoleDiameterColorConfigDuplicateTip, _dialogs.Messages);
 
         vm.HoleDiameterColorConfigs.Clear();
         Assert.True(vm.IsHoleDiameterConfigEmpty);
-        vm.ValidateHoleDiameterColorConfigs();
+        vm.SetHoleColorByDiameterCommand.Execute();
         Assert.Contains(Messages.HoleDiameterColorConfigsEmpty, _dialogs.Messages);
         Assert.False(_dialogs.Published.TryTake(out _, 300));
     }

@@ -21,7 +21,9 @@ public class TemplateTests
             group.AddHoleDimensionTemplateCommand.Execute();
         }
         group.Templates.Move(2, 0);                                  // dragged to the top: stored at once
-        page.ModifyTemplate(group);                                  // the selected M10 (last added) gets the editors' values
+        group.SelectedTemplate = group.Templates.Single(t => t.Designation == "M8");
+        group.HoleSpace = "18";
+        page.ModifyTemplate(group);                                  // M8 keeps its name, gets the new hole space
         group.SelectedTemplate = group.Templates.Single(t => t.Designation == "M6");
         page.DeleteTemplate(group);
 
@@ -29,7 +31,7 @@ public class TemplateTests
         Assert.Empty(session.Page().HoleLayoutGroups["PHP"].Templates);
         Assert.Equal(new[] { ("M10", 1), ("M8", 2) }, reread.Templates.Select(t => (t.Designation, t.DisplaySequence)));
         reread.SelectedTemplate = reread.Templates[1];
-        Assert.Equal(("16", "7", "ph-hp"), (reread.HoleSpace, reread.EuropSpace, reread.Templates[1].LayoutGroup));
+        Assert.Equal(("18", "7", "ph-hp"), (reread.HoleSpace, reread.EuropSpace, reread.Templates[1].LayoutGroup));
         Assert.Equal(Color.FromArgb(128, 1, 2, 3), reread.ThroughHoleColor);
         Assert.Equal("#80010203", reread.ThroughHoleColorHex);
     }

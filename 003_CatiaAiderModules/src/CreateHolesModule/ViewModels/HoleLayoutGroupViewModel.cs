@@ -105,6 +105,7 @@ namespace CatiaAider.Modules.CreateHolesModule.ViewModels
                 ThreadHoleDiameter = ((HoleDimensionTemplateDto)value).ThreadHoleDiameter.ToString();
                 DistanceToSideEdge = ((HoleDimensionTemplateDto)value).DistanceToSideEdge.ToString();
                 DistanceToStartEdge = _selectedTemplate.DistanceToStartEdge.ToString();
+                HoleSetModelDesignation = _selectedTemplate.Designation;
                 EuropSpace = _selectedTemplate.EuropSpace.ToString();
                 HoleLimitType = ((HoleDimensionTemplateDto)value).HoleLimitType;
                 IsContinued = ((HoleDimensionTemplateDto)value).IsContinued;

@@ -55,15 +55,17 @@ public class HoleSetTests
     }
 
     [Fact]
-    public void HoleSet_IntoTheFace_FromTheEdgeSide_WithItsKindsColoursAndEnd_AndNeedsAnEdgeAndAFace()
+    public void HoleSet_IntoTheFace_FromTheEdgeSide_WithItsKindsColours_ThePagesDepthAndItsEnd_AndNeedsAnEdgeAndAFace()
     {
         using var session = new CatiaSession();
-        var group = session.Page().HoleLayoutGroups["Europ"];
+        var page = session.Page();
+        var group = page.HoleLayoutGroups["Europ"];
         group.CreateHoleByEdgeAndFaceCommand.Execute("Europ");
         Assert.Equal("请先选择一条边线和一个面", Assert.Single(session.Messages));
 
         (group.DistanceToStartEdge, group.DistanceToSideEdge, group.EuropSpace, group.ThreadHoleDiameter) = ("10", "5", "30", "8");
         (group.IsThreadHole, group.HoleLimitType, group.ThreadColor) = (true, (int)CatLimitMode.catUpToLastLimit, Color.Red);
+        page.HoleDepth = 30;
         // The edge runs along Y at x = 50; the face lies on the -X side of it, so the holes go toward -X.
         session.PickEdge([50, 0, 0], [50, 100, 0]);
         var face = session.PickFace([20, 50, 0]);
@@ -74,7 +76,7 @@ public class HoleSetTests
         Assert.All(holes, h =>
         {
             Assert.Equal((CatHoleThreadingMode.catThreadedHoleThreading, 8.0), (h.ThreadingMode, h.ThreadDiameter.Value));
-            Assert.Equal(CatLimitMode.catUpToLastLimit, h.BottomLimit.LimitMode);
+            Assert.Equal((CatLimitMode.catUpToLastLimit, 30.0, 30.0), (h.BottomLimit.LimitMode, h.BottomLimit.Dimension.Value, h.ThreadDepth.Value));
             Assert.Same(face, h.Support);
             Assert.Equal(new[] { 255, 0, 0 }, h.Color);
         });

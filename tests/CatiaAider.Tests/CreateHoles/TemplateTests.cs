@@ -55,7 +55,6 @@ public class TemplateTests
         (editors.ThroughHoleDiameter, editors.PinHoleDiameter, editors.HoleSpace) = ("6.6666", "abc", "");
         Assert.Equal((6.67, 0d, 0d), (group.ThroughHoleDiameter, group.PinHoleDiameter, group.HoleSpace));
         group.DistanceToSideEdge = 6.6;
-        group.HoleDepth = 2.9;
-        Assert.Equal(("7", 2), (editors.DistanceToSideEdge, editors.HoleLimitType));
+        Assert.Equal("7", editors.DistanceToSideEdge);
     }
 }

@@ -4,6 +4,7 @@ using System.ComponentModel;
 using CatiaAider.Compos.Contracts.Services;
 using CatiaAider.Domain.Context;
 using CatiaAider.Domain.Dtos;
+using CatiaAider.Modules.CreateHolesModule.Service;
 using CatiaAider.UserControls.Controls.CreateHole.Models;
 using PARTITF;
 
@@ -17,15 +18,17 @@ namespace CatiaAider.Modules.CreateHolesModule.ViewModels
         private readonly StorageInvoker<HoleDimensionTemplateModel, HoleDimensionTemplateDto> holeDimensionInvoker;
         private readonly Dictionary<string, string> typeof_hole_id_dict;
         private LayoutDiagram selectedLayoutDiagram;
+        private readonly IHoleCreatePageContext _page;
 
         /// <summary>
         /// layoutGroup is the group's code: its holes in a row, p a pin hole, h a through hole, z a thread hole,
         /// "-" between two halves; the diagram names the hole set the group creates. The group's templates are
-        /// read in their display order.
+        /// read in their display order. The page gives the holes' depth.
         /// </summary>
         public HoleLayoutGroupViewModel(string layoutGroup, LayoutDiagram layoutDiagram,
-            StorageInvoker<HoleDimensionTemplateModel, HoleDimensionTemplateDto> invoker)
+            StorageInvoker<HoleDimensionTemplateModel, HoleDimensionTemplateDto> invoker, IHoleCreatePageContext page)
         {
+            _page = page;
             LayoutGroup = layoutGroup;
             LayoutDiagrams = new List<LayoutDiagram> { layoutDiagram };
             typeof_hole_id_dict = new Dictionary<string, string> { [layoutGroup] = layoutDiagram.Name };

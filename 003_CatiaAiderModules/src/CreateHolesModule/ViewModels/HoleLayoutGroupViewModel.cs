@@ -592,10 +592,8 @@ namespace CatiaAider.Modules.CreateHolesModule.ViewModels
         // ========== IHoleSetContext 实现 ==========
         double IHoleSetContext.HoleDepth
         {
-            // The depth is exposed as the numeric value of HoleLimitType. Writing it casts to int,
-            // which truncates toward zero: 2.9 becomes 2.
-            get => CatiaHelper.ToDouble(HoleLimitType.ToString(), rounded: false);
-            set { HoleLimitType = (int)value; }
+            get => _page.HoleDepth;
+            set { _page.HoleDepth = value; }
         }
         double IHoleSetContext.ThroughHoleDiameter
         {

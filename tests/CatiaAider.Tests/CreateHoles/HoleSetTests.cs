@@ -1,4 +1,3 @@
-using System.Drawing;
 using System.Linq;
 using CatiaAider.Modules.CreateHolesModule.Service;
 using CatiaStandIn;
@@ -55,7 +54,7 @@ public class HoleSetTests
     }
 
     [Fact]
-    public void HoleSet_IntoTheFace_FromTheEdgeSide_WithItsKindsColours_ThePagesDepthAndItsEnd_AndNeedsAnEdgeAndAFace()
+    public void HoleSet_IntoTheFace_FromTheEdgeSide_WithItsKinds_ThePagesDepthAndItsEnd_AndNeedsAnEdgeAndAFace()
     {
         using var session = new CatiaSession();
         var page = session.Page();
@@ -64,7 +63,7 @@ public class HoleSetTests
         Assert.Equal("请先选择一条边线和一个面", Assert.Single(session.Messages));
 
         (group.DistanceToStartEdge, group.DistanceToSideEdge, group.EuropSpace, group.ThreadHoleDiameter) = ("10", "5", "30", "8");
-        (group.IsThreadHole, group.HoleLimitType, group.ThreadColor) = (true, (int)CatLimitMode.catUpToLastLimit, Color.Red);
+        (group.IsThreadHole, group.HoleLimitType) = (true, (int)CatLimitMode.catUpToLastLimit);
         page.HoleDepth = 30;
         // The edge runs along Y at x = 50; the face lies on the -X side of it, so the holes go toward -X.
         session.PickEdge([50, 0, 0], [50, 100, 0]);
@@ -78,9 +77,25 @@ public class HoleSetTests
             Assert.Equal((CatHoleThreadingMode.catThreadedHoleThreading, 8.0), (h.ThreadingMode, h.ThreadDiameter.Value));
             Assert.Equal((CatLimitMode.catUpToLastLimit, 30.0, 30.0), (h.BottomLimit.LimitMode, h.BottomLimit.Dimension.Value, h.ThreadDepth.Value));
             Assert.Same(face, h.Support);
-            Assert.Equal(new[] { 255, 0, 0 }, h.Color);
         });
         Assert.Contains(session.Part, group.CreatedHoleOwners);
         Assert.False(group.IsEuropBtnAnimate);
+    }
+
+    [Fact]
+    public void HoleSet_IsColouredWithThePagesColours()
+    {
+        using var session = new CatiaSession();
+        var page = session.Page();
+        var group = page.HoleLayoutGroups["PHP"];
+        (group.DistanceToStartEdge, group.SpaceOnStartDirection, group.PinHoleDiameter, group.ThroughHoleDiameter) = ("10", "15", "6", "9");
+        (page.ThroughHoleColorHex, page.PinColorHex) = ("#FFFF0000", "#FF00FF00");
+        session.PickEdge([0, 0, 0], [200, 0, 0]);
+        session.PickFace([100, 20, 0]);
+        group.CreateHoleByEdgeAndFaceCommand.Execute("PHP");
+
+        var holes = ((StandInBody)session.Part.MainBody).Shapes.List.Cast<StandInHole>();
+        Assert.Equal(new[] { new[] { 0, 255, 0 }, new[] { 255, 0, 0 }, new[] { 0, 255, 0 } }, holes.Select(h => h.Color));
+        Assert.Equal("#FFFF0000", group.ToDto(1).ThroughHoleColor);
     }
 }

@@ -174,6 +174,8 @@ namespace CatiaAider.Modules.CreateHolesModule.ViewModels
             PinColor = CommonColors.ConvertFromWindowColorToSystemColor(PinColorHex);
             ThreadColor = CommonColors.ConvertFromWindowColorToSystemColor(ThreadColorHex);
             CounterboredColor = CommonColors.ConvertFromWindowColorToSystemColor(CounterboredColorHex);
+            foreach (var group in HoleLayoutGroups.Values)
+                (group.ThroughHoleColor, group.PinColor, group.ThreadColor, group.CounterboredColor) = (ThroughHoleColor, PinColor, ThreadColor, CounterboredColor);
             RaisePropertyChanged(string.Empty);
         }
 

@@ -16,7 +16,7 @@ namespace CatiaAider.Modules.CreateHolesModule.ViewModels
             foreach (var (name, code, description) in Layouts)
             {
                 var group = new HoleLayoutGroupViewModel(code, new LayoutDiagram(name, description), _templates, this);
-                group.InitCommands(new DelegateCommand<string>(holeType => ExcuteAction(() => CreateHolesByEdgeAndFaceImpl.ProcessHoleSet(holeType, group))),
+                group.InitCommands(new DelegateCommand<string>(holeType => Animate(_ => { }, () => CreateHolesByEdgeAndFaceImpl.ProcessHoleSet(holeType, group))),
                     new DelegateCommand(() => ExcuteAction(() => AddTemplate(group))),
                     new DelegateCommand(() => ExcuteAction(() => ModifyTemplate(group))),
                     new DelegateCommand(() => ExcuteAction(() => DeleteTemplate(group))));

@@ -19,7 +19,7 @@ public class PropertyTemplateTests
         new(new ConfigService(new MemoryConfig()), new PropertyModelService(db.Open(), TempDb.Mapper));
 
     [Fact]
-    public void Template_AppliedSavedToCatiaAndStored_IsThereForTheNextPage()
+    public void TemplateAndMaterial_Applied_TemplateSavedToCatiaAndStored_IsThereForTheNextPage()
     {
         using var db = new TempDb();
         MySqliteHelper.ConnectionString = "Data Source=" + db.Path;
@@ -36,6 +36,9 @@ public class PropertyTemplateTests
             page.ProductInfoList[0].ProductInfoDTOs[0].IsItemSelected = true;              // P1, ticked
             page.IsCoverPropertyMode = false;
             page.ApplyPropertyTemplate("钢件");
+            page.ApplyMaterialCommand.Execute("Q345");
+            Assert.Equal(new[] { "P1|Q345", "Sub|Q345", "P2|", "P1|" },
+                BomService.BuildSheets(page.ProductInfoList[0], "零件号;材料")[0].Rows.Select(r => string.Join("|", r.Values)));
             page.SaveParametersToCATIA();
             page.SelectedTreeNodes = null; // saving the selection as JSON reflects over the nodes' WPF image type: not here
             page.FinalAction();

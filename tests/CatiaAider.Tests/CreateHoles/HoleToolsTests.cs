@@ -52,6 +52,20 @@ public class HoleToolsTests
     }
 
     [Fact]
+    public void MultiFaceHole_CopiesTheHolesOntoEveryPickedFace()
+    {
+        using var session = new CatiaSession("Product");
+        var (a, b, instanceA, instanceB) = Assembly(session);
+        session.Pick(AddHole(a, 130, 5, 12), instanceA);
+        session.PickFace([10, 0, 10], instanceB);
+        session.PickFace([10, 0, 20], instanceB);
+        session.Page().CreateMultiFaceHoleCommand.Execute();
+
+        Assert.Equal(new[] { (30.0, 10.0), (30.0, 20.0) },
+            ((StandInBody)b.MainBody).Shapes.List.Cast<StandInHole>().Select(h => (h.Origin[0], h.Origin[2])));
+    }
+
+    [Fact]
     public void LongHole_IsASlotPocketFromOneHoleAxisToTheOther_AsWideAsTheLargerHole()
     {
         using var session = new CatiaSession("Product");

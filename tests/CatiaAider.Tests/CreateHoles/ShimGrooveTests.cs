@@ -10,7 +10,7 @@ namespace CatiaAider.Tests.CreateHoles;
 public class ShimGrooveTests
 {
     [Fact]
-    public void Groove_OnEachSelectedFace_IsARectangleOfLongAndShortEdge_AndSwappingMarksOnlyItsSizeConstraints()
+    public void Groove_OnEachSelectedFace_OrOnAnArcFace_IsARectangleOfLongAndShortEdge_AndSwappingMarksOnlyItsSizeConstraints()
     {
         using var session = new CatiaSession();
         Assert.Equal(0, ShimGrooveService.SwapLastGrooveDimensions());   // no groove made yet
@@ -20,6 +20,7 @@ public class ShimGrooveTests
         session.Pick(new StandInEdge());
         session.Document.Selection.SearchResolver = query => session.Document.Selection.Elements.Select(e => e.Value).OfType<StandInFace>();
         var count = ShimGrooveService.CreateGrooveFromSelectedFace(null, 20, 4, 8);
+        Assert.Equal("Search Topology.Face,sel", Assert.Single(session.Document.Selection.Operations));
 
         var sketch = (StandInSketch)Assert.Single(((StandInSketches)session.Part.MainBody.Sketches).List);
         Assert.Same(face, sketch.Plane);
@@ -33,5 +34,19 @@ public class ShimGrooveTests
         Assert.Equal(count, ShimGrooveService.SwapLastGrooveDimensions());
         names = session.Part.Constraints.Cast<StandInConstraint>().Select(c => c.Name).ToList();
         Assert.Equal(new[] { $"&{prefix}矩形1", $"&{prefix}矩形2", $"&{prefix}矩形尺寸1", $"&{prefix}矩形尺寸2" }, names);
+
+        // From an arc face and a plane, through the page: the same rectangle, sketched on the arc face.
+        using var arcSession = new CatiaSession();
+        var page = arcSession.Page();
+        arcSession.PickFace([0, 0, 5]);
+        var arc = arcSession.Pick(new StandInFace { Measure = new MeasureData { Cog = [0, 0, 0], Axis = [0, 0, 1], Radius = 5 } });
+        arcSession.Document.Selection.SearchResolver = query => arcSession.Document.Selection.Elements.Select(e => e.Value).OfType<StandInFace>();
+        page.CreateGrooveFromArcAndFaceCommand.Execute();
+
+        Assert.Equal("Search Topology.Face,sel", Assert.Single(arcSession.Document.Selection.Operations));
+        sketch = (StandInSketch)Assert.Single(((StandInSketches)arcSession.Part.MainBody.Sketches).List);
+        Assert.Same(arc, sketch.Plane);
+        Assert.Equal(corners.Take(4), sketch.Factory2D.Created.OfType<StandInPoint2D>().Select(p => (p.X, p.Y)).Take(4));
+        Assert.Equal(count + 1, page.GrooveCount);
     }
 }

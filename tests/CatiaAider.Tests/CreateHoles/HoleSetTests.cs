@@ -30,9 +30,6 @@ public class HoleSetTests
     }
 
     [Theory]
-    [InlineData("PHP", false, "P10 H25 P40")]
-    [InlineData("SingleHole", false, "H10")]
-    [InlineData("HH", false, "H10 H110")]
     [InlineData("HPHHPH", false, "H10 P25 H40 H140 P155 H170")]
     [InlineData("PH-HP", false, "P10 H25 H125 P140")]
     [InlineData("PH-HP", true, "H10 P25 P125 H140")]

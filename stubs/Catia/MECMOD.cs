@@ -38,7 +38,6 @@ public interface Body : AnyObject
     Shapes Shapes { get; }
     Sketches Sketches { get; }
     HybridBodies HybridBodies { get; }
-    HybridShapes HybridShapes { get; }
 }
 
 public interface Shape : AnyObject { }
@@ -56,7 +55,6 @@ public interface HybridBodies : Collection
 
 public interface HybridBody : AnyObject
 {
-    HybridShapes HybridShapes { get; }
     HybridBodies HybridBodies { get; }
     void AppendHybridShape(HybridShape iHybriShape);
 }

@@ -10,10 +10,6 @@ public interface ShapeFactory : Factory
     Pocket AddNewPocket(MECMOD.Sketch iSketch, double iHeight);
     Split AddNewSplit(Reference iSplittingElement, CatSplitSide iSplitSide);
     Hole AddNewHoleFromPoint(double iX, double iY, double iZ, Reference iSupport, double iDepth);
-    RectPattern AddNewRectPattern(AnyObject iShapeToCopy, int iNbOfCopiesInDir1, int iNbOfCopiesInDir2,
-        double iStepInDir1, double iStepInDir2, int iIdentifierOfPositionOfShapeToCopyInDir1,
-        int iIdentifierOfPositionOfShapeToCopyInDir2, Reference iDir1, Reference iDir2,
-        bool iIsReversedDir1, bool iIsReversedDir2, double iRotationAngle);
 }
 
 public interface Pocket : MECMOD.Shape { }
@@ -76,5 +72,3 @@ public interface Pattern : MECMOD.Shape
 {
     AnyObject ItemToCopy { get; set; }
 }
-
-public interface RectPattern : Pattern { }

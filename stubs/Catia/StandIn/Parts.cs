@@ -63,14 +63,12 @@ public class StandInBody : StandInObject, Body
         Shapes = new StandInShapes(this);
         Sketches = new StandInSketches(this);
         HybridBodies = new StandInHybridBodies(this);
-        HybridShapes = new StandInHybridShapes(this);
     }
 
     public StandInShapes Shapes { get; }
     Shapes Body.Shapes => Shapes;
     public Sketches Sketches { get; }
     public HybridBodies HybridBodies { get; }
-    public HybridShapes HybridShapes { get; }
 }
 
 public class StandInShapes(object owner) : StandInCollection<Shape>(owner, "Shapes"), Shapes;
@@ -99,16 +97,17 @@ public class StandInHybridBodies(object owner) : StandInCollection<HybridBody>(o
 
 public class StandInHybridBody : StandInObject, HybridBody
 {
+    private readonly StandInHybridShapes _hybridShapes;
+
     public StandInHybridBody(string name) : base(name)
     {
-        HybridShapes = new StandInHybridShapes(this);
+        _hybridShapes = new StandInHybridShapes(this);
         HybridBodies = new StandInHybridBodies(this);
     }
 
-    public StandInHybridShapes HybridShapes { get; }
-    HybridShapes HybridBody.HybridShapes => HybridShapes;
     public HybridBodies HybridBodies { get; }
-    public void AppendHybridShape(HybridShape iHybriShape) => HybridShapes.Append(iHybriShape);
+    /// <summary>The shape goes into the set's shapes (its Parent), as in CATIA.</summary>
+    public void AppendHybridShape(HybridShape iHybriShape) => _hybridShapes.Append(iHybriShape);
 }
 
 public class StandInSketches(object owner) : StandInCollection<Sketch>(owner, "Sketches"), Sketches
@@ -234,17 +233,6 @@ public class StandInShapeFactory : StandInObject, PARTITF.ShapeFactory
         return AppendShape(hole);
     }
 
-    /// <summary>A rectangular pattern of the shape, as it was asked for.</summary>
-    public PARTITF.RectPattern AddNewRectPattern(AnyObject iShapeToCopy, int iNbOfCopiesInDir1, int iNbOfCopiesInDir2,
-        double iStepInDir1, double iStepInDir2, int iIdentifierOfPositionOfShapeToCopyInDir1,
-        int iIdentifierOfPositionOfShapeToCopyInDir2, Reference iDir1, Reference iDir2,
-        bool iIsReversedDir1, bool iIsReversedDir2, double iRotationAngle) =>
-        AppendShape(new StandInRectPattern($"RectPattern.{Created.Count + 1}")
-        {
-            ItemToCopy = iShapeToCopy, Copies = (iNbOfCopiesInDir1, iNbOfCopiesInDir2), Steps = (iStepInDir1, iStepInDir2),
-            Directions = (iDir1, iDir2)
-        });
-
     private T AppendShape<T>(T shape) where T : Shape
     {
         var part = (StandInPart)Owner;
@@ -254,12 +242,10 @@ public class StandInShapeFactory : StandInObject, PARTITF.ShapeFactory
     }
 }
 
-public class StandInRectPattern(string name) : StandInObject(name), PARTITF.RectPattern
+/// <summary>A pattern of a shape (in CATIA made by the user, e.g. a rectangular pattern of a hole).</summary>
+public class StandInPattern(string name) : StandInObject(name), PARTITF.Pattern
 {
     public AnyObject ItemToCopy { get; set; }
-    public (int Dir1, int Dir2) Copies { get; set; }
-    public (double Dir1, double Dir2) Steps { get; set; }
-    public (Reference Dir1, Reference Dir2) Directions { get; set; }
 }
 
 public class StandInSplit(Reference splittingElement, PARTITF.CatSplitSide splitSide) : StandInObject("Split"), PARTITF.Split

@@ -134,7 +134,7 @@ public class HoleToolsTests
         using var session = new CatiaSession();
         var body = (StandInBody)session.Part.MainBody;
         var patterned = AddHole(session.Part, 0, 0, 10);
-        session.Part.ShapeFactory.AddNewRectPattern(patterned, 3, 1, 20, 0, 1, 1, null, null, false, false, 0);
+        ((StandInShapes)body.Shapes).Append(new StandInPattern("RectPattern.1") { ItemToCopy = patterned });
         var other = AddHole(session.Part, 50, 0, 10);
         var third = AddHole(session.Part, 80, 0, 10);
         var page = session.Page();

@@ -52,8 +52,7 @@ public class CurveSamplerTests
 
         // The points are made on the curve, in a new geometrical set of the part.
         var set = (StandInHybridBody)doc.Part.HybridBodies.Item(2);
-        Assert.Equal(doc.Part.HybridShapeFactory.Created.Count, set.HybridShapes.Count);
-        Assert.All(set.HybridShapes.List, p => Assert.IsType<StandInPointOnCurve>(p));
+        Assert.All(doc.Part.HybridShapeFactory.Created, p => Assert.Same(set, ((StandInPointOnCurve)p).Parent.Parent));
     }
 
     [Fact]

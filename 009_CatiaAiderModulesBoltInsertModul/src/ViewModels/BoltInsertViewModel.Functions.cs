@@ -104,9 +104,9 @@ public partial class BoltInsertViewModel
             ' '
         });
 
-        // UserBoltLibraryFilePath must be non-null, or Trim throws. This value is replaced again
-        // further down.
-        this.Settings.BoltLibraryFilePath = UserBoltLibraryFilePath.Trim(new char[]
+        // An unpicked classic user library leaves this null. The value is replaced again further
+        // down.
+        this.Settings.BoltLibraryFilePath = UserBoltLibraryFilePath?.Trim(new char[]
         {
             ' '
         });
@@ -117,7 +117,7 @@ public partial class BoltInsertViewModel
                 "201",
                 "V",
                 "34_",
-                CaaAvailableVersions.First()
+                CaaAvailableVersions.FirstOrDefault()
             });
 
         this.Settings.AuthorNutWasherLibraryFilePath = this.Settings.AuthorNutWasherLibraryFilePath.Trim(new char[]
@@ -133,7 +133,7 @@ public partial class BoltInsertViewModel
             "LEXIKON_Param_",
             "{0}{1}LS",
             "_",
-            CaaAvailableVersions.First()
+            CaaAvailableVersions.FirstOrDefault()
         }));
 
         this.Settings.UserNutLibraryFilePath = this.Settings.UserNutLibraryFilePath.Trim(new char[]

@@ -27,7 +27,6 @@ public sealed class BoltBench : IDisposable
         ConfigHelper.FilePath = Path.Combine(Dir, "appsettings.json");
         Assembly = (StandInProductDocument)App.Documents.Add("Product");
         ViewModel = new BoltInsertViewModel(Events, null) { Document = Assembly };
-        ViewModel.CaaAvailableVersions.Add("R28");
     }
 
     public StandInSelection Selection => Assembly.Selection;

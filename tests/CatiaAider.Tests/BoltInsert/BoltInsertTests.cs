@@ -45,8 +45,8 @@ public class BoltInsertTests
         bench.Plate("PlateA", 0, 9, 10);
         bench.Plate("PlateB", 50, 11, 10);
         var vm = bench.ViewModel;
-        vm.UserBoltLibraryFilePath = vm.UserNewBoltLibraryFilePath =
-            bench.BoltLibrary(("M6", 16), ("M8", 16), ("M8", 20), ("M8", 30), ("M10", 20), ("M12", 20));
+        // Only the new bolt library and the nut/washer library picked; no CAA version deployed.
+        vm.UserNewBoltLibraryFilePath = bench.BoltLibrary(("M6", 16), ("M8", 16), ("M8", 20), ("M8", 30), ("M10", 20), ("M12", 20));
         vm.SetUserNutWasherLibraryPath(bench.NutWasherLibrary());
         bench.Selection.Add(bench.Assembly.Product);
 
@@ -69,7 +69,7 @@ public class BoltInsertTests
     {
         using var bench = new BoltBench();
         bench.Plate("PlateA", 0, 9, 10);
-        bench.ViewModel.UserBoltLibraryFilePath = bench.ViewModel.UserNewBoltLibraryFilePath = bench.BoltLibrary(("M8", 20));
+        bench.ViewModel.UserNewBoltLibraryFilePath = bench.BoltLibrary(("M8", 20));
         bench.Selection.Add(bench.Assembly.Product);
 
         bench.ViewModel.STDInsertCommand.Execute("");
@@ -101,7 +101,7 @@ public class BoltInsertTests
         using var bench = new BoltBench();
         bench.Plate("PlateA", 0, 9, 10);
         var vm = bench.ViewModel;
-        vm.UserBoltLibraryFilePath = vm.UserNewBoltLibraryFilePath = bench.BoltLibrary(("M8", 20));
+        vm.UserNewBoltLibraryFilePath = bench.BoltLibrary(("M8", 20));
         vm.SetUserNutWasherLibraryPath(bench.NutWasherLibrary(("Nut", "M8", 6.5, "N8.CATPart"), ("Washer", "M8", 1.6, "W8.CATPart")));
         bench.Selection.Add(bench.Assembly.Product);
         vm.STDInsertCommand.Execute("");

@@ -51,6 +51,7 @@ public partial class BoltInsertViewModel
         Subscription = eventAggregator?.GetEvent<BoltOrShimProgressUpdateEvent>().Subscribe(UpateProgress, ThreadOption.UIThread);
         CaaAvailableVersions = new ObservableCollection<string>(CaaDeployService.GetAvailableVersions() ?? new List<string>());
         SelectedCaaVersion = CaaAvailableVersions.FirstOrDefault();
+        if (TryGetUserNutWasherLibraryPath(out var nutWasherLibraryPath)) NutWasherLibraryFilePath = nutWasherLibraryPath;
     }
 
     /// <summary>Inserts nuts/washers on bolts: "CylinderAndPlane", "BoltThreadAndPlane" or "TwoPlanes".</summary>

@@ -96,13 +96,14 @@ public class BoltInsertTests
     }
 
     [Fact]
-    public void NutAndWasher_AreStackedOutwardsFromThePickedPlane_OnThePickedBolt()
+    public void NutAndWasher_AreStackedOutwardsFromThePickedPlane_OnThePickedBolt_AfterARestart()
     {
         using var bench = new BoltBench();
         bench.Plate("PlateA", 0, 9, 10);
-        var vm = bench.ViewModel;
+        // The nut/washer library was picked before the program was closed; the page is made again.
+        bench.ViewModel.SetUserNutWasherLibraryPath(bench.NutWasherLibrary(("Nut", "M8", 6.5, "N8.CATPart"), ("Washer", "M8", 1.6, "W8.CATPart")));
+        var vm = new BoltInsertViewModel(bench.Events, null) { Document = bench.Assembly };
         vm.UserNewBoltLibraryFilePath = bench.BoltLibrary(("M8", 20));
-        vm.SetUserNutWasherLibraryPath(bench.NutWasherLibrary(("Nut", "M8", 6.5, "N8.CATPart"), ("Washer", "M8", 1.6, "W8.CATPart")));
         bench.Selection.Add(bench.Assembly.Product);
         vm.STDInsertCommand.Execute("");
         vm.IsInsertShim = false;

@@ -21,9 +21,11 @@ public partial class BoltInsertViewModel
     /// </summary>
     public void ReadBoltInformation()
     {
+        // A library file picked on the settings page stays the one the run uses; the hidden-key
+        // paths below only stand in where none was picked.
         // The placeholder is split across literals, but "{" + "0}" still forms {0}. The third
         // argument is empty, so the name ends in "201V".
-        this.Settings.AuthorBoltLibraryFilePath = string.Format(CaaDebugger.global_7[3] + "LEXIKON_Norm_{" + "0}{1}{2}",
+        this.Settings.AuthorBoltLibraryFilePath = File.Exists(this.Settings.AuthorBoltLibraryFilePath) ? this.Settings.AuthorBoltLibraryFilePath : string.Format(CaaDebugger.global_7[3] + "LEXIKON_Norm_{" + "0}{1}{2}",
             new object[]
             {
                 "201",
@@ -37,7 +39,7 @@ public partial class BoltInsertViewModel
         });
 
         // The "LS " argument leaves a trailing space, which the Trim further down removes.
-        this.Settings.AuthorShimLibraryFilePath = string.Format(CaaDebugger.global_7[3] + "LEXIKON_Norm_{0}{" + "1}{2}",
+        this.Settings.AuthorShimLibraryFilePath = File.Exists(this.Settings.AuthorShimLibraryFilePath) ? this.Settings.AuthorShimLibraryFilePath : string.Format(CaaDebugger.global_7[3] + "LEXIKON_Norm_{0}{" + "1}{2}",
             new object[]
             {
                 "201",
@@ -111,7 +113,7 @@ public partial class BoltInsertViewModel
             ' '
         });
 
-        this.Settings.AuthorNutWasherLibraryFilePath = string.Format(CaaDebugger.global_7[5] + "LEXIKON_Param_{0}{1}{2}{3}",
+        this.Settings.AuthorNutWasherLibraryFilePath = File.Exists(this.Settings.AuthorNutWasherLibraryFilePath) ? this.Settings.AuthorNutWasherLibraryFilePath : string.Format(CaaDebugger.global_7[5] + "LEXIKON_Param_{0}{1}{2}{3}",
             new object[]
             {
                 "201",
@@ -187,7 +189,7 @@ public partial class BoltInsertViewModel
         // Here the flat washer path is compared with UserNutLibraryFilePath, whereas
         // STDInsertAction compares it with the looked-up user library path.
         this.Settings.IsUseNewNutWasherLib = (this.Settings.FlatWasherLibraryFilePath == this.Settings.UserNutLibraryFilePath);
-        this.Settings.AuthorNutWasherLibraryFilePath = string.Concat(new string[]
+        this.Settings.AuthorNutWasherLibraryFilePath = File.Exists(this.Settings.AuthorNutWasherLibraryFilePath) ? this.Settings.AuthorNutWasherLibraryFilePath : string.Concat(new string[]
         {
             CaaDebugger.global_7[5],
             "CatiaProxy.Catia.NEXT.L",

@@ -379,8 +379,8 @@ public partial class BoltInsertViewModel : MyBindableBase
         this.Settings.IsUseNewNutWasherLib = (this.Settings.FlatWasherLibraryFilePath == value);
         // string.Concat treats the null element as empty, so "-New" is appended only when the flag
         // above is set. This must be rebuilt after the flag changes and before the core runs with
-        // Settings.
-        this.Settings.AuthorNutWasherLibraryFilePath = string.Concat(new string[]
+        // Settings; a library file picked on the settings page is kept.
+        this.Settings.AuthorNutWasherLibraryFilePath = File.Exists(this.Settings.AuthorNutWasherLibraryFilePath) ? this.Settings.AuthorNutWasherLibraryFilePath : string.Concat(new string[]
         {
             CaaDebugger.global_7[5],
             "CatiaProxy.Catia.NEXT.L",

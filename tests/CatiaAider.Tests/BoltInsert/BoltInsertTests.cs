@@ -120,6 +120,26 @@ public class BoltInsertTests
     }
 
     [Fact]
+    public void QuickInsert_UsesTheClassicLibraryPickedOnTheSettingsPage_AndKeepsThePickedPaths()
+    {
+        using var bench = new BoltBench();
+        bench.Plate("PlateA", 0, 9, 10);
+        var vm = bench.ViewModel;
+        vm.IsUseNewBoltLib = false;
+        // What the settings page's pickers write.
+        var nuts = bench.NutWasherLibrary();
+        vm.Settings.AuthorBoltLibraryFilePath = bench.BoltLibrary(("M8", 20));
+        vm.Settings.AuthorShimLibraryFilePath = vm.Settings.AuthorNutWasherLibraryFilePath = nuts;
+        vm.SetUserNutWasherLibraryPath(nuts);
+        bench.Selection.Add(bench.Assembly.Product);
+
+        vm.STDInsertCommand.Execute("");
+
+        Assert.Equal("M8", Assert.Single(vm.CachedBoltInfos).Designation);
+        Assert.Equal((nuts, nuts), (vm.Settings.AuthorShimLibraryFilePath, vm.Settings.AuthorNutWasherLibraryFilePath));
+    }
+
+    [Fact]
     public void CaaTools_ListTheProgramsAddInVersions_AndUninstallRemovesTheDeployedContainer()
     {
         using var bench = new BoltBench();

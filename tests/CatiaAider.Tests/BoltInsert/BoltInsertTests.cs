@@ -140,6 +140,27 @@ public class BoltInsertTests
     }
 
     [Fact]
+    public void PickedPaths_ShowOnThePage()
+    {
+        using var bench = new BoltBench();
+        var vm = bench.ViewModel;
+        var raised = new List<string>();
+        vm.PropertyChanged += (_, e) => raised.Add(e.PropertyName);
+        vm.Settings.PropertyChanged += (_, e) => raised.Add(e.PropertyName);
+
+        // What the pickers set.
+        vm.UserBoltLibraryFilePath = vm.UserNewBoltLibraryFilePath = vm.UserShimLibraryFilePath = vm.TheBoltSavePath = vm.TheShimSavePath = "p";
+        vm.SetUserNutWasherLibraryPath("p");
+        vm.Settings.AuthorBoltLibraryFilePath = vm.Settings.AuthorShimLibraryFilePath = vm.Settings.AuthorNutWasherLibraryFilePath = "p";
+
+        Assert.Empty(new[]
+        {
+            "UserBoltLibraryFilePath", "UserNewBoltLibraryFilePath", "UserShimLibraryFilePath", "TheBoltSavePath", "TheShimSavePath",
+            "NutWasherLibraryFilePath", "AuthorBoltLibraryFilePath", "AuthorShimLibraryFilePath", "AuthorNutWasherLibraryFilePath"
+        }.Except(raised));
+    }
+
+    [Fact]
     public void CaaTools_ListTheProgramsAddInVersions_AndUninstallRemovesTheDeployedContainer()
     {
         using var bench = new BoltBench();

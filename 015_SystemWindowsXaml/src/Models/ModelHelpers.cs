@@ -28,7 +28,8 @@ namespace CATIAHelper
             return Vector3.Distance(point, p + t * segment) <= tolerance;
         }
 
-        public static bool IsInLine_s(this Vector3 p, Vector3 point, Vector3 end) => p.IsInLine_s(point, Tolerance, end);
+        /// <summary>Whether point lies on the line through p and end, beyond either of them too (a hole continuing another).</summary>
+        public static bool IsInLine_s(this Vector3 p, Vector3 point, Vector3 end) => (point - p).Distance2Line(end - p) <= Tolerance;
 
         /// <summary>The segment shrunk to p: point within the tolerance of p.</summary>
         public static bool IsInLine_s(this Vector3 p, Vector3 point, double tolerance) => p.IsInLine_s(point, tolerance, p);

@@ -32,7 +32,7 @@ public sealed class BoltBench : IDisposable
     public StandInSelection Selection => Assembly.Selection;
 
     /// <summary>A plate under the assembly with one hole feature starting at (x, 0, 0) and drilled along -Z.</summary>
-    public Product Plate(string name, double x, double diameter, double depth)
+    public StandInHole Plate(string name, double x, double diameter, double depth)
     {
         var plate = Assembly.Product.Products.AddNewComponent("Part", name);
         var hole = new StandInHole { Origin = [x, 0, 0], Direction = [0, 0, -1] };
@@ -40,7 +40,7 @@ public sealed class BoltBench : IDisposable
         hole.BottomLimit.Dimension.Value = depth;
         var part = ((StandInPartDocument)((StandInProduct)plate).Reference.Owner).Part;
         ((StandInShapes)part.MainBody.Shapes).Append(hole);
-        return plate;
+        return hole;
     }
 
     /// <summary>Bolt rows "M8 x 16" …; each model is a file Dir/M8x16.CATPart.</summary>

@@ -43,6 +43,33 @@ public class HoleCheckTests
         Assert.Equal(20, holes[1].Height);
     }
 
+    /// <summary>Runs the page's check of the given kind on the bench's assembly, picked when asked.</summary>
+    private static void Check(BoltBench bench, string kind)
+    {
+        bench.Selection.UserPick = _ => bench.Assembly.Product;
+        Catia.Instance.App = bench.App;
+        try
+        {
+            new HoleCheckViewModel(bench.Events, bench.ViewModel).CheckHoleCommand.Execute(kind);
+        }
+        finally
+        {
+            Catia.Instance.App = null;
+        }
+    }
+
+    [Fact]
+    public void HoleCheck_MergesAHoleThatContinuesIntoTheNextPlate()
+    {
+        using var bench = new BoltBench();
+        // Ø9 from z 0 to -10 in Top, Ø9 from -10 to -22 in Bottom.
+        bench.Plate("Top", 0, 9, 10);
+        bench.Plate("Bottom", 0, 9, 12).Origin = [0, 0, -10];
+        Check(bench, "WithParameterModel");
+
+        Assert.Equal(new[] { HoleInfo.UpdateStates.Origin, HoleInfo.UpdateStates.Removed }, bench.ViewModel.CachedHoleInfos.Select(h => h.UpdateState));
+    }
+
     [Fact]
     public void HoleCheckWithoutFeatures_MakesAHoleOfEachCylindricalFace()
     {
@@ -50,16 +77,7 @@ public class HoleCheckTests
         var cylinder = new StandInFace { Measure = new MeasureData { Cog = [5, 5, -5], Axis = [0, 0, 2], Radius = 4, Area = 2 * Math.PI * 4 * 10 } };
         var planar = new StandInFace { Measure = new MeasureData { Cog = [0, 0, 0] } };
         bench.Selection.SearchResolver = _ => new[] { cylinder, planar };
-        bench.Selection.UserPick = _ => bench.Assembly.Product;
-        Catia.Instance.App = bench.App;
-        try
-        {
-            new HoleCheckViewModel(bench.Events, bench.ViewModel).CheckHoleCommand.Execute("WithoutParameterModel");
-        }
-        finally
-        {
-            Catia.Instance.App = null;
-        }
+        Check(bench, "WithoutParameterModel");
 
         var hole = Assert.Single(bench.ViewModel.CachedHoleInfos);
         Assert.Equal((4, 10), (hole.Radius, Math.Round(hole.Height, 6)));

@@ -479,7 +479,7 @@ namespace CatiaAider.Modules.BoltInsertModule.ViewModels
                 Filter = "All files (*.*)|*.*",
                 FilterIndex = 1,
                 RestoreDirectory = true,
-                FileName = SelectedFastenerInfo.Description.RelationName + "-" + GetFormatDate() + ".xlsx",
+                FileName = (SelectedFastenerInfo ?? GridDatas[0].FastenerInfo).Description.RelationName + "-" + GetFormatDate() + ".xlsx",
                 InitialDirectory = Infrastructure.FileSystem.Components.Directory.LastSaveDir(true)
             };
             if (dialog.ShowDialog() != System.Windows.Forms.DialogResult.OK)
@@ -508,7 +508,7 @@ namespace CatiaAider.Modules.BoltInsertModule.ViewModels
                     var cell = row.CreateCell(cellIndex);
                     if (gridItem.FastenerInfo.TypeName == "Pin"
                         && row.Count() > 0
-                        && row.First(x => x.ColumnIndex == 7) != null
+                        && row.FirstOrDefault(x => x.ColumnIndex == 7) != null
                         && ExcelHelper.StringToColumnIndex(text) == ExcelHelper.StringToColumnIndex("F"))
                     {
                         row.First(x => x.ColumnIndex == 7).SetCellValue("1");

@@ -5,6 +5,7 @@ using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Numerics;
+using System.Runtime.CompilerServices;
 using System.Text;
 using System.Windows.Xaml.EventAggregator;
 using System.Windows.Xaml.Models;
@@ -91,10 +92,15 @@ public class BoltInsertPersistentCore : IProcessOperation
 /// <summary>
 /// Inserts a library bolt into each hole of the run: the widest bolt narrower than the hole, as long as fits the
 /// hole's depth plus the thread engagement (ThreadHoleDepth bolt diameters, 5 mm more with IsThreadHolePlus5mm).
-/// The bolt's model is put at the hole's start with its Z axis along the hole.
+/// A threaded hole starting within MiniDistanceOfHoleAndThreadHole of a hole's end is that hole's pair: the bolt is
+/// the thread's size, and the threaded hole gets none of its own. The bolt's model is put at the hole's start with
+/// its Z axis along the hole.
 /// </summary>
 public class BoltInsertAndShim : IProcessOperation
 {
+    /// <summary>The feature of each threaded hole read (its thread's diameter).</summary>
+    private static readonly ConditionalWeakTable<HoleInfo, PARTITF.Hole> Threads = new();
+
     private BoltInsertPersistentCore _core;
     private HoleOperationOption _holes;
 
@@ -117,7 +123,9 @@ public class BoltInsertAndShim : IProcessOperation
         for (var i = 0; i < _holes.Holes.Count; i++)
         {
             var hole = _holes.Holes[i];
-            var record = PickBolt(_core.BoltRecords, hole, settings);
+            if (Threads.TryGetValue(hole, out _)) continue;
+            var thread = _holes.Holes.FirstOrDefault(t => Threads.TryGetValue(t, out _) && Vector3.Distance(t.Pt1, hole.Pt2) <= settings.MiniDistanceOfHoleAndThreadHole);
+            var record = PickBolt(_core.BoltRecords, hole, settings, thread);
             if (record is null || !File.Exists(record.ModelPath))
             {
                 viewModel._logger.Warn($"{hole.PartNumber}的孔(Φ{hole.Radius * 2:0.##})没有合适的螺栓{(record is null ? "" : "模型：" + record.ModelPath)}");
@@ -135,10 +143,11 @@ public class BoltInsertAndShim : IProcessOperation
         return inserted.Count > 0;
     }
 
-    public static NewBoltLibRecord PickBolt(List<NewBoltLibRecord> records, HoleInfo hole, BoltInsertSettingViewModel settings)
+    public static NewBoltLibRecord PickBolt(List<NewBoltLibRecord> records, HoleInfo hole, BoltInsertSettingViewModel settings, HoleInfo thread = null)
     {
         var holeDiameter = hole.Radius * 2;
-        var diameter = records.Select(r => r.NominalDiameter).Where(d => d > 0 && d < holeDiameter).DefaultIfEmpty().Max();
+        var threadDiameter = thread is not null && Threads.TryGetValue(thread, out var feature) ? feature.ThreadDiameter.Value : 0;
+        var diameter = records.Select(r => r.NominalDiameter).Where(d => d > 0 && d < holeDiameter && (threadDiameter == 0 || d == threadDiameter)).DefaultIfEmpty().Max();
         if (diameter == 0) return null;
         var specification = records.First(r => r.NominalDiameter == diameter).Specification;
         var maxLength = hole.Height + settings.ThreadHoleDepth * diameter + (settings.IsThreadHolePlus5mm ? 5 : 0);
@@ -211,7 +220,7 @@ public class BoltInsertAndShim : IProcessOperation
         var depth = hole.BottomLimit.Dimension.Value;
         var pt1 = Vector3.Transform(start, toTarget);
         var pt2 = Vector3.Transform(start + axis * (float)depth, toTarget);
-        return new HoleInfo
+        var info = new HoleInfo
         {
             PartNumber = product.PartNumber,
             InstanceName = product.Name,
@@ -223,6 +232,8 @@ public class BoltInsertAndShim : IProcessOperation
             Direction = Vector3.Normalize(Vector3.TransformNormal(axis, toTarget)),
             UpdateState = HoleInfo.UpdateStates.Origin
         };
+        if (hole.ThreadingMode == PARTITF.CatHoleThreadingMode.catThreadedHoleThreading) Threads.AddOrUpdate(info, hole);
+        return info;
     }
 }
 

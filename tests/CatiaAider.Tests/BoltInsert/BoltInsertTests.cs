@@ -161,6 +161,31 @@ public class BoltInsertTests
     }
 
     [Fact]
+    public void QuickInsert_GivesAHoleOverAThreadedHoleOneBoltOfTheThreadsSize()
+    {
+        using var bench = new BoltBench();
+        // Ø9 and Ø11 clearance holes, each over an M8 tapped hole (drill Ø6.8) in the plate below.
+        bench.Plate("Top", 0, 9, 10);
+        bench.Plate("Top2", 50, 11, 10);
+        foreach (var x in new[] { 0.0, 50 })
+        {
+            var thread = bench.Plate("Bottom", x, 6.8, 15);
+            thread.Origin = [x, 0, -10];
+            thread.ThreadingMode = PARTITF.CatHoleThreadingMode.catThreadedHoleThreading;
+            thread.ThreadDiameter.Value = 8;
+        }
+        var vm = bench.ViewModel;
+        vm.UserNewBoltLibraryFilePath = bench.BoltLibrary(("M6", 25), ("M8", 25), ("M10", 25));
+        vm.SetUserNutWasherLibraryPath(bench.NutWasherLibrary());
+        bench.Selection.Add(bench.Assembly.Product);
+
+        vm.STDInsertCommand.Execute("");
+
+        // No M6 by the tapped hole's drill, no M10 by the Ø11 hole: M8 into each thread.
+        Assert.Equal(new[] { ("M8", 25.0), ("M8", 25.0) }, vm.CachedBoltInfos.Select(b => (b.Designation, b.Length)));
+    }
+
+    [Fact]
     public void CaaTools_ListTheProgramsAddInVersions_AndUninstallRemovesTheDeployedContainer()
     {
         using var bench = new BoltBench();

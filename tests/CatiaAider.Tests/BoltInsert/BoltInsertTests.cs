@@ -45,8 +45,8 @@ public class BoltInsertTests
         bench.Plate("PlateA", 0, 9, 10);
         bench.Plate("PlateB", 50, 11, 10);
         var vm = bench.ViewModel;
-        vm.UserBoltLibraryFilePath = vm.UserNewBoltLibraryFilePath =
-            bench.BoltLibrary(("M6", 16), ("M8", 16), ("M8", 20), ("M8", 30), ("M10", 20), ("M12", 20));
+        // Only the new bolt library and the nut/washer library picked; no CAA version deployed.
+        vm.UserNewBoltLibraryFilePath = bench.BoltLibrary(("M6", 16), ("M8", 16), ("M8", 20), ("M8", 30), ("M10", 20), ("M12", 20));
         vm.SetUserNutWasherLibraryPath(bench.NutWasherLibrary());
         bench.Selection.Add(bench.Assembly.Product);
 
@@ -69,7 +69,7 @@ public class BoltInsertTests
     {
         using var bench = new BoltBench();
         bench.Plate("PlateA", 0, 9, 10);
-        bench.ViewModel.UserBoltLibraryFilePath = bench.ViewModel.UserNewBoltLibraryFilePath = bench.BoltLibrary(("M8", 20));
+        bench.ViewModel.UserNewBoltLibraryFilePath = bench.BoltLibrary(("M8", 20));
         bench.Selection.Add(bench.Assembly.Product);
 
         bench.ViewModel.STDInsertCommand.Execute("");
@@ -96,13 +96,14 @@ public class BoltInsertTests
     }
 
     [Fact]
-    public void NutAndWasher_AreStackedOutwardsFromThePickedPlane_OnThePickedBolt()
+    public void NutAndWasher_AreStackedOutwardsFromThePickedPlane_OnThePickedBolt_AfterARestart()
     {
         using var bench = new BoltBench();
         bench.Plate("PlateA", 0, 9, 10);
-        var vm = bench.ViewModel;
-        vm.UserBoltLibraryFilePath = vm.UserNewBoltLibraryFilePath = bench.BoltLibrary(("M8", 20));
-        vm.SetUserNutWasherLibraryPath(bench.NutWasherLibrary(("Nut", "M8", 6.5, "N8.CATPart"), ("Washer", "M8", 1.6, "W8.CATPart")));
+        // The nut/washer library was picked before the program was closed; the page is made again.
+        bench.ViewModel.SetUserNutWasherLibraryPath(bench.NutWasherLibrary(("Nut", "M8", 6.5, "N8.CATPart"), ("Washer", "M8", 1.6, "W8.CATPart")));
+        var vm = new BoltInsertViewModel(bench.Events, null) { Document = bench.Assembly };
+        vm.UserNewBoltLibraryFilePath = bench.BoltLibrary(("M8", 20));
         bench.Selection.Add(bench.Assembly.Product);
         vm.STDInsertCommand.Execute("");
         vm.IsInsertShim = false;
@@ -116,6 +117,72 @@ public class BoltInsertTests
         var placed = bench.Assembly.Product.Products.Cast<StandInProduct>().Skip(2).ToList();
         Assert.Equal(new[] { "W8", "N8" }, placed.Select(p => p.PartNumber));
         Assert.Equal(new[] { -10.0, -11.6 }, placed.Select(p => Math.Round(p.Position.Components[11], 3)));
+    }
+
+    [Fact]
+    public void QuickInsert_UsesTheClassicLibraryPickedOnTheSettingsPage_AndKeepsThePickedPaths()
+    {
+        using var bench = new BoltBench();
+        bench.Plate("PlateA", 0, 9, 10);
+        var vm = bench.ViewModel;
+        vm.IsUseNewBoltLib = false;
+        // What the settings page's pickers write.
+        var nuts = bench.NutWasherLibrary();
+        vm.Settings.AuthorBoltLibraryFilePath = bench.BoltLibrary(("M8", 20));
+        vm.Settings.AuthorShimLibraryFilePath = vm.Settings.AuthorNutWasherLibraryFilePath = nuts;
+        vm.SetUserNutWasherLibraryPath(nuts);
+        bench.Selection.Add(bench.Assembly.Product);
+
+        vm.STDInsertCommand.Execute("");
+
+        Assert.Equal("M8", Assert.Single(vm.CachedBoltInfos).Designation);
+        Assert.Equal((nuts, nuts), (vm.Settings.AuthorShimLibraryFilePath, vm.Settings.AuthorNutWasherLibraryFilePath));
+    }
+
+    [Fact]
+    public void PickedPaths_ShowOnThePage()
+    {
+        using var bench = new BoltBench();
+        var vm = bench.ViewModel;
+        var raised = new List<string>();
+        vm.PropertyChanged += (_, e) => raised.Add(e.PropertyName);
+        vm.Settings.PropertyChanged += (_, e) => raised.Add(e.PropertyName);
+
+        // What the pickers set.
+        vm.UserBoltLibraryFilePath = vm.UserNewBoltLibraryFilePath = vm.UserShimLibraryFilePath = vm.TheBoltSavePath = vm.TheShimSavePath = "p";
+        vm.SetUserNutWasherLibraryPath("p");
+        vm.Settings.AuthorBoltLibraryFilePath = vm.Settings.AuthorShimLibraryFilePath = vm.Settings.AuthorNutWasherLibraryFilePath = "p";
+
+        Assert.Empty(new[]
+        {
+            "UserBoltLibraryFilePath", "UserNewBoltLibraryFilePath", "UserShimLibraryFilePath", "TheBoltSavePath", "TheShimSavePath",
+            "NutWasherLibraryFilePath", "AuthorBoltLibraryFilePath", "AuthorShimLibraryFilePath", "AuthorNutWasherLibraryFilePath"
+        }.Except(raised));
+    }
+
+    [Fact]
+    public void QuickInsert_GivesAHoleOverAThreadedHoleOneBoltOfTheThreadsSize()
+    {
+        using var bench = new BoltBench();
+        // Ø9 and Ø11 clearance holes, each over an M8 tapped hole (drill Ø6.8) in the plate below.
+        bench.Plate("Top", 0, 9, 10);
+        bench.Plate("Top2", 50, 11, 10);
+        foreach (var x in new[] { 0.0, 50 })
+        {
+            var thread = bench.Plate("Bottom", x, 6.8, 15);
+            thread.Origin = [x, 0, -10];
+            thread.ThreadingMode = PARTITF.CatHoleThreadingMode.catThreadedHoleThreading;
+            thread.ThreadDiameter.Value = 8;
+        }
+        var vm = bench.ViewModel;
+        vm.UserNewBoltLibraryFilePath = bench.BoltLibrary(("M6", 25), ("M8", 25), ("M10", 25));
+        vm.SetUserNutWasherLibraryPath(bench.NutWasherLibrary());
+        bench.Selection.Add(bench.Assembly.Product);
+
+        vm.STDInsertCommand.Execute("");
+
+        // No M6 by the tapped hole's drill, no M10 by the Ø11 hole: M8 into each thread.
+        Assert.Equal(new[] { ("M8", 25.0), ("M8", 25.0) }, vm.CachedBoltInfos.Select(b => (b.Designation, b.Length)));
     }
 
     [Fact]

@@ -79,6 +79,7 @@ public class HoleCheckTests
         bench.Selection.SearchResolver = _ => new[] { cylinder, planar };
         Check(bench, "WithoutParameterModel");
 
+        Assert.Contains("Search Topology.CGMFace & Visibility=Shown,sel", bench.Selection.Operations);
         var hole = Assert.Single(bench.ViewModel.CachedHoleInfos);
         Assert.Equal((4, 10), (hole.Radius, Math.Round(hole.Height, 6)));
         Assert.Equal((-10f, 0f), (hole.Pt1.Z, hole.Pt2.Z));

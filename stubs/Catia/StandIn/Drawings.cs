@@ -1,5 +1,5 @@
 // Stand-in for CATIA V5 (the host program, not rebuilt): drawing sheets and views. A view records what it is asked
-// to project and draw; nothing is projected, so a view's size is data a test may give (Box).
+// to project and draw; nothing is projected, so a view's size is data a test may give (the application's ViewBox).
 namespace CatiaStandIn;
 
 using System.Collections.Generic;
@@ -63,11 +63,8 @@ public class StandInDrawingView : StandInObject, DrawingView
     public StandInDrawingComponents Components { get; }
     DrawingComponents DrawingView.Components => Components;
 
-    /// <summary>xmin, xmax, ymin, ymax that Size gives.</summary>
-    public double[] Box { get; set; } = [0, 0, 0, 0];
-
     public void Activate() => ((StandInDrawingViews)Owner).Active = this;
-    public void Size(object[] oValues) => StandInViewpoint3D.Fill(Box, oValues);
+    public void Size(object[] oValues) => StandInViewpoint3D.Fill(((StandInApplication)Application).ViewBox?.Invoke(this) ?? [0, 0, 0, 0], oValues);
 }
 
 /// <summary>Records how the view was defined: front (H, V), a projection of another view, or isometric (H, V).</summary>

@@ -44,6 +44,9 @@ public class StandInApplication : StandInObject, Application
     public void StartCommand(string iCommandId) => Commands.Add(iCommandId);
 
     public string GetWorkbenchId() => WorkbenchId;
+
+    /// <summary>What a drawing view shows (xmin, xmax, ymin, ymax) when its Size is read; a test gives it (nothing is projected), else all 0.</summary>
+    public Func<StandInDrawingView, double[]> ViewBox { get; set; }
 }
 
 public class StandInSystemConfiguration : StandInObject, SystemConfiguration

@@ -121,4 +121,18 @@ public class DrawingViewModelTests
         Assert.True(views[3].y < views[2].y && views[4].x > views[2].x);
         Assert.Empty(_s.Vm.ExportProjectPageModels);
     }
+
+    [Fact]
+    public void Drawing_FitsSheetSizeAndScaleToTheMeasuredViews()
+    {
+        _s.Vm.GetTreeCommand.Execute();
+        _s.Vm.TreeViewSelectedItemChangedCommand.Execute(_s.Vm.AllTreeNodes().Single(n => n.PartNumber == "P2"));
+        // A 1500 × 900 mm front view fits no A3 at 1:1; A2 at 1:4 is the smallest frame it fits.
+        _s.App.ViewBox = view => view.Name == "主视图" ? [-750, 750, -450, 450] : [0, 0, 0, 0];
+
+        _s.Vm.DrawingCommand.Execute("MultiSheet");
+
+        var sheet = (StandInDrawingSheet)((StandInDrawingDocument)_s.App.ActiveDocument).Sheets.ActiveSheet;
+        Assert.Equal((594d, 420d, 0.25), (sheet.PaperWidth, sheet.PaperHeight, sheet.Scale));
+    }
 }

@@ -104,7 +104,7 @@ public class DrawingViewImpl : IDrawingViewImpl
         return view;
     }
 
-    /// <summary>The views' sizes for FrameModel (none is enlarged); the model's sizes go to CatiaModelList.</summary>
+    /// <summary>The views' sizes and scales for FrameModel; the model's sizes go to CatiaModelList.</summary>
     private CATViewsModel Measure(Dictionary<string, DrawingView> views)
     {
         var front = Box(views["Front"]);
@@ -120,12 +120,20 @@ public class DrawingViewImpl : IDrawingViewImpl
         }];
         return new CATViewsModel
         {
-            ViewWidth = front.Width, ViewHeight = front.Height, ViewCenterPoint = front.Center,
-            TopViewWidth = top.Width, TopViewHeight = top.Height, TopViewCenterPoint = top.Center,
-            ThirdViewWidth = third.Width, ThirdViewHeight = third.Height, ThirdViewCenterPoint = third.Center,
-            FourthViewWidth = fourth.Width, FourthViewHeight = fourth.Height, FourthViewCenterPoint = fourth.Center,
+            ViewScale = Scale(front), ViewWidth = front.Width, ViewHeight = front.Height, ViewCenterPoint = front.Center,
+            TopViewScale = Scale(top), TopViewWidth = top.Width, TopViewHeight = top.Height, TopViewCenterPoint = top.Center,
+            ThirdViewScale = Scale(third), ThirdViewWidth = third.Width, ThirdViewHeight = third.Height, ThirdViewCenterPoint = third.Center,
+            FourthViewScale = Scale(fourth), FourthViewWidth = fourth.Width, FourthViewHeight = fourth.Height, FourthViewCenterPoint = fourth.Center,
             isTri = views.ContainsKey("Left") || views.ContainsKey("Right"),
         };
+    }
+
+    /// <summary>0 while the view fits inside the default frame's (A3 at 1:1) inner line, else the times it must be shrunk to fit (2 or more).</summary>
+    private static int Scale((double Width, double Height, Vector2 Center) box)
+    {
+        var times = Math.Max(box.Width / (420 - FrameModel.leftMargin - FrameModel.rightMargin),
+            box.Height / (297 - FrameModel.topMargin - FrameModel.bottomMargin));
+        return times <= 1 ? 0 : (int)Math.Ceiling(times);
     }
 
     private static (double Width, double Height, Vector2 Center) Box(DrawingView view)

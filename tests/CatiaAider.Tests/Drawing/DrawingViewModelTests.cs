@@ -135,4 +135,21 @@ public class DrawingViewModelTests
         var sheet = (StandInDrawingSheet)((StandInDrawingDocument)_s.App.ActiveDocument).Sheets.ActiveSheet;
         Assert.Equal((594d, 420d, 0.25), (sheet.PaperWidth, sheet.PaperHeight, sheet.Scale));
     }
+
+    [Fact]
+    public void Drawing_PlacesEveryViewInsideTheInnerFrameLine()
+    {
+        _s.Vm.GetTreeCommand.Execute();
+        _s.Vm.TreeViewSelectedItemChangedCommand.Execute(_s.Vm.AllTreeNodes().Single(n => n.PartNumber == "P2"));
+        _s.Vm.IsFirstProjection = false;
+        _s.Vm.DrawSetting.DistanceOfEachDrawing = 15;
+
+        _s.Vm.DrawingCommand.Execute("MultiSheet");
+
+        // A3, inner frame line 25 mm from the left edge and 5 mm from the others; the views have no size.
+        var sheet = (StandInDrawingSheet)((StandInDrawingDocument)_s.App.ActiveDocument).Sheets.ActiveSheet;
+        var views = sheet.Views.List.Cast<StandInDrawingView>().Skip(2).ToList();
+        Assert.Equal(5, views.Count);
+        Assert.All(views, v => Assert.True(v.x is >= 25 and <= 415 && v.y is >= 5 and <= 292, $"{v.Name} at ({v.x}, {v.y})"));
+    }
 }

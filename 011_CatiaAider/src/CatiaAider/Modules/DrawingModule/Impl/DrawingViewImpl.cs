@@ -54,7 +54,11 @@ public class DrawingViewImpl : IDrawingViewImpl
         sheet.SetPaperWidth(frame.WidthAndHeight.X);
         sheet.SetPaperHeight(frame.WidthAndHeight.Y);
         sheet.Scale = 1.0 / frame.Scale;
-        Place(views, frame.FrameCenterPoint);
+        // FrameModel's centre point (but the one-sheet one) counts its Y down from the top: the views go around the
+        // middle of the inner frame instead.
+        var size = frame.WidthAndHeight;
+        var middle = new Vector2((FrameModel.leftMargin + size.X - FrameModel.rightMargin) / 2, (FrameModel.bottomMargin + size.Y - FrameModel.topMargin) / 2);
+        Place(views, isOneSheet ? frame.FrameCenterPoint : middle);
         if (_vm.IsWithDrawingFrame) DrawFrame(sheet, frame.WidthAndHeight);
     }
 

@@ -48,6 +48,8 @@ public interface SystemConfiguration : AnyObject
     int Version { get; }
     int Release { get; }
     int ServicePack { get; }
+    string GetInstallPathEx(string iName);
+    void SetInstallPathEx(string iName, string iPath);
 }
 
 public interface Documents : Collection

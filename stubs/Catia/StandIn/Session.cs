@@ -54,6 +54,13 @@ public class StandInSystemConfiguration : StandInObject, SystemConfiguration
     public int Version { get; set; } = 5;
     public int Release { get; set; } = 28;
     public int ServicePack { get; set; } = 0;
+
+    private readonly Dictionary<string, string> _installPaths = new();
+
+    /// <summary>The folder set for a part of the installation (e.g. "Printing"); "" until set.</summary>
+    public string GetInstallPathEx(string iName) => _installPaths.GetValueOrDefault(iName, "");
+
+    public void SetInstallPathEx(string iName, string iPath) => _installPaths[iName] = iPath;
 }
 
 public class StandInDocuments : StandInCollection<Document>, Documents

@@ -16,11 +16,16 @@ namespace CatiaAider.Tests.Drawing;
 
 // Batch plotting (the list from the settings' workbook, its order, the merge of the printed PDFs), the drawing
 // settings kept in the settings store, and a parts table made in a drawing from a BOM.
+[Collection("CATIA session")]
 public sealed class PlotAndSettingsTests : IDisposable
 {
     private readonly string _dir = Directory.CreateTempSubdirectory("drawing").FullName;
 
-    public void Dispose() => Directory.Delete(_dir, true);
+    public void Dispose()
+    {
+        Catia.Instance.App = null;
+        Directory.Delete(_dir, true);
+    }
 
     private string Touch(string name)
     {
@@ -105,5 +110,18 @@ public sealed class PlotAndSettingsTests : IDisposable
         Assert.Equal(new double[] { 10, 30 }, table.ColumnSizes);
         Assert.Equal(new[] { "2|B", "1|A", "序号|名称" },
             Enumerable.Range(1, 3).Select(r => table.GetCellString(r, 1) + "|" + table.GetCellString(r, 2)));
+    }
+
+    [Fact]
+    public void CheckPrintPath_ReadsThePrintingFolderSetInCatia()
+    {
+        var app = new StandInApplication();
+        app.SystemConfiguration.SetInstallPathEx("Printing", _dir);
+        Catia.Instance.App = app;
+
+        // A folder that exists is kept (else the check falls back to C:\CATIA_R14_R or says it is missing).
+        new DrawingPoltViewModel(new MemoryConfig()).AddFileToListCommand.Execute();
+
+        Assert.Equal(_dir, app.SystemConfiguration.GetInstallPathEx("Printing"));
     }
 }

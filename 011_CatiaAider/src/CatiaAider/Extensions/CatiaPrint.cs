@@ -1,4 +1,3 @@
-using System.Collections.Generic;
 using DRAFTINGITF;
 using INFITF;
 
@@ -56,8 +55,6 @@ public class DwgPrintData(DrawingDocument document)
 /// <summary>The project's own CATIA members (not CATIA's).</summary>
 public static class CatiaPrintExtensions
 {
-    private static readonly Dictionary<string, string> InstallPaths = new();
-
     extension(DrawingDocument document)
     {
         public DwgDocumentationData DwgDocumentationData => new(document);
@@ -68,11 +65,4 @@ public static class CatiaPrintExtensions
     {
         for (int i = documents.Count; i >= 1; i--) documents.Item(i).Close();
     }
-
-    /// <summary>The folder set for a part of the installation (e.g. "Printing") in this session; "" until set.</summary>
-    public static string GetInstallPathEx(this SystemConfiguration configuration, string name) =>
-        InstallPaths.GetValueOrDefault(name, "");
-
-    public static void SetInstallPathEx(this SystemConfiguration configuration, string name, string path) =>
-        InstallPaths[name] = path;
 }

@@ -1,17 +1,27 @@
+using System;
 using System.Linq;
 using System.Numerics;
+using CatiaAider.Modules.DrawingModule;
 using CatiaAider.Modules.DrawingModule.Models;
 using CatiaAider.Modules.ProductStructureModule.Events;
+using CatiaInterop.Shared.Connection;
 using CatiaStandIn;
+using Microsoft.Extensions.DependencyInjection;
+using Prism;
+using Prism.Events;
+using Prism.Ioc;
 using DRAFTINGITF;
 using Xunit;
 
 namespace CatiaAider.Tests.Drawing;
 
 // The drawing page: the product tree read into the drawing list, the tree edited, view directions, drawings made.
-public class DrawingViewModelTests
+[Collection("CATIA session")]
+public sealed class DrawingViewModelTests : IDisposable
 {
     private readonly DrawingSession _s = new();
+
+    public void Dispose() => Catia.Instance.App = null;
 
     [Fact]
     public void GetTree_ReadsTheActiveProductIntoNumberedNodes_WithParentsQuantitiesAndProperties()
@@ -151,5 +161,26 @@ public class DrawingViewModelTests
         var views = sheet.Views.List.Cast<StandInDrawingView>().Skip(2).ToList();
         Assert.Equal(5, views.Count);
         Assert.All(views, v => Assert.True(v.x is >= 25 and <= 415 && v.y is >= 5 and <= 292, $"{v.Name} at ({v.x}, {v.y})"));
+    }
+
+    [Fact]
+    public void Drawing_MakesTheIsometricViewAlongTheActiveViewersSight_OnceTheModuleIsInitialised()
+    {
+        var container = new PrismContainer(new ServiceCollection());
+        container.RegisterInstance<IEventAggregator>(_s.Events);
+        container.Build();
+        new DrawingModuleProfile().OnInitialized(container);
+        Catia.Instance.App = _s.App;
+        ((StandInViewpoint3D)_s.App.Windows.Active.Viewer.Viewpoint3D).Sight = [0, -0.6, 0.8];
+        _s.Vm.GetTreeCommand.Execute();
+        _s.Vm.TreeViewSelectedItemChangedCommand.Execute(_s.Vm.AllTreeNodes().Single(n => n.PartNumber == "P2"));
+        _s.Vm.IsOnlyCreateIsometricForAssembly = false;
+
+        _s.Vm.DrawingCommand.Execute("MultiSheet");
+
+        var sheet = ((StandInDrawingDocument)_s.App.ActiveDocument).Sheets.ActiveSheet;
+        var iso = ((StandInDrawingView)sheet.Views.Item("轴测图")).GenerativeBehavior;
+        Assert.Equal("Isometric", iso.Kind);
+        Assert.Equal(new double[] { 1, 0, 0, 0, -1, 0 }, iso.Directions);
     }
 }

@@ -61,17 +61,13 @@ public sealed class PlotAndSettingsTests : IDisposable
     }
 
     [Fact]
-    public void MergeFolder_EachPdfBecomesASheetOfOneWorkbook()
+    public void Merge_EachPdfBecomesASheetOfOneWorkbook_InThePrintOrder()
     {
-        Touch("2.pdf");
-        Touch("1.pdf");
-        Touch("note.txt");
+        var workbook = ExcelApp.New().AddPdfSheets([Touch("支架_1.pdf"), Touch("底座_1.pdf")]);
 
-        var workbook = ExcelApp.New().AddPdfSheets(_dir);
-
-        Assert.Equal(new[] { "1", "2" }, Enumerable.Range(1, workbook.Worksheets.Count).Select(i => workbook.Worksheets[i].Name));
-        Assert.Equal(Path.Combine(_dir, "2.pdf"), workbook.Worksheets[2].Shapes.List.Single().FileName);
-        Assert.Null(ExcelApp.New().AddPdfSheets(Directory.CreateTempSubdirectory().FullName));
+        Assert.Equal(new[] { "支架_1", "底座_1" }, Enumerable.Range(1, workbook.Worksheets.Count).Select(i => workbook.Worksheets[i].Name));
+        Assert.Equal(Path.Combine(_dir, "底座_1.pdf"), workbook.Worksheets[2].Shapes.List.Single().FileName);
+        Assert.Null(ExcelApp.New().AddPdfSheets([]));
     }
 
     [Fact]
@@ -123,5 +119,41 @@ public sealed class PlotAndSettingsTests : IDisposable
         new DrawingPoltViewModel(new MemoryConfig()).AddFileToListCommand.Execute();
 
         Assert.Equal(_dir, app.SystemConfiguration.GetInstallPathEx("Printing"));
+    }
+
+    [Fact]
+    public void PlotList_WithoutMerging_GoesThroughTheDrawingsInTheUsersOrder_WithoutTheMergeFolder()
+    {
+        var app = new StandInApplication();
+        Catia.Instance.App = app;
+        var vm = new DrawingPoltViewModel(new MemoryConfig());
+        foreach (var name in new[] { "底座", "支架" })
+            vm.PoltDrawings.Add(new PoltModel { File = Touch(name + ".CATDrawing"), FileName = name, IsSelected = true });
+        vm.UpSortCommand.Execute([vm.PoltDrawings[1]]);
+        vm.MergePdfCommand.Execute();
+
+        // The command runs on in the background (async void); what it throws comes back through the context.
+        var context = new EndContext();
+        SynchronizationContext.SetSynchronizationContext(context);
+        vm.DwgPoltCommand.Execute();
+        SynchronizationContext.SetSynchronizationContext(null);
+
+        Assert.True(context.Ended.Wait(TimeSpan.FromSeconds(10)));
+        Assert.Empty(context.Errors);
+        Assert.Equal(new[] { "支架.CATDrawing", "底座.CATDrawing" }, app.Documents.List.Select(d => d.Name));
+    }
+
+    private sealed class EndContext : SynchronizationContext
+    {
+        public readonly List<Exception> Errors = new();
+        public readonly ManualResetEventSlim Ended = new();
+
+        public override void Post(SendOrPostCallback d, object state)
+        {
+            try { d(state); }
+            catch (Exception e) { Errors.Add(e); }
+        }
+
+        public override void OperationCompleted() => Ended.Set();
     }
 }

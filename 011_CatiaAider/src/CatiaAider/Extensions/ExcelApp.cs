@@ -1,5 +1,5 @@
+using System.Collections.Generic;
 using System.IO;
-using System.Linq;
 using Microsoft.Office.Interop.Excel;
 
 namespace CatiaAider.Extensions;
@@ -14,12 +14,11 @@ public class ExcelApp
     public static ExcelApp New() => new();
 
     /// <summary>
-    /// One new workbook holding every PDF of the folder, one sheet each (named after the file, in name order), and
-    /// shows Excel. A folder without PDFs gives no workbook.
+    /// One new workbook holding the PDFs, one sheet each (named after the file, in the order given), and shows Excel.
+    /// No PDFs give no workbook.
     /// </summary>
-    public Workbook AddPdfSheets(string folder)
+    public Workbook AddPdfSheets(IReadOnlyList<string> files)
     {
-        var files = Directory.EnumerateFiles(folder, "*.pdf").Order().ToList();
         if (files.Count == 0) return null;
         var workbook = Application.Workbooks.Add();
         for (int i = 0; i < files.Count; i++)

@@ -7,6 +7,7 @@ using MiniExcelLibs;
 using Prism.Commands;
 using System;
 using System.Collections;
+using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Diagnostics;
 using System.IO;
@@ -346,11 +347,13 @@ public partial class DrawingPoltViewModel : MyBindableBase
 
 				count = PoltDrawings.Count;
 
+				var ordered = PoltDrawings.OrderBy(p => p.Sort).ToList();//上移/下移排好的顺序
+
 				// The count is taken once and skipped entries still advance i. The progress value
 				// is the list index, not the number printed.
 				for (int i = 0; i < count; i++)
 				{
-					var model = PoltDrawings[i];
+					var model = ordered[i];
 
 					if (model.File.IsFileNotExist())
 					{
@@ -448,9 +451,13 @@ public partial class DrawingPoltViewModel : MyBindableBase
 
 			count = PoltDrawings.Count;
 
+			var ordered = PoltDrawings.OrderBy(p => p.Sort).ToList();//上移/下移排好的顺序
+
+			var outfiles = new List<string>();//本次打印的pdf,按打印顺序(不含文件夹里以前留下的)
+
 			for (int i = 0; i < count; i++)
 			{
-				var model = PoltDrawings[i];
+				var model = ordered[i];
 
 				if (model.File.IsFileNotExist())
 				{
@@ -533,9 +540,11 @@ public partial class DrawingPoltViewModel : MyBindableBase
 						// 当前图纸打印成pdf
 						printDatas.PrintInFile();
 
-						// Into the folder that is merged below, one file per sheet.
+						// Into the folder, one file per sheet; this run's files are merged below.
 						Directory.CreateDirectory($@"{printDatas.DestinationFile}\不要删");
-						File.Move($@"{printDatas.DestinationFile}.pdf", $@"{printDatas.DestinationFile}\不要删\{model.FileName}_{j}.pdf", true);
+						var pdf = $@"{printDatas.DestinationFile}\不要删\{model.FileName}_{j}.pdf";
+						File.Move($@"{printDatas.DestinationFile}.pdf", pdf, true);
+						outfiles.Add(pdf);
 
 						_donePageCount++;
 
@@ -556,12 +565,6 @@ public partial class DrawingPoltViewModel : MyBindableBase
 
 			#endregion 具体打印
 
-			var output = $@"C:\Users\{Environment.UserName}\不要删";//pdf文件的存放目录.
-
-			// This takes every top-level PDF in the output folder, including ones left there by
-			// earlier runs.
-			var outfiles = Directory.EnumerateFiles(output, "*.pdf", SearchOption.TopDirectoryOnly);
-
 			#region 具体属性赋值
 
 			this.ShowSubProgressBar("合并pdf", "合并pdf");
@@ -575,7 +578,7 @@ public partial class DrawingPoltViewModel : MyBindableBase
 					{
 						// PDFs are merged only when merging is on. The counting progress still
 						// runs either way.
-						excelApp.AddPdfSheets(output);//批量插入Excel表格
+						excelApp.AddPdfSheets(outfiles);//批量插入Excel表格
 					}
 				},
 				//完成赋值为100.

@@ -398,6 +398,8 @@ public partial class DrawingPoltViewModel : MyBindableBase
 
 					Thread.Sleep(200);//给出CATIA响应时间
 
+					Directory.CreateDirectory($@"{printDatas.DestinationFile}\不要删");//第一次打印时还没有该目录
+
 					File.Delete($@"{printDatas.DestinationFile}\不要删\{model.FileName}.pdf");//删除打印出问题的文件
 
 					File.Delete($@"{printDatas.DestinationFile}\不要删\{Port.AssemblyName}.pdf");

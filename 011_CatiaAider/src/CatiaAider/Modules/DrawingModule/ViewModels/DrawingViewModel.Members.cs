@@ -144,10 +144,14 @@ public partial class DrawingViewModel
         ReDirectionControlVisible = "Collapsed";
     }
 
-    /// <summary>The BOM workbook (ExcelPath, first row = titles) shown in the grid.</summary>
+    /// <summary>
+    /// The BOM workbook (ExcelPath, first row = titles) shown in the grid; each row is copied into a Dictionary, whose
+    /// public indexer the grid's [title] bindings read (MiniExcel's rows have none).
+    /// </summary>
     private void PreviewBom(DataGrid grid)
     {
-        Rows = MiniExcel.Query(ExcelPath, useHeaderRow: true).Cast<IDictionary<string, object>>().ToList();
+        Rows = MiniExcel.Query(ExcelPath, useHeaderRow: true).Cast<IDictionary<string, object>>()
+            .Select(row => new Dictionary<string, object>(row)).ToList();
         BomColumns = new(MiniExcel.GetColumns(ExcelPath, useHeaderRow: true));
         IsHaveBOMData = Rows.Any();
         if (grid != null) BomGrid.Show(grid, BomColumns, Rows);

@@ -44,6 +44,9 @@ public class StandInApplication : StandInObject, Application
     public void StartCommand(string iCommandId) => Commands.Add(iCommandId);
 
     public string GetWorkbenchId() => WorkbenchId;
+
+    /// <summary>What a drawing view shows (xmin, xmax, ymin, ymax) when its Size is read; a test gives it (nothing is projected), else all 0.</summary>
+    public Func<StandInDrawingView, double[]> ViewBox { get; set; }
 }
 
 public class StandInSystemConfiguration : StandInObject, SystemConfiguration
@@ -51,6 +54,13 @@ public class StandInSystemConfiguration : StandInObject, SystemConfiguration
     public int Version { get; set; } = 5;
     public int Release { get; set; } = 28;
     public int ServicePack { get; set; } = 0;
+
+    private readonly Dictionary<string, string> _installPaths = new();
+
+    /// <summary>The folder set for a part of the installation (e.g. "Printing"); "" until set.</summary>
+    public string GetInstallPathEx(string iName) => _installPaths.GetValueOrDefault(iName, "");
+
+    public void SetInstallPathEx(string iName, string iPath) => _installPaths[iName] = iPath;
 }
 
 public class StandInDocuments : StandInCollection<Document>, Documents

@@ -1,17 +1,27 @@
+using System;
 using System.Linq;
 using System.Numerics;
+using CatiaAider.Modules.DrawingModule;
 using CatiaAider.Modules.DrawingModule.Models;
 using CatiaAider.Modules.ProductStructureModule.Events;
+using CatiaInterop.Shared.Connection;
 using CatiaStandIn;
+using Microsoft.Extensions.DependencyInjection;
+using Prism;
+using Prism.Events;
+using Prism.Ioc;
 using DRAFTINGITF;
 using Xunit;
 
 namespace CatiaAider.Tests.Drawing;
 
 // The drawing page: the product tree read into the drawing list, the tree edited, view directions, drawings made.
-public class DrawingViewModelTests
+[Collection("CATIA session")]
+public sealed class DrawingViewModelTests : IDisposable
 {
     private readonly DrawingSession _s = new();
+
+    public void Dispose() => Catia.Instance.App = null;
 
     [Fact]
     public void GetTree_ReadsTheActiveProductIntoNumberedNodes_WithParentsQuantitiesAndProperties()
@@ -120,5 +130,57 @@ public class DrawingViewModelTests
         // First-angle projection: the top view below the front view, the left view right of it.
         Assert.True(views[3].y < views[2].y && views[4].x > views[2].x);
         Assert.Empty(_s.Vm.ExportProjectPageModels);
+    }
+
+    [Fact]
+    public void Drawing_FitsSheetSizeAndScaleToTheMeasuredViews()
+    {
+        _s.Vm.GetTreeCommand.Execute();
+        _s.Vm.TreeViewSelectedItemChangedCommand.Execute(_s.Vm.AllTreeNodes().Single(n => n.PartNumber == "P2"));
+        // A 1500 × 900 mm front view fits no A3 at 1:1; A2 at 1:4 is the smallest frame it fits.
+        _s.App.ViewBox = view => view.Name == "主视图" ? [-750, 750, -450, 450] : [0, 0, 0, 0];
+
+        _s.Vm.DrawingCommand.Execute("MultiSheet");
+
+        var sheet = (StandInDrawingSheet)((StandInDrawingDocument)_s.App.ActiveDocument).Sheets.ActiveSheet;
+        Assert.Equal((594d, 420d, 0.25), (sheet.PaperWidth, sheet.PaperHeight, sheet.Scale));
+    }
+
+    [Fact]
+    public void Drawing_PlacesEveryViewInsideTheInnerFrameLine()
+    {
+        _s.Vm.GetTreeCommand.Execute();
+        _s.Vm.TreeViewSelectedItemChangedCommand.Execute(_s.Vm.AllTreeNodes().Single(n => n.PartNumber == "P2"));
+        _s.Vm.IsFirstProjection = false;
+        _s.Vm.DrawSetting.DistanceOfEachDrawing = 15;
+
+        _s.Vm.DrawingCommand.Execute("MultiSheet");
+
+        // A3, inner frame line 25 mm from the left edge and 5 mm from the others; the views have no size.
+        var sheet = (StandInDrawingSheet)((StandInDrawingDocument)_s.App.ActiveDocument).Sheets.ActiveSheet;
+        var views = sheet.Views.List.Cast<StandInDrawingView>().Skip(2).ToList();
+        Assert.Equal(5, views.Count);
+        Assert.All(views, v => Assert.True(v.x is >= 25 and <= 415 && v.y is >= 5 and <= 292, $"{v.Name} at ({v.x}, {v.y})"));
+    }
+
+    [Fact]
+    public void Drawing_MakesTheIsometricViewAlongTheActiveViewersSight_OnceTheModuleIsInitialised()
+    {
+        var container = new PrismContainer(new ServiceCollection());
+        container.RegisterInstance<IEventAggregator>(_s.Events);
+        container.Build();
+        new DrawingModuleProfile().OnInitialized(container);
+        Catia.Instance.App = _s.App;
+        ((StandInViewpoint3D)_s.App.Windows.Active.Viewer.Viewpoint3D).Sight = [0, -0.6, 0.8];
+        _s.Vm.GetTreeCommand.Execute();
+        _s.Vm.TreeViewSelectedItemChangedCommand.Execute(_s.Vm.AllTreeNodes().Single(n => n.PartNumber == "P2"));
+        _s.Vm.IsOnlyCreateIsometricForAssembly = false;
+
+        _s.Vm.DrawingCommand.Execute("MultiSheet");
+
+        var sheet = ((StandInDrawingDocument)_s.App.ActiveDocument).Sheets.ActiveSheet;
+        var iso = ((StandInDrawingView)sheet.Views.Item("轴测图")).GenerativeBehavior;
+        Assert.Equal("Isometric", iso.Kind);
+        Assert.Equal(new double[] { 1, 0, 0, 0, -1, 0 }, iso.Directions);
     }
 }

@@ -16,11 +16,16 @@ namespace CatiaAider.Tests.Drawing;
 
 // Batch plotting (the list from the settings' workbook, its order, the merge of the printed PDFs), the drawing
 // settings kept in the settings store, and a parts table made in a drawing from a BOM.
+[Collection("CATIA session")]
 public sealed class PlotAndSettingsTests : IDisposable
 {
     private readonly string _dir = Directory.CreateTempSubdirectory("drawing").FullName;
 
-    public void Dispose() => Directory.Delete(_dir, true);
+    public void Dispose()
+    {
+        Catia.Instance.App = null;
+        Directory.Delete(_dir, true);
+    }
 
     private string Touch(string name)
     {
@@ -56,17 +61,13 @@ public sealed class PlotAndSettingsTests : IDisposable
     }
 
     [Fact]
-    public void MergeFolder_EachPdfBecomesASheetOfOneWorkbook()
+    public void Merge_EachPdfBecomesASheetOfOneWorkbook_InThePrintOrder()
     {
-        Touch("2.pdf");
-        Touch("1.pdf");
-        Touch("note.txt");
+        var workbook = ExcelApp.New().AddPdfSheets([Touch("支架_1.pdf"), Touch("底座_1.pdf")]);
 
-        var workbook = ExcelApp.New().AddPdfSheets(_dir);
-
-        Assert.Equal(new[] { "1", "2" }, Enumerable.Range(1, workbook.Worksheets.Count).Select(i => workbook.Worksheets[i].Name));
-        Assert.Equal(Path.Combine(_dir, "2.pdf"), workbook.Worksheets[2].Shapes.List.Single().FileName);
-        Assert.Null(ExcelApp.New().AddPdfSheets(Directory.CreateTempSubdirectory().FullName));
+        Assert.Equal(new[] { "支架_1", "底座_1" }, Enumerable.Range(1, workbook.Worksheets.Count).Select(i => workbook.Worksheets[i].Name));
+        Assert.Equal(Path.Combine(_dir, "底座_1.pdf"), workbook.Worksheets[2].Shapes.List.Single().FileName);
+        Assert.Null(ExcelApp.New().AddPdfSheets([]));
     }
 
     [Fact]
@@ -105,5 +106,54 @@ public sealed class PlotAndSettingsTests : IDisposable
         Assert.Equal(new double[] { 10, 30 }, table.ColumnSizes);
         Assert.Equal(new[] { "2|B", "1|A", "序号|名称" },
             Enumerable.Range(1, 3).Select(r => table.GetCellString(r, 1) + "|" + table.GetCellString(r, 2)));
+    }
+
+    [Fact]
+    public void CheckPrintPath_ReadsThePrintingFolderSetInCatia()
+    {
+        var app = new StandInApplication();
+        app.SystemConfiguration.SetInstallPathEx("Printing", _dir);
+        Catia.Instance.App = app;
+
+        // A folder that exists is kept (else the check falls back to C:\CATIA_R14_R or says it is missing).
+        new DrawingPoltViewModel(new MemoryConfig()).AddFileToListCommand.Execute();
+
+        Assert.Equal(_dir, app.SystemConfiguration.GetInstallPathEx("Printing"));
+    }
+
+    [Fact]
+    public void PlotList_WithoutMerging_GoesThroughTheDrawingsInTheUsersOrder_WithoutTheMergeFolder()
+    {
+        var app = new StandInApplication();
+        Catia.Instance.App = app;
+        var vm = new DrawingPoltViewModel(new MemoryConfig());
+        foreach (var name in new[] { "底座", "支架" })
+            vm.PoltDrawings.Add(new PoltModel { File = Touch(name + ".CATDrawing"), FileName = name, IsSelected = true });
+        vm.UpSortCommand.Execute([vm.PoltDrawings[1]]);
+        vm.MergePdfCommand.Execute();
+
+        // The command runs on in the background (async void); what it throws comes back through the context.
+        var context = new EndContext();
+        SynchronizationContext.SetSynchronizationContext(context);
+        vm.DwgPoltCommand.Execute();
+        SynchronizationContext.SetSynchronizationContext(null);
+
+        Assert.True(context.Ended.Wait(TimeSpan.FromSeconds(10)));
+        Assert.Empty(context.Errors);
+        Assert.Equal(new[] { "支架.CATDrawing", "底座.CATDrawing" }, app.Documents.List.Select(d => d.Name));
+    }
+
+    private sealed class EndContext : SynchronizationContext
+    {
+        public readonly List<Exception> Errors = new();
+        public readonly ManualResetEventSlim Ended = new();
+
+        public override void Post(SendOrPostCallback d, object state)
+        {
+            try { d(state); }
+            catch (Exception e) { Errors.Add(e); }
+        }
+
+        public override void OperationCompleted() => Ended.Set();
     }
 }

@@ -83,7 +83,6 @@ public interface DrawingTables : Collection
 public interface DrawingTable : AnyObject
 {
     void SetCellString(int iRow, int iCol, string iString);
-    string GetCellString(int iRow, int iCol);
     void SetColumnSize(int iCol, double iSize);
 }
 

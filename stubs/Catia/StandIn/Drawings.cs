@@ -110,7 +110,6 @@ public class StandInDrawingTable : StandInObject, DrawingTable
     public double[] ColumnSizes { get; }
     public Dictionary<(int Row, int Column), string> Cells { get; } = new();
     public void SetCellString(int iRow, int iCol, string iString) => Cells[(iRow, iCol)] = iString;
-    public string GetCellString(int iRow, int iCol) => Cells.GetValueOrDefault((iRow, iCol), "");
     public void SetColumnSize(int iCol, double iSize) => ColumnSizes[iCol - 1] = iSize;
 }
 

@@ -105,7 +105,7 @@ public sealed class PlotAndSettingsTests : IDisposable
         Assert.Equal(new double[] { 7, 7, 7 }, table.RowSizes);
         Assert.Equal(new double[] { 10, 30 }, table.ColumnSizes);
         Assert.Equal(new[] { "2|B", "1|A", "序号|名称" },
-            Enumerable.Range(1, 3).Select(r => table.GetCellString(r, 1) + "|" + table.GetCellString(r, 2)));
+            Enumerable.Range(1, 3).Select(r => table.Cells[(r, 1)] + "|" + table.Cells[(r, 2)]));
     }
 
     [Fact]

@@ -52,6 +52,20 @@ public class HoleToolsTests
     }
 
     [Fact]
+    public void MultiFaceHole_CopiesTheHolesOntoEveryPickedFace()
+    {
+        using var session = new CatiaSession("Product");
+        var (a, b, instanceA, instanceB) = Assembly(session);
+        session.Pick(AddHole(a, 130, 5, 12), instanceA);
+        session.PickFace([10, 0, 10], instanceB);
+        session.PickFace([10, 0, 20], instanceB);
+        session.Page().CreateMultiFaceHoleCommand.Execute();
+
+        Assert.Equal(new[] { (30.0, 10.0), (30.0, 20.0) },
+            ((StandInBody)b.MainBody).Shapes.List.Cast<StandInHole>().Select(h => (h.Origin[0], h.Origin[2])));
+    }
+
+    [Fact]
     public void LongHole_IsASlotPocketFromOneHoleAxisToTheOther_AsWideAsTheLargerHole()
     {
         using var session = new CatiaSession("Product");
@@ -120,7 +134,7 @@ public class HoleToolsTests
         using var session = new CatiaSession();
         var body = (StandInBody)session.Part.MainBody;
         var patterned = AddHole(session.Part, 0, 0, 10);
-        session.Part.ShapeFactory.AddNewRectPattern(patterned, 3, 1, 20, 0, 1, 1, null, null, false, false, 0);
+        ((StandInShapes)body.Shapes).Append(new StandInPattern("RectPattern.1") { ItemToCopy = patterned });
         var other = AddHole(session.Part, 50, 0, 10);
         var third = AddHole(session.Part, 80, 0, 10);
         var page = session.Page();

@@ -68,11 +68,20 @@ public class Sheets
     /// <summary>1-based.</summary>
     public Worksheet this[int index] => List[index - 1];
 
-    /// <summary>A new sheet at the end, named "Sheet" and its number.</summary>
-    public Worksheet Add()
+    private Worksheet _active;
+
+    /// <summary>
+    /// A new sheet named "Sheet" and its number, placed before Before, else after After, else before the active sheet;
+    /// the new sheet becomes the active one.
+    /// </summary>
+    public Worksheet Add(object Before = null, object After = null)
     {
         var sheet = new Worksheet { Name = "Sheet" + (List.Count + 1) };
-        List.Add(sheet);
+        var index = Before is Worksheet before ? List.IndexOf(before)
+            : After is Worksheet after ? List.IndexOf(after) + 1
+            : _active == null ? List.Count : List.IndexOf(_active);
+        List.Insert(index, sheet);
+        _active = sheet;
         return sheet;
     }
 }

@@ -34,7 +34,7 @@ internal class WorkbookExporter : SheetExportBase
             int index = 0;
             foreach (var (name, rows) in GetEntries())
             {
-                var sheet = ++index == 1 ? workbook.Worksheets[1] : workbook.Worksheets.Add();
+                var sheet = ++index == 1 ? workbook.Worksheets[1] : workbook.Worksheets.Add(After: workbook.Worksheets[workbook.Worksheets.Count]);
                 sheet.Name = name;
                 var titles = GetTitles(rows);
                 for (int c = 0; c < titles.Count; c++) SetCellValue(sheet, 1, c + 1, titles[c]);

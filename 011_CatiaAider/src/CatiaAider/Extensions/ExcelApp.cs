@@ -23,7 +23,7 @@ public class ExcelApp
         var workbook = Application.Workbooks.Add();
         for (int i = 0; i < files.Count; i++)
         {
-            var sheet = i == 0 ? workbook.Worksheets[1] : workbook.Worksheets.Add();
+            var sheet = i == 0 ? workbook.Worksheets[1] : workbook.Worksheets.Add(After: workbook.Worksheets[workbook.Worksheets.Count]);
             sheet.Name = Path.GetFileNameWithoutExtension(files[i]);
             sheet.Shapes.AddOLEObject(Filename: files[i]);
         }

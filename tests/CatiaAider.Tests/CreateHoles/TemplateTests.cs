@@ -55,6 +55,6 @@ public class TemplateTests
         (editors.ThroughHoleDiameter, editors.PinHoleDiameter, editors.HoleSpace) = ("6.6666", "abc", "");
         Assert.Equal((6.67, 0d, 0d), (group.ThroughHoleDiameter, group.PinHoleDiameter, group.HoleSpace));
         group.DistanceToSideEdge = 6.6;
-        Assert.Equal("7", editors.DistanceToSideEdge);
+        Assert.Equal("6.6", editors.DistanceToSideEdge);
     }
 }

@@ -600,56 +600,55 @@ namespace CatiaAider.Modules.CreateHolesModule.ViewModels
             // Only the through-hole diameter is read with rounding. All the other dimensions are
             // read unrounded.
             get => CatiaHelper.ToDouble(ThroughHoleDiameter, rounded: true);
-            // The "0" format drops the fraction with rounding, so a value of 6.6 is stored as "7"
-            // and 8.4 as "8". A non-integer written through this interface does not survive a
-            // round trip. The same applies to every setter below.
-            set { ThroughHoleDiameter = value.ToString("0"); }
+            // The value is stored with its fraction, so 6.6 is stored as "6.6". The same applies
+            // to every setter below.
+            set { ThroughHoleDiameter = value.ToString(); }
         }
         double IHoleSetContext.PinHoleDiameter
         {
             get => CatiaHelper.ToDouble(PinHoleDiameter, rounded: false);
-            set { PinHoleDiameter = value.ToString("0"); }
+            set { PinHoleDiameter = value.ToString(); }
         }
         double IHoleSetContext.ThreadHoleDiameter
         {
             get => CatiaHelper.ToDouble(ThreadHoleDiameter, rounded: false);
-            set { ThreadHoleDiameter = value.ToString("0"); }
+            set { ThreadHoleDiameter = value.ToString(); }
         }
         double IHoleSetContext.DistanceToStartEdge
         {
             get => CatiaHelper.ToDouble(DistanceToStartEdge, rounded: false);
-            set { DistanceToStartEdge = value.ToString("0"); }
+            set { DistanceToStartEdge = value.ToString(); }
         }
         double IHoleSetContext.DistanceToSideEdge
         {
             get => CatiaHelper.ToDouble(DistanceToSideEdge, rounded: false);
-            set { DistanceToSideEdge = value.ToString("0"); }
+            set { DistanceToSideEdge = value.ToString(); }
         }
         double IHoleSetContext.SpaceOnStartDirection
         {
             get => CatiaHelper.ToDouble(SpaceOnStartDirection, rounded: false);
-            set { SpaceOnStartDirection = value.ToString("0"); }
+            set { SpaceOnStartDirection = value.ToString(); }
         }
 
         double IHoleSetContext.HoleSpace
         {
             get => CatiaHelper.ToDouble(this.HoleSpace, rounded: false);
-            set { HoleSpace = value.ToString("0"); }
+            set { HoleSpace = value.ToString(); }
         }
         double IHoleSetContext.CounterboredHeaderDiameter
         {
             get => CatiaHelper.ToDouble(CounterboredHeaderDiameter, rounded: false);
-            set { CounterboredHeaderDiameter = value.ToString("0"); }
+            set { CounterboredHeaderDiameter = value.ToString(); }
         }
         double IHoleSetContext.CounterboredHeaderDepth
         {
             get => CatiaHelper.ToDouble(CounterboredHeaderDepth, rounded: false);
-            set { CounterboredHeaderDepth = value.ToString("0"); }
+            set { CounterboredHeaderDepth = value.ToString(); }
         }
         double IHoleSetContext.EuropSpace
         {
             get => CatiaHelper.ToDouble(EuropSpace, rounded: false);
-            set { EuropSpace = value.ToString("0"); }
+            set { EuropSpace = value.ToString(); }
         }
 
         // Colors as hex strings

@@ -101,8 +101,8 @@ namespace CatiaInterop.Shared.Helpers
             System.Numerics.Vector3 projectedPt = origin + t * rayDir;
 
             System.Numerics.Vector3 screenOffset = (float)scaleOfUnitToViewer * System.Numerics.Vector3.Transform(projectedPt, matrixToEye);
-            float sx = (float)(viewerH / 2.0 - screenOffset.X);
-            float sy = (float)(viewerW / 2.0 - screenOffset.Y);
+            float sx = (float)(viewerW / 2.0 - screenOffset.X);
+            float sy = (float)(viewerH / 2.0 - screenOffset.Y);
             return (sx, sy);
         }
 

@@ -151,6 +151,10 @@ namespace CatiaInterop.Shared.Helpers
                     generateRegion(node, isoPath);
 
                     // Front
+                    object[] measSight = new object[3];
+                    object[] measUp = new object[3];
+                    catApp.ActiveWindow.ActiveViewer.Viewpoint3D.GetSightDirection(ref measSight);
+                    catApp.ActiveWindow.ActiveViewer.Viewpoint3D.GetUpDirection(ref measUp);
                     catApp.ActiveWindow.ActiveViewer.Viewpoint3D.PutSightDirection(new object[] { 0.0, 0.0, 1.0 });
                     catApp.ActiveWindow.ActiveViewer.Viewpoint3D.PutUp(new object[] { 0.0, 1.0, 0.0 });
                     catApp.ActiveWindow.ActiveViewer.Update();
@@ -171,6 +175,11 @@ namespace CatiaInterop.Shared.Helpers
                     string sidePath = CatiaScreenshotHelper.Capture(catApp, folder, sideFile, 900);
                     mNode.ImagePath = sidePath;
                     generateRegion(node, sidePath);
+
+                    // Put back the view orientation that was active before the front and side captures.
+                    catApp.ActiveWindow.ActiveViewer.Viewpoint3D.PutSightDirection(measSight);
+                    catApp.ActiveWindow.ActiveViewer.Viewpoint3D.PutUp(measUp);
+                    catApp.ActiveWindow.ActiveViewer.Update();
                 }
                 else
                 {

@@ -515,18 +515,18 @@ namespace CatiaInterop.Shared.Helpers
                 // For example, a 256x256 image gives 256 / 12.5 = 20, so the 44 floor applies.
                 int fontPx = Math.Max((int)(Math.Min(imgW, imgH) / 12.5), 44);
 
-                Size tSize = Cv2.GetTextSize(distStr, fontFace, 1.0, 2, out _);
+                Size tSize = Cv2.GetTextSize(distStr, fontFace, 2.0, 4, out _);
                 const int TextOffset = 19;
                 const int PaddingMargin = 60;
 
                 // 1. 计算原图 X 轴水平偏移（左/右）偏移 + 边界安全限位
-                int xLeftClamped = (int)(relX * imgW) - (int)(menuOffset * distMapped * fontPx) - tSize.Width - TextOffset;
+                int xLeftClamped = (int)(relX * imgW) - (int)menuOffset - tSize.Width - TextOffset;
                 // Text goes left of the anchor unless that falls under the 60 px margin, then to
                 // the right. Either way it is clamped into [60, imgW - text width - 60].
-                int xRightClamped = (int)(relX * imgW) + (int)(menuOffset * distMapped * fontPx) + TextOffset;
+                int xRightClamped = (int)(relX * imgW) + (int)menuOffset + TextOffset;
 
                 int x = Math.Clamp(xLeftClamped, PaddingMargin, imgW - tSize.Width - PaddingMargin);
-                if ((int)(relX * imgW) - (int)(menuOffset * distMapped * fontPx) - tSize.Width - TextOffset < PaddingMargin)
+                if ((int)(relX * imgW) - (int)menuOffset - tSize.Width - TextOffset < PaddingMargin)
                     x = Math.Clamp(xRightClamped, PaddingMargin, imgW - tSize.Width - PaddingMargin);
 
                 // 2. 计算原图 Y 轴垂直偏移（上/下）偏移 + 边界安全限位

@@ -35,6 +35,7 @@ namespace CatiaAider.UserControls
         private double _lastFrame;
         private bool _loopRunning;
         private bool _islandVisible;
+        private bool _fadingOut;
         private double _verifyShownAt;
         /// <summary>
         /// Every public call bumps this. Async sequences compare their captured id after each await
@@ -127,8 +128,8 @@ namespace CatiaAider.UserControls
             }
 
             // A result without a preceding BeginVerify pops the island in directly from its
-            // current spring size.
-            if (!_islandVisible)
+            // current spring size, as does one arriving during a fade-out.
+            if (!_islandVisible || _fadingOut)
             {
                 Root.Visibility = Visibility.Visible;
                 _islandVisible = true;
@@ -228,6 +229,7 @@ namespace CatiaAider.UserControls
         {
             var dur = TimeSpan.FromMilliseconds(FadeOutMs);
             var shrink = new CubicEase { EasingMode = EasingMode.EaseIn };
+            _fadingOut = true;
             Pop.BeginAnimation(OpacityProperty, new DoubleAnimation(0, dur));
             PopScale.BeginAnimation(ScaleTransform.ScaleXProperty, new DoubleAnimation(0.55, dur) { EasingFunction = shrink });
             PopScale.BeginAnimation(ScaleTransform.ScaleYProperty, new DoubleAnimation(0.55, dur) { EasingFunction = shrink });
@@ -256,6 +258,7 @@ namespace CatiaAider.UserControls
             // a back-ease overshoot.
             var dur = TimeSpan.FromMilliseconds(550);
             var pop = new BackEase { Amplitude = 0.65, EasingMode = EasingMode.EaseOut };
+            _fadingOut = false;
             Pop.BeginAnimation(OpacityProperty, new DoubleAnimation(0, 1, TimeSpan.FromMilliseconds(200)));
             PopScale.BeginAnimation(ScaleTransform.ScaleXProperty, new DoubleAnimation(0.4, 1, dur) { EasingFunction = pop });
             PopScale.BeginAnimation(ScaleTransform.ScaleYProperty, new DoubleAnimation(0.4, 1, dur) { EasingFunction = pop });

@@ -528,15 +528,19 @@ public partial class BoltInsertViewModel : MyBindableBase
         {
             Debug.WriteLine(application.Name);
             var type = application.Name.Split('.').Last();
-            // A document that is not a part, product or drawing throws outside the try. This ends
-            // the loop for all remaining documents.
+            // A document that is not a part, product or drawing is skipped, and the loop goes on
+            // with the remaining documents.
             dynamic caa = type switch
             {
                 "CATPart" => new CaaPartInfo(Application),
                 "CATProduct" => new CaaProductInfo(Application),
                 "CATDrawing" => new CaaDrawingInfo(Application),
-                _ => throw new ArgumentOutOfRangeException(type)
+                _ => null
             };
+            if (caa is null)
+            {
+                continue;
+            }
             try
             {
                 dynamic caaInfo = caaAssembly.CreateInstance("CatiaAider.CaaService.CaaClass");

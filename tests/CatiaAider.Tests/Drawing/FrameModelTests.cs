@@ -34,5 +34,10 @@ public class FrameModelTests
 
         var normal = FrameModel.GetCorrectFrame(vm, new CATViewsModel(), 0, true);
         Assert.Equal((FrameType.A3, 1), (normal.FrameType, normal.Scale));
+
+        // A view too large for every frame up to 1:4 gets the largest frame at 1:4.
+        vm.CatiaModelList = [new CatiaModel { FisrtEleDatumList = [6000, 120] }];
+        var oversized = FrameModel.GetCorrectFrame(vm, new CATViewsModel { ViewScale = 2, ViewWidth = 100, ViewHeight = 80 }, 0, true);
+        Assert.Equal((FrameType.A0, 4), (oversized.FrameType, oversized.Scale));
     }
 }

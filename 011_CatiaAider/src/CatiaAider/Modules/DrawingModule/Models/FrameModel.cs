@@ -241,8 +241,8 @@ public partial class FrameModel
 			let usableHeight = (frameSize.Y - bottomMargin - topMargin) * scale
 			where (width <= usableWidth && height <= usableHeight && halfWidth <= usableWidth / 2 && halfHeight <= usableHeight / 2 && centerCoordinate <= usableWidth / 2) is true
 			select (frameType: (FrameType)frameSizeList.IndexOf(frameSize) + 2, scale: scale);
-		// If no pair fits, FirstOrDefault yields (0, 0).
-		return frameTypeWithScaleList.FirstOrDefault();
+		// If no pair fits, the largest frame at the largest scale tried is used.
+		return frameTypeWithScaleList.DefaultIfEmpty((FrameType.A0, offset == 0 ? 4 : 5)).First();
 	}
 
 	/// <summary>

@@ -131,6 +131,8 @@ public sealed class PlotAndSettingsTests : IDisposable
             vm.PoltDrawings.Add(new PoltModel { File = Touch(name + ".CATDrawing"), FileName = name, IsSelected = true });
         vm.UpSortCommand.Execute([vm.PoltDrawings[1]]);
         vm.MergePdfCommand.Execute();
+        var titles = new List<string>();
+        vm.PropertyChanged += (_, e) => { if (e.PropertyName == nameof(vm.SubProgressBarTitle)) titles.Add(vm.SubProgressBarTitle); };
 
         // The command runs on in the background (async void); what it throws comes back through the context.
         var context = new EndContext();
@@ -140,7 +142,8 @@ public sealed class PlotAndSettingsTests : IDisposable
 
         Assert.True(context.Ended.Wait(TimeSpan.FromSeconds(10)));
         Assert.Empty(context.Errors);
-        Assert.Equal(new[] { "支架.CATDrawing", "底座.CATDrawing" }, app.Documents.List.Select(d => d.Name));
+        Assert.Equal(new[] { "清理", "支架", "底座", "合并pdf" }, titles);
+        Assert.Empty(app.Documents.List);
     }
 
     private sealed class EndContext : SynchronizationContext

@@ -560,6 +560,8 @@ public partial class DrawingPoltViewModel : MyBindableBase
 					Thread.Sleep(50);
 				}
 
+				documents.Close();
+
 				#endregion 具体属性赋值
 
 				#endregion 具体属性赋值

@@ -712,10 +712,6 @@ namespace CatiaAider.Modules.SetColorModule.ViewModels
                                      Domain.Common.MyColorDialogResult.Row.Row10.ToString(),
                                      true);
 
-            // Called during load, so with valid rows the diameter hole dialog is published on
-            // start-up.
-            ValidateHoleDiameterColorConfigs();
-
             #endregion
 
             SetColorToHoleAction(true);

@@ -173,8 +173,8 @@ public class CubicBezierSpline : IGeomElement
     public void AddOffset(double offset)
     {
         Debug.Assert(StartPoint.Y == 0.0 && EndPoint.Y == 0.0);
-        // Starts at 1, so StartPoint keeps its Y. The assert runs only in debug builds.
-        for (var i = 1; i < this.points.Length; i++)
+        // Every point is shifted, StartPoint included. The assert runs only in debug builds.
+        for (var i = 0; i < this.points.Length; i++)
         {
             var p = points[i];
             p.Y += offset;

@@ -91,8 +91,9 @@ public sealed class CurvePath2D
             // Calculate ratio for this sample with wrap-around (modulo 1.0)
             var ratio = startRatio + normalizedSpanRatio * i;
 
-            // Wrap ratio to [0, 1) range
-            ratio = ratio - Math.Floor(ratio);
+            // Wrap ratio to [0, 1) range; an open path keeps 1.0 so the last sample can reach its end
+            if (_isClosed || ratio < 0 || ratio > 1)
+                ratio = ratio - Math.Floor(ratio);
 
             var targetDistance = ratio * _length;
             var sample = SampleAtDistance(_points, _cumulativeLengths, targetDistance);

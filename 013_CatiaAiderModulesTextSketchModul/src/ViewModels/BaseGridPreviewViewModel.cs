@@ -218,11 +218,10 @@ namespace CatiaAider.Modules.TextSketchModule.ViewModels
 
         private void FocusOnConflict()
         {
-            // In fixed-step layout no outline is drawn. The visuals are cleared and the viewport
-            // is left unchanged.
+            // In fixed-step layout no outline is drawn. The whole board is shown instead.
             if (_settings.Layout.Type == BaseGridLayoutType.FixedStep)
             {
-                _visuals.Clear();
+                FitWholeBoard();
                 return;
             }
 
@@ -249,7 +248,9 @@ namespace CatiaAider.Modules.TextSketchModule.ViewModels
                     geometry: conflictVersion.TextBoundsBeforeCorrection.ToRectangleGeometry())
             };
 
-            // Without a viewport size there is nothing to fit into, so only the outline is shown.
+            focusVisuals = _result.BuildVisuals(_lastViewportWidth, _lastViewportHeight, isSingleLineFont: _isSingleLineFont, isCnUI: _isCnUI).Concat(focusVisuals);
+
+            // Without a viewport size there is nothing to fit into, so the board and the outline are shown unfitted.
             if (_lastViewportWidth <= 0 || _lastViewportHeight <= 0)
             {
                 _visuals.ApplyFrom(focusVisuals);

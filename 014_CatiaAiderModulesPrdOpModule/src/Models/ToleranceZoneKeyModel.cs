@@ -40,7 +40,7 @@ public partial class ToleranceZoneKeyModel
     /// <summary>
     /// True when this cell is a hole/shaft fit.
     /// </summary>
-    public bool IsFit { get; set; } = true;
+    public bool IsFit { get; set; } = false;
 
     /// <summary>
     /// Hole portion of a fit label. Null for single zones and base-hole/base-shaft labels.

@@ -9,7 +9,7 @@ public partial class ToleranceZoneKeyModel
 {
     /// <summary>
     /// This is one shared instance, so any change to it is seen by every holder. Only IsEmpty is
-    /// set: Label is null, and IsHoleZone and IsFit keep their default true.
+    /// set: Label is null, IsHoleZone keeps its default true and IsFit its default false.
     /// </summary>
     public static readonly ToleranceZoneKeyModel Blank = new ToleranceZoneKeyModel { IsEmpty = true };
 

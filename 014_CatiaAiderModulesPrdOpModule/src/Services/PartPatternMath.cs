@@ -198,7 +198,7 @@ namespace CatiaAider.Modules.PrdOpModule.Services
             var yDir = Vector3.Normalize(Vector3.Cross(zDir, xDir));
 
             // B noktasına aLocal offsetini ekle
-            var origin = bLocal + aLocal.X * normal + aLocal.Y * (Vector3.Cross(normal, xDir)) + aLocal.Z * zDir;
+            var origin = bLocal + aLocal.X * xDir + aLocal.Y * (Vector3.Cross(normal, xDir)) + aLocal.Z * zDir;
 
             var frame = Frame(xDir, yDir, zDir, origin);
             // A NaN in normal, bLocal or aLocal gets past the direction checks, so the finished

@@ -73,7 +73,7 @@ public class PartPatternMathTests
         var z = new Vector3(pose.M31, pose.M32, pose.M33);
         Near(Vector3.UnitX, x);
         Near(z, Vector3.Cross(x, y));
-        Near(new Vector3(10, 0, 2), pose.Translation);
+        Near(new Vector3(12, 0, 0), pose.Translation);
 
         Assert.False(PartPatternMath.TryAnchorPose(Vector3.Zero, Vector3.Zero, Vector3.Zero, Vector3.UnitX, Vector3.UnitZ, out pose));
         Assert.False(PartPatternMath.TryAnchorPose(Vector3.Zero, Vector3.Zero, Vector3.UnitY, Vector3.UnitX, new Vector3(float.NaN, 0, 0), out pose));

@@ -57,8 +57,10 @@ public static class ObbAxisAnnotator
         {
             var p = PerspectiveProjection.Project(worldPoints[i], proj.ViewportPerspectiveFB,
                 proj.PerspectiveSceneRatio, proj.ImageWidth, proj.ImageHeight);
-            // The projected bitmap coordinates are multiplied by cropScale.
-            projectedPoints[i] = new System.Drawing.PointF(p.X * (float)cropScale, p.Y * (float)cropScale);
+            // The projected bitmap coordinates are shifted by the crop origin, multiplied by cropScale and offset by the padding.
+            projectedPoints[i] = new System.Drawing.PointF(
+                (p.X - srcX) * (float)cropScale + cropOffsetX,
+                (p.Y - srcY) * (float)cropScale + cropOffsetY);
         }
 
         results.Add(new AxisDimensionInfo(

@@ -169,8 +169,17 @@ public static class ScrollViewerMouseWheelBubbling
     private static void ScrollVertically(ScrollViewer scrollViewer, int delta)
     {
         // A positive delta means wheel-up, so it is subtracted: offset 300 with delta 120 gives
-        // 180. The units follow the ScrollViewer: pixels when CanContentScroll is false, items
-        // when it is true.
+        // 180 pixels when CanContentScroll is false. With item-based scrolling it moves by one
+        // line (one item) instead.
+        if (scrollViewer.CanContentScroll)
+        {
+            if (delta > 0)
+                scrollViewer.LineUp();
+            else if (delta < 0)
+                scrollViewer.LineDown();
+            return;
+        }
+
         scrollViewer.ScrollToVerticalOffset(
             scrollViewer.VerticalOffset - delta);
     }

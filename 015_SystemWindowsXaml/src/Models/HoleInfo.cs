@@ -73,22 +73,20 @@ namespace System.Windows.Xaml.Models
             if (throughHole == null)
             {
                 // A zero-height hole takes space as its height; otherwise space is added. Both
-                // branches then move COG by half of space along Direction.
+                // branches then move Pt2 by space and COG by half of space along Direction.
                 if (Height == 0)
                 {
                     Height = space;
                     // Direction * space is already a Vector3 before the halving, so the division
                     // is in float: space 5 moves COG by 2.5, not 2.
                     COG += Direction * space / 2;
-                    Pt1 += Direction * space / 2;
-                    Pt2 -= Direction * space / 2;
+                    Pt2 += Direction * space;
                 }
                 else
                 {
                     Height += space;
                     COG += Direction * space / 2;
-                    Pt1 += Direction * space / 2;
-                    Pt2 -= Direction * space / 2;
+                    Pt2 += Direction * space;
                 }
             }
         }
@@ -537,7 +535,7 @@ namespace System.Windows.Xaml.Models
                          || holeToCombine.Pt1.IsInLine_s(baseHole.Pt1,1, baseHole.Pt2) && baseHole.Pt2.IsInLine_s(holeToCombine.Pt2,1, holeToCombine.Pt1))
                     {
                         baseHole.Pt1 = holeToCombine.Pt2;
-                        baseHole.Height = (holeToCombine.Pt1 - baseHole.Pt2).Length();
+                        baseHole.Height = (baseHole.Pt1 - baseHole.Pt2).Length();
                         var res = GetClosestPointPair(baseHole, holeToCombine);
                         return new CombineResult(null, baseHole, $"Updated:{res.Item1}" +
                         $" " +
@@ -548,7 +546,7 @@ namespace System.Windows.Xaml.Models
                         || holeToCombine.Pt2.IsInLine_s(baseHole.Pt1,1, baseHole.Pt2) && baseHole.Pt2.IsInLine_s(holeToCombine.Pt1,1, holeToCombine.Pt2))
                     {
                         baseHole.Pt1 = holeToCombine.Pt1;
-                        baseHole.Height = (holeToCombine.Pt2 - baseHole.Pt2).Length();
+                        baseHole.Height = (baseHole.Pt1 - baseHole.Pt2).Length();
                         var res = GetClosestPointPair(baseHole, holeToCombine);
                         return new CombineResult(null, baseHole, $"Updated:{res.Item1}" +
                         $" " +

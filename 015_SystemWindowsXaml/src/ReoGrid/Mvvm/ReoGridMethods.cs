@@ -20,10 +20,10 @@ public static class ReoGridMethods
 		var addedRow = recordModels.Count + rows.Count();
 		var result = recordModels.Any(x => x.RowIndex == 0);
 
-		// Removing the item at position 0 leaves one less model, so the target count drops by one.
+		// Removing the item with RowIndex 0 leaves one less model, so the target count drops by one.
 		if (result)
 		{
-			recordModels.RemoveAt(0);
+			recordModels.Remove(recordModels.First(x => x.RowIndex == 0));
 			addedRow -= 1;
 		}
 

@@ -33,7 +33,9 @@ public partial class WorksheetModel
 			if (value is null)
 				return;
 
+			_records.CollectionChanged -= Records_CollectionChanged;
 			_records = value;
+			_records.CollectionChanged += Records_CollectionChanged;
 		}
 	}
 

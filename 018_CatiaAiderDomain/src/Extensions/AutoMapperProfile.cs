@@ -23,7 +23,7 @@ namespace CatiaAider.Domain.Extensions
    // dictionary is stored as the text null and read back as null.
    CreateMap<PropertyModel, PropertyModelDto>()
     .ForMember(dest => dest.Properties, opt =>
-     opt.MapFrom(src => JsonConvert.DeserializeObject<Dictionary<string, string>>(src.Properties)));
+     opt.MapFrom(src => src.Properties == null ? null : JsonConvert.DeserializeObject<Dictionary<string, string>>(src.Properties)));
 
    CreateMap<PropertyModelDto, PropertyModel>()
     .ForMember(dest => dest.Properties, opt =>

@@ -60,6 +60,7 @@ namespace CatiaAider.Domain.Service
             }
             catch (System.Exception ex)
             {
+                _context.ChangeTracker.Clear();
                 return ReturnError(ex);
             }
         }
@@ -86,7 +87,7 @@ namespace CatiaAider.Domain.Service
             }
             catch (System.Exception ex)
             {
-
+                _context.ChangeTracker.Clear();
                 return ReturnError(ex);
             }
         }
@@ -153,6 +154,7 @@ namespace CatiaAider.Domain.Service
             }
             catch (System.Exception ex)
             {
+                _context.ChangeTracker.Clear();
                 return ReturnError(ex);
             }
         }

@@ -84,6 +84,12 @@ namespace CatiaAider.Tests.Domain
             Assert.Contains("SN=99", (await service.UpdateAsync(new BomItemModelDto { SN = 99 })).Message);
             Assert.Equal("添加数据时，更新条数为0", (await service.AddMultiAsync(new BomItemModelDto[0])).Message);
 
+            // Adding the same row twice fails on its SN, and the failed insert is not tried again by the next save.
+            var dto = new BomItemModelDto { ExtractItemName = "数量" };
+            await service.AddAsync(dto);
+            Assert.False((await service.AddAsync(dto)).IsSuccess);
+            Assert.True((await service.AddAsync(new BomItemModelDto { ExtractItemName = "名称" })).IsSuccess);
+
             using var empty = new TempDb();
             var sources = new List<string>();
             DomainLog.OnError = (source, ex) => { lock (sources) sources.Add(source); };

@@ -71,6 +71,7 @@ public class DatabaseImportService : IDatabaseImportService
         catch (Exception ex)
         {
             errors.Add($"在更新【{typeof(T).Name}】类型的数据时出错，已跳过：{ex.Message}");
+            db.ChangeTracker.Clear();
         }
     }
 

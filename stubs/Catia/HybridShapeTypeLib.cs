@@ -44,7 +44,7 @@ public interface HybridShapeEllipse : HybridShape
 }
 
 // Not types of CATIA's library (there: PARTITF.Hole and PARTITF.Pad): a hole feature and a pad as the
-// hole finder (015 HoleInfo) reads them.
+// hole finder (System.Windows.Xaml HoleInfo) reads them.
 public interface Hole : AnyObject
 {
     Point Center { get; }

@@ -63,7 +63,7 @@ public class BoltInsertPersistentCore : IProcessOperation
     {
         ViewModel = (BoltInsertViewModel)context;
         var target = ViewModel.Selection.First<Product>();
-        var holes = BoltInsertAndShim.lSfuW8huSD(target, ViewModel.IsIgnoreHiddenOnFaceSearch, IncludeSubProductRecusionEnum.GetFromSettings);
+        var holes = BoltInsertAndShim.FindHoles(target, ViewModel.IsIgnoreHiddenOnFaceSearch, IncludeSubProductRecusionEnum.GetFromSettings);
         CheckSelectParameterAndHoleOperationOption = new HoleOperationOption { Target = target, Holes = holes };
         if (holes.Count > 0) return true;
         ViewModel._logger.Warn($"{target.PartNumber}中没有找到孔。");
@@ -189,7 +189,7 @@ public class BoltInsertAndShim : IProcessOperation
     /// The hole features of the parts in the product and all its sub-products, in the product's coordinates
     /// (mm): Pt1 where the hole starts, Pt2 at its depth.
     /// </summary>
-    public static List<HoleInfo> lSfuW8huSD(Product product, bool isIgnoreHidden, IncludeSubProductRecusionEnum recursion)
+    public static List<HoleInfo> FindHoles(Product product, bool isIgnoreHidden, IncludeSubProductRecusionEnum recursion)
     {
         var holes = new List<HoleInfo>();
         Collect(product, Matrix4x4.Identity, holes);

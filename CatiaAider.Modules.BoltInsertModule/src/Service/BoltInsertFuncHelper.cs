@@ -37,7 +37,7 @@ public static class BoltInsertFuncHelper
     /// <summary>Every hole: the hole features of the parts and the cylindrical faces that are no feature's.</summary>
     public static List<HoleInfo> CheckHoleWithParameterModel(Product product, BoltInsertViewModel viewModel)
     {
-        var features = BoltInsertAndShim.lSfuW8huSD(product, viewModel.IsIgnoreHiddenOnFaceSearch, IncludeSubProductRecusionEnum.GetFromSettings);
+        var features = BoltInsertAndShim.FindHoles(product, viewModel.IsIgnoreHiddenOnFaceSearch, IncludeSubProductRecusionEnum.GetFromSettings);
         var faces = HolesOfCylindricalFaces(product, viewModel)
             .Where(f => !features.Any(h => Vector3.Distance(h.COG, f.COG) <= MiniDistanceOfHoleEndPts && Math.Abs(h.Radius - f.Radius) < 0.01));
         return Keep(viewModel, features.Concat(faces).ToList());
@@ -157,6 +157,6 @@ public static class HoleCheckInfoEx
         /// <summary>Holes of a model with features: the hole features of its parts. Kept as the page's shared list.</summary>
         public static List<HoleInfo> GetCheckHoleInfosWithParameterModel(Product product, BoltInsertViewModel viewModel) =>
             BoltInsertFuncHelper.Keep(viewModel,
-                BoltInsertAndShim.lSfuW8huSD(product, viewModel.IsIgnoreHiddenOnFaceSearch, IncludeSubProductRecusionEnum.GetFromSettings));
+                BoltInsertAndShim.FindHoles(product, viewModel.IsIgnoreHiddenOnFaceSearch, IncludeSubProductRecusionEnum.GetFromSettings));
     }
 }

@@ -254,7 +254,7 @@ public partial class BoltInsertViewModel
     {
         // The hidden-face flag is taken from the viewModel argument, not from this instance. The
         // sub-product recursion mode comes from settings.
-        return BoltInsertAndShim.lSfuW8huSD(product,
+        return BoltInsertAndShim.FindHoles(product,
             viewModel.IsIgnoreHiddenOnFaceSearch,
             IncludeSubProductRecusionEnum.GetFromSettings);
     }

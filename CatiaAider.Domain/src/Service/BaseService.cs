@@ -136,7 +136,7 @@ namespace CatiaAider.Domain.Service
                 var exsitOne = await _context.Set<TEntity>().AsNoTracking().FirstOrDefaultAsync(x => x.SN == entityDto.SN);
                 if (exsitOne is null)
                 {
-                    return new ApiResponse((string)$"未找到要更新的数据（SN={entityDto.SN}），可能已被删除，请重试");
+                    return new ApiResponse($"未找到要更新的数据（SN={entityDto.SN}），可能已被删除，请重试");
                 }
                 exsitOne = MergeDto(exsitOne, entityDto);
 

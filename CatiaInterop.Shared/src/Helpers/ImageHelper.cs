@@ -445,7 +445,6 @@ namespace CatiaInterop.Shared.Helpers
                 // 屏幕动作：操作被标为箭头与标注的直线线段（仅为指示线，代表标称长度，而非真实物理边界）
                 // ==========================================
                 int sx, sy, ex, ey;
-                double distMapped;
                 // Any axis other than "X" or "Y" takes the Z branch.
                 if (info.Axis == "X")
                 {
@@ -460,7 +459,6 @@ namespace CatiaInterop.Shared.Helpers
                     ex = Math.Clamp(ex, arrowMargin, imgW - arrowMargin);
 
                     sy = ey = (int)(imgH * percentForText);
-                    distMapped = Math.Sqrt(Math.Pow((double)sx - ex, 2) + Math.Pow((double)sy - ey, 2));
                 }
                 else if (info.Axis == "Y")
                 {
@@ -471,8 +469,6 @@ namespace CatiaInterop.Shared.Helpers
                     // mapping.
                     sy = Math.Clamp(info.StartPoint.Value.Y, arrowMargin, imgH - arrowMargin);
                     ey = Math.Clamp(info.EndPoint.Value.Y, arrowMargin, imgH - arrowMargin);
-
-                    distMapped = Math.Sqrt(Math.Pow((double)sx - ex, 2) + Math.Pow((double)sy - ey, 2));
                 }
                 else // "Z"
                 {
@@ -484,8 +480,6 @@ namespace CatiaInterop.Shared.Helpers
                     // 限制在图像上下边界之内
                     sy = Math.Clamp(sy, arrowMargin, imgH - arrowMargin);
                     ey = Math.Clamp(ey, arrowMargin, imgH - arrowMargin);
-
-                    distMapped = Math.Sqrt(Math.Pow((double)sx - ex, 2) + Math.Pow((double)sy - ey, 2));
                 }
 
                 // 绘制双向箭头直线
@@ -511,9 +505,6 @@ namespace CatiaInterop.Shared.Helpers
                     relX = info.Side == "left" ? 0.0 : 1.0;
                     relY = info.Side == "left" ? 0.3 : 0.1;
                 }
-
-                // For example, a 256x256 image gives 256 / 12.5 = 20, so the 44 floor applies.
-                int fontPx = Math.Max((int)(Math.Min(imgW, imgH) / 12.5), 44);
 
                 Size tSize = Cv2.GetTextSize(distStr, fontFace, 2.0, 4, out _);
                 const int TextOffset = 19;

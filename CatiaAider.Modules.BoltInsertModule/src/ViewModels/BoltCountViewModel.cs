@@ -373,7 +373,7 @@ namespace CatiaAider.Modules.BoltInsertModule.ViewModels
                     }
 
                     //创建新的body并新增到列表中，包含多轮迭代中创造出来的
-                    bodys.Add(newBodyName, doc.CatObject.Part.Bodies.Item(newBodyName));
+                    bodys.Add(newBodyName, doc.CatObject.Part.Bodies.Item(newBodyName.Contains("TP") ? newBodyName + "FlDihPH" : newBodyName));
                 }
 
 

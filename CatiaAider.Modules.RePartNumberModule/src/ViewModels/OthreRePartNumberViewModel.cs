@@ -50,8 +50,8 @@ namespace CatiaAider.Modules.RePartNumberModule.ViewModels
 
         private void PartReplaceProduct()
         {
-            // The flag stays false until the work ends. The early return below and the end of the
-            // method both set it back to true.
+            // The flag stays false until the work ends. The early return below, a rethrown COM
+            // error and the end of the method set it back to true.
             PartReplaceProductAnimation = false;
             string targetFilePath = "";
             if (IsSaveInUserFolder)//是否另存文件
@@ -138,12 +138,12 @@ namespace CatiaAider.Modules.RePartNumberModule.ViewModels
                     targetFilePath = System.IO.Path.Combine(IsSaveInUserFolder ? UserFolder_ConvertToPart : System.IO.Directory.GetParent(oldProduct.ReferenceProduct.ParentDocument.FullName).FullName, $"{newProduct.PartNumber}.CATProduct");
 
                     Logger.InfoLineTimeStampToLogFile("  文件写入：");
-                    ((OthreRePartNumberViewModel)FC.ConvertNextLeaf.mvm).ShowInformation($"{oldProduct.PartNumber}成功替换成{newProduct.PartNumber}！");
                     Logger.InfoLineTimeStampToLogFile($"  文件另存为：{targetFilePath}");
 
                     // The flag is sent as "True"/"False" text and parsed back with
                     // Convert.ToBoolean.
                     ReplaceProductDocument(isAutoL(oldProduct).ToString(), targetFilePath, false, oldProduct, newProduct.ReferenceProduct.ParentDocument, DocContainer);
+                    ((OthreRePartNumberViewModel)FC.ConvertNextLeaf.mvm).ShowInformation($"{oldProduct.PartNumber}成功替换成{newProduct.PartNumber}！");
                 }
                 catch (AlreadyExistsException ex)
                 {
@@ -156,14 +156,15 @@ namespace CatiaAider.Modules.RePartNumberModule.ViewModels
                 catch (COMException ex)
                 {
                     // Only COM errors with this message are logged and skipped. Any other COM
-                    // error is rethrown and ends the whole loop. Every other exception only skips
-                    // the current leaf.
+                    // error re-enables the button and is rethrown, which ends the whole loop.
+                    // Every other exception only skips the current leaf.
                     if (ex.Message.Contains("没有此类接口"))
                     {
                         Logger.ErrorLine(ex.Message);
                     }
                     else
                     {
+                        PartReplaceProductAnimation = true;
                         throw;
                     }
                 }

@@ -75,6 +75,19 @@ public sealed class OtherToolsAndReSortTests : IDisposable
     }
 
     [Fact]
+    public void ReplacePartByProduct_OntoAFileThatExists_TellsNoSuccess()
+    {
+        var vm = Tools(Child(1));
+        vm.UserFolder_ConvertToPart = Path.Combine(_folder, "out");
+        Directory.CreateDirectory(vm.UserFolder_ConvertToPart);
+        File.WriteAllText(Path.Combine(_folder, "out", "Product2.CATProduct"), "");
+        vm.PartReplaceProductCommand.Execute();   // logged, and nothing is replaced
+        Assert.Equal("Sub", Child(1).PartNumber);
+        Assert.Null(vm.Information);
+        Assert.True(vm.PartReplaceProductAnimation);
+    }
+
+    [Fact]
     public void ReplacePartByProduct_WithoutAFolderToSaveIn_DoesNothing()
     {
         var vm = Tools(Child(1));

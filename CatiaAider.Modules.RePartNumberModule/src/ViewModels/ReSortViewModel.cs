@@ -151,13 +151,14 @@ public class ReSortViewModel : MyBindableBase
 	    List<ReSortModel> buildLevelModels;
 	    GroupBy(models);
 	    ReCalculateBuildLevel(out buildLevelModels, models);
+	    // The opposite of SortUp: descending BuildLevel when IsIgnoreSymmetry is true, else ascending.
 	    if (IsIgnoreSymmetry)
 	    {
-	        InsertionSort(buildLevelModels, SortOrder.Ascending);
+	        InsertionSort(buildLevelModels, SortOrder.Descending);
 	    }
 	    else
 	    {
-	        InsertionSort(buildLevelModels, SortOrder.Descending);
+	        InsertionSort(buildLevelModels, SortOrder.Ascending);
 	    }
 	    for (var index = 0; index < buildLevelModels.Count; index++)
 	    {

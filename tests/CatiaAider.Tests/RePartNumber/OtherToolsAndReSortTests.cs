@@ -161,9 +161,11 @@ public sealed class OtherToolsAndReSortTests : IDisposable
         Assert.Equal(new[] { "A", "B" }, _sub.Product.Products.List.Select(p => p.PartNumber));
         Assert.Equal(new[] { 5.0, 6, 7 }, ((StandInProduct)Child(2)).Position.Components[9..]);
 
-        vm.IsIgnoreSymmetry = false;
         vm.DownSortCommand.Execute(models);
         Assert.Equal(new[] { 2, 2, 1, 1 }, models.Select(m => m.BuildLevel));
+        vm.IsIgnoreSymmetry = false;
+        vm.DownSortCommand.Execute(models);
+        Assert.Equal(new[] { 1, 1, 2, 2 }, models.Select(m => m.BuildLevel));
 
         vm.ReSortModels = models;
         vm.ClearReSortModelsCommand.Execute();

@@ -177,10 +177,7 @@ public partial class RePartNumberViewModel : MyBindableBase
 
     private bool SaveDocumentAs(Document document, string resultFolder, string newPartNumber, string newFilePath, string currentDocPath, bool isDontRedirectFilePath, HashSet<string> savedDocHashSet, ObservableCollection<SaveTreeResultItem> allResults, bool isShowInfo)
     {
-        // The file is written before the part number is changed. The saved file therefore still
-        // carries the previous part number until the document is saved again.
-        document.SaveAs(newFilePath);
-
+        // The part number is changed first, so the saved file carries the new one.
         // With isDontRedirectFilePath set, the document is saved under the new path but keeps its
         // current part number. Document types other than part and product are never renamed.
         if (!isDontRedirectFilePath)
@@ -195,6 +192,8 @@ public partial class RePartNumberViewModel : MyBindableBase
             }
 
         }        
+
+        document.SaveAs(newFilePath);
 
         // This never returns false; a failing SaveAs throws instead.
         return true;

@@ -59,6 +59,7 @@ public sealed class DrawingViewModelTests : IDisposable
     [Fact]
     public void Orientation_MapsTheChosenAxes_AndTakesTheIsometricPairFromTheCamera()
     {
+        _s.Root.Products.Item(3).Products.Item(1).ReferenceProduct.UserRefProperties.CreateString("Quantity", "9");
         _s.Vm.GetTreeCommand.Execute();
         _s.Events.GetEvent<GetIsometricCameraReasonableData>().Subscribe(e => e.SaveDirection = new Vector3(0, -1, 1));
         var p2 = _s.Vm.AllTreeNodes().Single(n => n.PartNumber == "P2");

@@ -243,16 +243,15 @@ namespace CatiaAider.Modules.DrawingModule.Models
                         continue;
                     }
                     var result = new ProjectModel(item.Product, nV2, nV3, item.Quantity, vm.IsUserSelectDirection);
-                    // Add throws on duplicate keys. A property named "Quantity" in Infos would
-                    // produce "Quantity 实例附加" and collide with the entry above, and a repeated
-                    // Property also throws.
+                    // A property whose key is already there, such as one named "Quantity", or a
+                    // repeated one, keeps the first value.
                     result.UserProperties.Add("Quantity", item.Quantity);
                     result.UserProperties.Add("Quantity 实例附加", item.Quantity);
                     result.UserProperties.Add("名称(实例附加)", item.Product.Name);
 
                     foreach (PropertyKeyValue info in item.PropertyKeyValues)
                     {
-                        result.UserProperties.Add(info.Key + " 实例附加", info.Value + "");
+                        result.UserProperties.TryAdd(info.Key + " 实例附加", info.Value + "");
                     }
                     result.IsometricUpDir = IsoUpDirection;
                     result.IsometricRightDir = IsoRightDirection;
@@ -475,7 +474,7 @@ namespace CatiaAider.Modules.DrawingModule.Models
                     result.UserProperties.Add("名称(实例附加)", item.ProductName);
                     foreach (PropertyKeyValue info in item.PropertyKeyValues)
                     {
-                        result.UserProperties.Add(info.Key + " 实例附加", info.Value + "");
+                        result.UserProperties.TryAdd(info.Key + " 实例附加", info.Value + "");
                     }
 
                     result.IsometricUpDir = IsoUpDirection;

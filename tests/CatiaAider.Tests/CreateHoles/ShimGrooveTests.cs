@@ -1,3 +1,4 @@
+using System;
 using System.Linq;
 using CatiaAider.Modules.CreateHolesModule.Service;
 using CatiaStandIn;
@@ -34,6 +35,22 @@ public class ShimGrooveTests
         Assert.Equal(count, ShimGrooveService.SwapLastGrooveDimensions());
         names = session.Part.Constraints.Cast<StandInConstraint>().Select(c => c.Name).ToList();
         Assert.Equal(new[] { $"&{prefix}矩形1", $"&{prefix}矩形2", $"&{prefix}矩形尺寸1", $"&{prefix}矩形尺寸2" }, names);
+        // The long size is on the two long edges, top and bottom.
+        var edges = session.Part.Constraints.Cast<StandInConstraint>().Select(c => (StandInLine2D)((StandInReference)c.Element).Target).ToList();
+        Assert.All(edges.Take(2), l => Assert.Equal(((StandInPoint2D)l.StartPoint).Y, ((StandInPoint2D)l.EndPoint).Y));
+
+        // A second groove in the part: swapping marks its sizes and leaves the first one's.
+        ShimGrooveService.CreateGrooveFromSelectedFace(null, 20, 4, 8);
+        ShimGrooveService.SwapLastGrooveDimensions();
+        names = session.Part.Constraints.Cast<StandInConstraint>().Select(c => c.Name).ToList();
+        Assert.Equal(($"&{prefix}矩形尺寸1", $"&A9{count}矩形尺寸1"), (names[2], names[6]));
+
+        // A face facing along Y, the start direction, still gets a whole sketch frame.
+        session.Document.Selection.Clear();
+        session.PickFace([0, 0, 5], plane: [0, 0, 0, 1, 0, 0, 0, 0, 1]);
+        ShimGrooveService.CreateGrooveFromSelectedFace(null, 20, 4, 8);
+        var axis = ((StandInSketch)((StandInSketches)session.Part.MainBody.Sketches).List[^1]).AxisData;
+        Assert.Equal(1, Math.Sqrt(axis[6] * axis[6] + axis[7] * axis[7] + axis[8] * axis[8]), 3);
 
         // From an arc face and a plane, through the page: the same rectangle, sketched on the arc face.
         using var arcSession = new CatiaSession();
@@ -47,6 +64,6 @@ public class ShimGrooveTests
         sketch = (StandInSketch)Assert.Single(((StandInSketches)arcSession.Part.MainBody.Sketches).List);
         Assert.Same(arc, sketch.Plane);
         Assert.Equal(corners.Take(4), sketch.Factory2D.Created.OfType<StandInPoint2D>().Select(p => (p.X, p.Y)).Take(4));
-        Assert.Equal(count + 1, page.GrooveCount);
+        Assert.Equal(count + 3, page.GrooveCount);
     }
 }

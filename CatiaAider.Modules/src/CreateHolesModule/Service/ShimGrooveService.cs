@@ -81,15 +81,14 @@ public static class ShimGrooveService
                     //  将面法向量转换为深度方向（指向面内部）
                     Vector3 depthDirection = -faceNormal;
 
-                    // 将长度方向作为起始方向
-                    Vector3 startDirection = CatiaHelper.YOZUnitVector;
+                    // 将长度方向作为起始方向; a face facing along it starts along X instead
+                    Vector3 startDirection = MathF.Abs(depthDirection.Y) > 0.999f ? Vector3.UnitX : CatiaHelper.YOZUnitVector;
 
                     // 创建局部坐标系
                     Vector3 localX = startDirection;
                     // Y = X × depth and Z = X × Y. For example, X (0,1,0) and depth (0,0,-1) give
                     // Y (-1,0,0) and Z (0,0,1), which is the face normal again. The axes are unit
-                    // only when X is unit and perpendicular to depth, and they collapse to zero
-                    // when the two are parallel.
+                    // only when X is unit and perpendicular to depth.
                     Vector3 localY = Vector3.Cross(localX, depthDirection);
                     Vector3 localZ = Vector3.Cross(localX, localY);
 
@@ -289,7 +288,7 @@ public static class ShimGrooveService
 
         //  添加尺寸约束
         AddDimensionConstraints(part, grooveSketch,
-            line2D7, line2D8, line2D9, line2D10,
+            line2D7, line2D9, line2D8, line2D10,
             longEdge, shortEdge);
 
         //  更新草图
@@ -344,12 +343,13 @@ public static class ShimGrooveService
     {
         //  获取所有约束
         Constraints constraints = groove.Part.Constraints;
-        // Scans every constraint in groove.Part, not only this groove's, and matches names ending
-        // in 矩形尺寸1 or 矩形尺寸2, ignoring case. Each call prepends one more '&' to each match.
+        // Matches only this groove's names, which end in its prefix (A9 and its place in the list)
+        // and 矩形尺寸1 or 矩形尺寸2, ignoring case. Each call prepends one more '&' to each match.
+        string namePrefix = $"A9{_createdGrooves.IndexOf(groove)}";
         var validConstraints = constraints.ToEnumerable<Constraint>(c => c.Name switch
         {
-            string name when name.EndsWith("矩形尺寸1", StringComparison.OrdinalIgnoreCase) => true,
-            string name when name.EndsWith("矩形尺寸2", StringComparison.OrdinalIgnoreCase) => true,
+            string name when name.EndsWith($"{namePrefix}矩形尺寸1", StringComparison.OrdinalIgnoreCase) => true,
+            string name when name.EndsWith($"{namePrefix}矩形尺寸2", StringComparison.OrdinalIgnoreCase) => true,
             _ => false,
         }).ToList<Constraint>();
 

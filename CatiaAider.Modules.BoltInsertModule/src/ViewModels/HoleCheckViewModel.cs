@@ -337,11 +337,12 @@ namespace CatiaAider.Modules.BoltInsertModule.ViewModels
 
                 item.Value.Document = bPart;
 
-                // The part number is set to the dictionary key and the product updated before the
-                // document is closed.
+                // The part number is set to the dictionary key, and the product updated and saved
+                // before the document is closed.
                 bPart.Product.PartNumber = item.Key;
 
                 bPart.Product.Update();
+                bPart.Save();
 
 
                 bPart.Close();

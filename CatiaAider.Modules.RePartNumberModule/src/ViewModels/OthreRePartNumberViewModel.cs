@@ -67,7 +67,9 @@ namespace CatiaAider.Modules.RePartNumberModule.ViewModels
 
             Logger.InfoLineTimeStampToLogFile("———— 零件替换成部件 ————");
 
-            // The first leaf is taken as the unit reference, so LeafProducts must not be empty.
+            // The first leaf is taken as the unit reference; with nothing selected, the button is
+            // re-enabled and nothing is replaced.
+            if (LeafProducts.Count == 0) { PartReplaceProductAnimation = true; return; }
             Product rootProduct = LeafProducts[0];
             //根节点单位
             double rootProduct_visais = 1 / rootProduct.get_ApplicationUnitsConversionFactor("unit.length");

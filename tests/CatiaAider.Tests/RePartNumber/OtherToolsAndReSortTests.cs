@@ -88,13 +88,19 @@ public sealed class OtherToolsAndReSortTests : IDisposable
     }
 
     [Fact]
-    public void ReplacePartByProduct_WithoutAFolderToSaveIn_DoesNothing()
+    public void ReplacePartByProduct_WithoutAFolderToSaveIn_OrASelection_DoesNothing()
     {
         var vm = Tools(Child(1));
         vm.PartReplaceProductCommand.Execute();
         Assert.Equal("Sub", Child(1).PartNumber);
         Assert.Equal(5, _app.Documents.Count);
         Assert.Equal("请输入另存文件路径", vm.Information);
+
+        _top.Selection.Clear();
+        vm = Tools();
+        vm.UserFolder_ConvertToPart = Path.Combine(_folder, "out");
+        vm.PartReplaceProductCommand.Execute();
+        Assert.True(vm.PartReplaceProductAnimation);
     }
 
     [Fact]

@@ -488,11 +488,11 @@ namespace CatiaAider.Modules.BoltInsertModule.ViewModels
             }
             fileName = dialog.FileName;
             int k = 1;
-            // The counter is inserted before the first dot until the name is free. For example
+            // The counter is inserted before the extension until the name is free. For example
             // "out.xlsx" becomes "out(1).xlsx", then "out(2).xlsx".
             while (File.Exists(fileName))
             {
-                fileName = dialog.FileName.Split('.')[0] + $"({k++})." + dialog.FileName.Split('.')[1];
+                fileName = Path.Combine(Path.GetDirectoryName(dialog.FileName), $"{Path.GetFileNameWithoutExtension(dialog.FileName)}({k++}){Path.GetExtension(dialog.FileName)}");
             }
             foreach (var gridItem in GridDatas)
             {
